@@ -1,0 +1,52 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace PelneBex.Models.Abstractions;
+
+/// <summary>
+/// Process-wide application context.
+/// </summary>
+public interface IEzAppContext
+{
+    /// <summary>
+    /// The app root directory.
+    /// </summary>
+    DirectoryInfo TopDirectory { get; }
+
+    /// <summary>
+    /// The app config directory.
+    /// </summary>
+    DirectoryInfo ConfigDirectory { get; }
+
+    /// <summary>
+    /// Scope prefix for global mutex names, so multiple installations can coexist.
+    /// </summary>
+    string InstanceScope { get; }
+
+    /// <summary>
+    /// Path to the current log file.
+    /// </summary>
+    /// <param name="fileName">Log file name.</param>
+    string CurrentLogName(string fileName);
+
+    /// <summary>
+    /// Path to the most recent log file.
+    /// </summary>
+    /// <param name="fileName">Log file name.</param>
+    string MostRecentLogPath(string fileName);
+
+    /// <summary>
+    /// Log the exception.
+    /// </summary>
+    /// <param name="exception">The exception to log.</param>
+    /// <param name="fileNamePrefix">File name for the log file, without extension.</param>
+    /// <param name="logFilePath">Log file path, or null if logging failed.</param>
+    /// <returns><see langword="true"/> if logging succeeded, <see langword="false"/> if logging failed.</returns>
+    bool TryLogException(Exception exception, string fileNamePrefix, [NotNullWhen(true)] out string? logFilePath);
+
+    /// <summary>
+    /// Generates an exception log header with date and time and some system facts.
+    /// </summary>
+    /// <param name="message">Log message.</param>
+    /// <param name="loggedAt">Logged time stamp, UTC.</param>
+    string ExceptionHeader(string message, DateTime loggedAt);
+}

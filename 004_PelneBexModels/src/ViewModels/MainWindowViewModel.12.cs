@@ -1,0 +1,215 @@
+using ReactiveUI;
+using ReactiveUI.Primitives;
+using ReactiveUI.Primitives.Signals;
+using Gardavex.Common;
+using Gardavex.Common.Abstractions;
+using PelneBex.Models.Abstractions;
+using PelneBex.Models.Models;
+using Gardavex.Licensing.Abstractions;
+using Gardavex.Sdk;
+using Gardavex.Sdk.Models;
+using Gardavex.Texts;
+
+namespace PelneBex.Models.ViewModels;
+
+public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
+{
+    private async Task<RxVoid> ConfigureReactionsAsync(Action<IDisposable> disposables)
+    {
+        // In design mode no subscriptions are made and no settings are read.
+        if (_designMode.IsInDesignMode)
+        {
+            return RxVoid.Default;
+        }
+
+        disposables(CurrentUser.OpenFilesCache.OpenFilesChanged
+                               .ObserveOn(RxSchedulers.MainThreadScheduler)
+                               .Select(_ => CurrentUser.OpenFilesCache.OpenFiles)
+                               .Subscribe(NewFiles));
+
+        disposables(this.ObserveAnySync(nameof(VisibleRecentFiles))
+                        .Subscribe(_ => VisibleFilesSetter()));
+
+        Title = Texts.Texts.EzTitle(_applicationInfo.Version, _signInState.IsSignedIn, _signInState.IsSignedIn
+                ? CurrentUser.Credentials.KeyPair.Email
+                : string.Empty);
+
+        disposables(this.ObserveAny(nameof(OpenCount))
+                        .Select(_ => InitialsEligible ? string.Empty : string.Format(Texts.Texts.NeedInitialsForOpenCountFiles, OpenCount))
+                        .Subscribe(withCount => OpenCountText = BaseFileOpenModel.SetChunk(withCount, BaseFileOpenModel.OpenCountChunkName)));
+
+        disposables(CurrentUser.Credentials.Changed.Subscribe(_ =>
+                {
+                    this.RaisePropertyChanged(nameof(ShowIdea));
+                    this.RaisePropertyChanged(nameof(HideIdea));
+                }));
+
+        // Each close event is turned into an inner sequence and concatenated, so closing and token
+        // reloads run one at a time in arrival order. An error ends this subscription after it is
+        // reported.
+        disposables(YubiKeyData.Closed
+                               .ObserveOn(RxSchedulers.MainThreadScheduler)
+                               .Select(WhenYubiKeyClosed)
+                               .Concat()
+                               .Select(ReloadToken)
+                               .Concat()
+                               .Subscribe(_ => { }, ReportError));
+        disposables(YubiKeyData.Faulted.ObserveOn(RxSchedulers.MainThreadScheduler).Subscribe(ReportError));
+
+        // Select Theme
+        disposables(this.ObserveAny(nameof(CurrentTheme))
+                        .Select(_ => CurrentTheme)
+                        .Subscribe(t => Settings.CurrentTheme = t));
+
+        // Inactivity timeout
+        disposables(LocalApplication.ObserveAny(nameof(ApplicationViewModel.IsInactive))
+                                    .Select(_ => LocalApplication.IsInactive)
+                                    .Subscribe(i => Enabled = !i));
+
+        // The cast truncates to whole milliseconds; the timer interval is an int.
+        disposables(this.ObserveAny(nameof(InactivityTimeout))
+                        .Select(_ => InactivityTimeout)
+                        .Subscribe(x => _inactTimer.Interval = (int)x.TotalMilliseconds));
+
+        // Busy Drain
+        disposables(this.ObserveAny(["Busy", "PermilleWorkDone", "WorkTicker"])
+                        .Subscribe(_ => PermilleWorkDoneVisible = Busy && PermilleWorkDone != 1000));
+
+        IsLicensed      = Licensing.Status() == LicenseStatus.Active;
+        MainWindowActive = true;
+        Shared.ServerStartListen(this);
+
+        var applicationSettings = await _settingsStorage.OpenApplicationSettingsAsync();
+        // The edit scope is disposed asynchronously when the block exits, including after the
+        // early return.
+        await using (var editScope = applicationSettings.BeginEdit())
+        {
+            // Without an active license the timeout is zero; otherwise the stored value counts as
+            // minutes, so 5 gives a 300000 ms timer interval through the InactivityTimeout
+            // reaction.
+            InactivityTimeout = IsLicensed is true ? TimeSpan.FromMinutes(editScope.Value.InactivityTimeout) : TimeSpan.Zero;
+            await _dispatcher.InvokeAsync(CurrentUser.ExtraCredentialsAsync);
+            return RxVoid.Default;
+        }
+    }
+
+    public async Task WipeFilesAsync()
+    {
+        var filesResult = await SelectFilesInteraction!.Handle(StorageSelectionOptions.AllFiles with
+        {
+            Title = Texts.Texts.DialogTitleSelectFilesToWipe,
+        });
+
+        var files = filesResult;
+        // An empty selection ends here, before the wipe confirmation is asked.
+        if (files.Length == 0)
+        {
+            return;
+        }
+
+        if (await ConfirmWipeInteraction!.Handle(RxVoid.Default))
+        {
+            // A single file is passed as true to the busy helper, so the cancel handling can
+            // differ from a multi file wipe.
+            await BeCancelableBusyAsync(files.Length == 1, async () => await WipeFileListAsync(files));
+        }
+    }
+
+    private async Task EncryptFilesAsync(string[] fullFileNames)
+    {
+        await BeBusyAsync(() => EncryptFileListAsync(fullFileNames));
+        // FilesDone is set only after the busy work has finished without throwing.
+        FilesDone = fullFileNames.Length;
+    }
+
+    /// <summary>
+    /// Runs an action, reporting expected errors.
+    /// </summary>
+    /// <param name="action">The work to do.</param>
+    /// <returns>true if the action completed.</returns>
+    /// <remarks>
+    ///     1. Handles expected exceptions, including cancelling.
+    ///        When that happens, FilesDone is 0 to show that
+    ///        no new files have been processed.<br/>
+    ///     2. Cancelling and unexpected exceptions are rethrown immediately.
+    /// </remarks>
+    private async Task<bool> TryReportingErrorsAsync(Func<Task> action)
+    {
+        // Every path that does not return true sets FilesDone to 0 before leaving, so callers can
+        // tell that no new files were processed from FilesDone alone.
+        try
+        {
+            // Reset first so a cancel flag left over from an earlier run does not carry into this
+            // one.
+            Canceled = false;
+            await action();
+
+            // Forces progress to 1000 permille on success, which also hides the progress display
+            // through the Busy Drain rule.
+            PermilleWorkDone = 1000;
+            return true;
+        }
+        catch (EzException exc) when (exc.Status == EzStatus.NonExisting)
+        {
+            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextFileDoesNotExist, exc.Files, 75);
+        }
+        catch (EzException exc) when (exc.Status == EzStatus.InsufficientRights)
+        {
+            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextInsufficientRights, exc.Files, 75);
+        }
+        catch (EzException exc) when (exc.Status == EzStatus.SystemProtected)
+        {
+            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextSystemProtected, exc.Files, 75);
+        }
+        catch (EzException exc) when (exc.Status == EzStatus.RelatedAccess)
+        {
+            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextRelatedAccess, exc.Files, 75);
+        }
+        catch (EzException exc) when (exc.Status == EzStatus.ZeroLength)
+        {
+            ErrorMessage = Extensions.AppendPaths(Texts.Texts.MessageZeroLength, exc.Files, 75);
+        }
+        catch (EzException exc) when (exc.Status == EzStatus.NotEncrypted)
+        {
+            ErrorMessage = Extensions.AppendPaths(Texts.Texts.MessageNotEncrypted, exc.Files, 75);
+        }
+        catch (XfException exc) when (exc.ExitCode == 12)
+        {
+            Canceled = true;
+            FilesDone = 0;
+            throw;
+        }
+        catch (XfException exc) when (exc.ExitCode == 6)
+        {
+            // Exit code 6 is a file format failure; the sub status picks the message, and any
+            // other sub status falls back to the generic format error.
+            var substitution = exc.SubStatusCode switch
+                               {
+                                       XfSubStatusCode.ZeroLengthFile => Texts.Texts.MessageZeroLength,
+                                       XfSubStatusCode.NotEncryptedFile => Texts.Texts.MessageNotEncrypted,
+                                       _ => Texts.Texts.MessageFileFormatError,
+                               };
+
+            // This exception carries its paths in Args, not Files as EzException does; 75 is the
+            // same limit passed for every path list here.
+            ErrorMessage = Extensions.AppendPaths(substitution, exc.Args, 75);
+        }
+        catch (Exception)
+        {
+            FilesDone = 0;
+            throw;
+        }
+
+        FilesDone = 0;
+        return false;
+    }
+
+    private async Task LicensedOrTolerateExpiredTrialAsync()
+    {
+        // The hardware key interaction runs only when the license check succeeds.
+        if (await Licensed())
+        {
+            await YubiKeyInteraction!.Handle(RxVoid.Default);
+        }
+    }
+}

@@ -1,0 +1,263 @@
+using System.Threading.Tasks;
+using ReactiveUI;
+using ReactiveUI.Primitives;
+using PelneBex.Models.Abstractions;
+using PelneBex.Models.Implementation;
+using PelneBex.Models.Models;
+using PelneBex.Models.Models.Common;
+using PelneBex.Models.Services;
+using Gardavex.Licensing.Abstractions;
+using Gardavex.Licensing.Implementation;
+using Gardavex.Sdk.Models;
+using Gardavex.Texts;
+using static PelneBex.Models.Abstractions.IDatabaseViewModel;
+
+namespace PelneBex.Models.ViewModels
+{
+    public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
+    {
+        private async Task DecryptFilesAsync(XfCredentials credentials,
+            string destinationFolderFullName,
+            bool wipe, string[] fullNames)
+        {
+            var notEncryptedFullNames = fullNames.NotEncrypted().ToArray();
+
+            // Zero-length files are only checked among the files that are not encrypted; a refusal
+            // in the warning stops the whole decrypt before any work.
+            if (notEncryptedFullNames.ZeroLength().ToArray() is { Length: > 0 } files)
+            {
+                if (!await ZeroLengthWarningInteraction.Handle(files))
+                    return;
+            }
+
+            // FilesDone is set only when the whole batch reports success, and then counts every
+            // file passed in, since there are no per-file results here.
+            if (await WithFileAccessErrorCheck(() => Work.DecryptFromFilesAsync(
+                    credentials, destinationFolderFullName,
+                    wipe, notEncryptedFullNames)))
+            {
+                FilesDone = notEncryptedFullNames.Length;
+            }
+        }
+
+        private async Task EncryptFilesAsync(string encryptedFullName)
+        {
+            // Retries the same batch after each extra password the user adds, until no file fails
+            // or the dialog is declined.
+            while (true)
+            {
+                var results = Array.Empty<XfFileResult>();
+
+                if (!await WithFileAccessErrorCheck(() =>
+                        Work.EncryptFilesAsync(encryptedFullName,
+                            fullFileNames, p => results = p)))
+                    return;
+
+                var failed = results.Failed();
+                // With 5 results and 2 failed, FilesDone becomes 3.
+                FilesDone = results.Length - failed.Length;
+
+                if (failed.Length == 0)
+                    break;
+
+                if (!await AddPasswordInteraction
+                        .Handle(Texts.DialogTextWrongPasswordOpen))
+                    break;
+            }
+        }
+
+        private async Task<string[]> AsyncDecrypt(string[] fullFileNames)
+        {
+            var newNames = Array.Empty<string>();
+
+            if (!await WithFileAccessErrorCheck(() =>
+                    Work.DecryptInPlaceAsync(fullFileNames, n => newNames = n)))
+                return Array.Empty<string>();
+
+            FilesDone = fullFileNames.Length;
+
+            return newNames;
+        }
+
+        private async Task DecryptInPlaceAsync(string[] fullFileNames)
+        {
+            while (true)
+            {
+                var results = Array.Empty<XfFileResult>();
+
+                if (!await WithFileAccessErrorCheck(() =>
+                        Work.DecryptInPlaceAsync(fullFileNames,
+                            p => results = p)))
+                    return;
+
+                var failed = results.Failed();
+                // Counts against the current input list, which is cut to the failed files on each
+                // retry; with 4 files and 1 failed the first pass gives 3, and the retry counts
+                // only against the 1 file left.
+                FilesDone = fullFileNames.Length - failed.Length;
+
+                if (failed.Length == 0)
+                    break;
+
+                if (!await AddPasswordInteraction
+                        .Handle(Texts.DialogTextUnknownPassword.AppendPaths(failed)))
+                    break;
+
+                // Only the files that failed are tried again with the added password, so files
+                // already decrypted are not processed twice.
+                fullFileNames = failed;
+            }
+        }
+
+        private async Task EncryptFilesAsync(string[] fullFileNames)
+        {
+            if (!await WithFileAccessErrorCheck(() =>
+                    Work.EncryptFilesAsync(fullFileNames)))
+                return;
+
+            FilesDone = fullFileNames.Length;
+        }
+
+        private async Task<bool> HandleOpenFilesAsync(string[] paths)
+        {
+            if (paths.Length == 0)
+                return false;
+
+            var selectedFileNames = paths.RecurseFolders();
+
+            // True when a single path expanded to one file of another name, for example a folder
+            // holding one file; such a file is then never read for a license key and never goes
+            // down the single-file decrypt path.
+            var ignoreCommandLineKey = paths.Length == 1 &&
+                selectedFileNames.Length == 1 &&
+                paths[0] != selectedFileNames[0];
+
+            var serial = string.Empty;
+            if (selectedFileNames.Length == 1 && !ignoreCommandLineKey)
+            {
+                var candidates = ModelServices.New<ILicenseCandidates>();
+
+                serial = candidates
+                        .CandidatesFromFiles(selectedFileNames)
+                        .FirstOrDefault()
+                     ?? string.Empty;
+            }
+
+            // A license key found in the only selected file replaces the whole open action; no
+            // encrypt or decrypt follows.
+            if (serial.Length != 0)
+                return await TryUpdateLicenseAsync(serial);
+
+            var encryptedFiles = selectedFileNames.Encrypted().ToArray();
+            var notEncryptedFiles = selectedFileNames.NotEncrypted().ToArray();
+
+            // A single encrypted file opened without Control held decrypts in place and needs a
+            // license; holding Control sends it through the general path below.
+            if (encryptedFiles.Length == 1 &&
+                selectedFileNames.Length == 1 &&
+                !ignoreCommandLineKey &&
+                !await IsControlKeyDownInteraction.Handle(RxVoid.Default))
+            {
+                if (IsLicensed == true)
+                    await BeCancelableBusyAsync(true, async () =>
+                        await DecryptInPlaceAsync(encryptedFiles));
+                else
+                    await FeatureNotFreeInteraction.Handle(RxVoid.Default);
+
+                // Returns false when not licensed, even though the not-free notice was shown.
+                return IsLicensed == true;
+            }
+
+            if (encryptedFiles.Length > 0 && notEncryptedFiles.Length > 0)
+            {
+                if (!await MixedTypeFilesWarningInteraction.Handle(RxVoid.Default))
+                    return false;
+
+                // After the mixed-type warning is accepted, the encrypted files are dropped, so
+                // only the plain files are encrypted.
+                encryptedFiles = [];
+            }
+
+            // The count is taken after the mixed-type pruning, so dropped encrypted files do not
+            // add to the many-files warning.
+            if (!await ManyFilesOk(encryptedFiles.Length + notEncryptedFiles.Length))
+                return false;
+
+            if (encryptedFiles.Length > 0)
+                await BeCancelableBusyAsync(encryptedFiles.Length == 1,
+                        async () => await DecryptInPlaceAsync(encryptedFiles));
+
+            if (notEncryptedFiles.Length > 0)
+                await BeCancelableBusyAsync(notEncryptedFiles.Length == 1,
+                    async () => await EncryptFilesAsync(notEncryptedFiles));
+
+            return true;
+        }
+
+        private async Task<bool> HandleSelectAndEncryptFilesAsync(string[] fullFileNames)
+        {
+            var folders = await SelectDestinationFolderInteraction
+                .Handle(StorageSelectionOptions.Folder with
+                {
+                    Title = Texts.DialogTitleSelectDestinationFolder,
+                    AllowMultiple = false,
+                });
+
+            // Cancelling the folder dialog counts as handled and returns true.
+            if (folders.Length == 0)
+                return true;
+
+            if (!await WithFileAccessErrorCheck(() =>
+                    Work.EncryptFilesAsync(folders[0], fullFileNames)))
+                return false;
+
+            FilesDone = fullFileNames.Length;
+
+            return true;
+        }
+
+        private async Task PasteLicenseAsync()
+        {
+            // The list pattern accepts only a non-empty key; an empty or cancelled entry does
+            // nothing.
+            if (await EnterLicenseInteraction
+                    .Handle(RxVoid.Default) is [_, ..] licenseKey)
+            {
+                // The clipboard is cleared only after the key was accepted, so a rejected key
+                // stays there to be fixed.
+                if (await TryUpdateLicenseAsync(licenseKey))
+                    await Clipboard.ClearAsync();
+            }
+        }
+
+        private async Task<bool> TryUpdateLicenseAsync(string serial)
+        {
+            var data = await _store.ModifyUserSettingsAsync();
+
+            var t = data.Value.Licenses.Try(serial, out var subscription, out var error);
+            if (t is { Length: > 0 })
+            {
+                t = data.Value.Licenses.Try(serial, out subscription, out error);
+            }
+
+            // When the try fails but no error is given, execution goes on to the licensed check
+            // below.
+            if (t is not { Length: 0 } || subscription is null)
+            {
+                if (error is not null)
+                {
+                    await _messageService.Publish(error);
+                    return false;
+                }
+            }
+
+            IsLicensed = subscription.IsLicensed(DateTime.UtcNow.Date);
+            data.Value.Licenses.Save(serial);
+
+            // The settings are committed only after the serial has been saved into the licenses.
+            await data.CommitAsync();
+
+            return true;
+        }
+    }
+}
