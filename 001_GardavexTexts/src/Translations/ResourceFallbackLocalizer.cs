@@ -1,3 +1,4 @@
+using System.Globalization;
 using Microsoft.Extensions.Localization;
 using Gardavex.Texts.Properties;
 
@@ -33,4 +34,15 @@ internal class ResourceFallbackLocalizer(IStringLocalizer resourceFallbackLocali
             return localized;
         }
     }
+
+    public LocalizedString this[string name, params object[] arguments]
+    {
+        get
+        {
+            LocalizedString format = this[name];
+            return new LocalizedString(name, string.Format(CultureInfo.CurrentCulture, format.Value, arguments), format.ResourceNotFound, format.SearchedLocation);
+        }
+    }
+
+    public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => localizer.GetAllStrings(includeParentCultures);
 }
