@@ -17,7 +17,6 @@ using global::System.Text.Json.Serialization.Metadata;
 using global::Gardavex.Common.Models;
 
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Text.Json.SourceGeneration", "10.0.14.42308")]
-    [global::System.Text.Json.Serialization.JsonSourceGenerationOptionsAttribute(WriteIndented = true, DefaultIgnoreCondition = global::System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull, IgnoreReadOnlyFields = true, IgnoreReadOnlyProperties = true, IncludeFields = false)]
     [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Gardavex.Common.Models.ApplicationSettings))]
     [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Gardavex.Common.Models.ApplicationData))]
     [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Gardavex.Common.Models.ExtraCredentials))]
