@@ -79,7 +79,7 @@ public static partial class Extensions
 		// old ones; Skip(1) drops each item's initial StartWith tick so a rebuild does not fire
 		// once per item.
 		return merged.Merge(
-			merged.Select(_ => Signal.Merge(c.Select(item => item.ObserveAnySync(d).Skip(1)))).Switch());
+			merged.Select(_ => Signal.Merge(c.Select(item => item.ObserveAnySync(d).Skip(1)))).SwitchTo());
 	}
 
 	public static IObservable<RxVoid> ObserveAdded(this INotifyCollectionChanged c) =>

@@ -21,3 +21,5 @@ global using Gardavex.Common.Models;
 global using Gardavex.Sdk.Extensions;
 global using Gardavex.Sdk.Models;
 global using Gardavex.Words;
+global using Sdk = Gardavex.Sdk;
+global using Common = Gardavex.Common;

@@ -39,7 +39,7 @@ public static class ModelServices
     public static IServiceCollection AddModelServices(this IServiceCollection serviceCollection, Type programType)
     {
         // The same unlicensed blurb fills two positions of the LicenseBlurb constructor.
-        serviceCollection.AddSingleton<LicenseBlurb>(_ => new LicenseBlurb(new NewLocator(), Texts.Texts.UnlicensedBlurb, Texts.Texts.UnlicensedBlurb, Texts.Texts.LicensedExpiredBlurb, Texts.Texts.LicensedBlurb, Texts.Texts.LicenseNotValidForProductBlurb));
+        serviceCollection.AddSingleton<LicenseBlurb>(_ => new LicenseBlurb(new NewLocator(), Texts.UnlicensedBlurb, Texts.UnlicensedBlurb, Texts.LicensedExpiredBlurb, Texts.LicensedBlurb, Texts.LicenseNotValidForProductBlurb));
         serviceCollection.AddScoped<AboutWindowViewModel>();
         serviceCollection.AddScoped<AddPasswordDialogViewModel>();
         serviceCollection.AddScoped<ChangeEmailDialogViewModel>();
@@ -77,6 +77,10 @@ public static class ModelServices
         serviceCollection.AddSingleton<IUsers, Users>();
         serviceCollection.AddSingleton<IUserFactory, UserFactory>();
         serviceCollection.AddSingleton<IStrengthMeter, StrengthMeter>();
+        // The strength meter's entropy estimate, and the password and name generator on the trigrams below.
+        serviceCollection.ConfigureWords();
+        serviceCollection.AddSingleton<RandomNameGenerator>();
+        serviceCollection.AddSingleton(_ => JsonSerializer.Deserialize(InvariantResources.trigrams_en_json, SourceGenerationContext.Default.Trigrams)!);
         serviceCollection.AddSingleton<IPrivateKeysFactory, PrivateKeysFactory>();
         serviceCollection.AddSingleton<IOpenProcessMonitor, OpenProcessMonitor>();
         serviceCollection.AddSingleton<INewLocator, NewLocator>();
@@ -84,7 +88,7 @@ public static class ModelServices
         serviceCollection.AddSingleton<ILicenseCandidates, LicenseCandidates>();
         // Builds that are beta, GPL or debug also accept licences signed with the test key; any
         // other build accepts only the production key.
-        serviceCollection.AddSingleton<ILicense>(_ => new License(new NewLocator(), "support@vendor.example", "lic.vendor.example", LicensePublicKeys(New<IBuildUtc>()), ValidProducts));
+        serviceCollection.AddSingleton<ILicense>(_ => new Gardavex.Licensing.Implementation.License(new NewLocator(), "support@vendor.example", "lic.vendor.example", LicensePublicKeys(New<IBuildUtc>()), ValidProducts));
         serviceCollection.AddSingleton<IFileShellOpen, FileShellOpen>();
         serviceCollection.AddSingleton<IGardavexDataStore, EzDataStore>();
         serviceCollection.AddSingleton<EzUserDataStoreFactory>();

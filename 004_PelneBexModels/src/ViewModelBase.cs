@@ -81,7 +81,7 @@ public abstract partial class ViewModelBase :
     }
 
 
-    public Texts.Texts Texts { get; } = new();
+    public Gardavex.Texts.Texts Texts { get; } = new();
 
 
     /// <summary>

@@ -14,4 +14,9 @@ public interface IEzVersion
     /// Runtime description, e.g. <c>".NETCoreApp,Version=v8.0"</c>.
     /// </summary>
     string Runtime { get; }
+
+    /// <summary>
+    /// Process architecture, e.g. <c>x64</c> or <c>arm64</c>.
+    /// </summary>
+    string Architecture { get; }
 }

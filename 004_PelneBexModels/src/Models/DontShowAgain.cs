@@ -11,6 +11,10 @@ public enum DontShowAgain
     /// next unused power of two.
     /// </summary>
     None = 0,
+    /// <summary>
+    /// A box that always shows: no checkbox, nothing stored.
+    /// </summary>
+    Never = None,
     ManyFilesWarning = 1 << 0,
     PasteDirectoryWarning = 1 << 1,
     WipeFilesWarning = 1 << 2,

@@ -29,6 +29,11 @@ public class OpenFile
     public string OriginalName => _openFilePairState.OriginalName;
 
     /// <summary>
+    /// Every open file holds one secret document, so every one is probed before re-encryption.
+    /// </summary>
+    public bool IsSingleSecret => true;
+
+    /// <summary>
     /// Returns a new instance. The encrypted metadata carries only the name, so its length and
     /// write time are defaults. Decrypted metadata and original name are reused.
     /// </summary>

@@ -67,7 +67,7 @@ internal sealed class OpenFilesCache
                     static state => new OpenFile(state)));
 
             // A new list on each call, so callers get a snapshot, not a live view.
-            return new ImmutableList<OpenFile>(all);
+            return all.AsReadOnly();
         }
     }
 

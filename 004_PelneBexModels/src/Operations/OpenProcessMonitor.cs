@@ -10,8 +10,8 @@ namespace PelneBex.Models.Operations;
 internal class OpenProcessMonitor : IOpenProcessMonitor
 {
     private readonly Dictionary<string, Monitor> _monitored = [];
-    private readonly Signal<string> _closed = [];
-    private readonly Signal<Exception> _faulted = [];
+    private readonly Signal<string> _closed = new();
+    private readonly Signal<Exception> _faulted = new();
 
     private bool _isDisposed;
 

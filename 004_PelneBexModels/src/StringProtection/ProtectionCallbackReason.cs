@@ -29,5 +29,16 @@ public enum ProtectionCallbackReason
     /// <summary>
     /// Done!
     /// </summary>
-    Complete
+    Complete,
+
+    /// <summary>
+    /// The names the views switch on, one for each reason above.
+    /// </summary>
+    CollectPin = Pin,
+
+    CollectKey = Key,
+
+    CancelTouchCollection = Touch,
+
+    DismissTouchCollection = Complete
 }

@@ -31,7 +31,7 @@ public sealed class UnsupportedProtection(IModelPlatform platform, IEzVersion ve
         return Task.FromResult($"{platform.WarningSymbol} {Message}");
     }
 
-    private string Message => Texts.Texts.DialogYubiKeyRedistributableMissing(RedistributableLink);
+    private string Message => Texts.DialogYubiKeyRedistributableMissing(RedistributableLink);
 
     /// <summary>
     /// Any architecture other than x64 or arm64 gets the general download page instead of a direct

@@ -63,7 +63,7 @@ internal class YubiKeyPivKeyCollector
 				}
 				break;
 
-			case KeyEntryRequest.AuthenticateManagementKey:
+			case KeyEntryRequest.AuthenticatePivManagementKey:
 				if (!keyEntryData.IsRetry && this._managementKeyIsDefault)
 				{
 					// Default key: don't bother the user,

@@ -108,7 +108,7 @@ public partial class YubiKeyPivProtection : ReactiveObject, IStringProtection
                     continue;
                 }
 
-                if (metadata.KeyStatus == PivKeyStatus.NoKey)
+                if (metadata.KeyStatus == PivKeyStatus.Unknown)
                 {
                     Free.Add(metadata);
                 }
@@ -184,7 +184,7 @@ public partial class YubiKeyPivProtection : ReactiveObject, IStringProtection
     {
         // Management key, PIN and PUK metadata are read once per instance and cached, so later
         // changes on the key are not seen.
-        return _managementKeyMetadata ??= session.GetMetadata((byte)PivSlot.Administration);
+        return _managementKeyMetadata ??= session.GetMetadata((byte)PivSlot.Management);
     }
 
     private PivMetadata? _pinMetadata;
@@ -314,19 +314,19 @@ public partial class YubiKeyPivProtection : ReactiveObject, IStringProtection
         // value afterwards shows that at least one warning was added.
         var defaultKeys = "\n";
 
-        if (ManagementKeyMetadata(_pivSession!.Value).KeyStatus == PivKeyStatus.DefaultKey)
+        if (ManagementKeyMetadata(_pivSession!.Value).KeyStatus == PivKeyStatus.Default)
         {
             notes.Add(defaultKeys + warning + Texts.DialogYubiKeyManagementKeyDefault + "\n");
             defaultKeys = string.Empty;
         }
 
-        if (PinMetadata(_pivSession!.Value).KeyStatus == PivKeyStatus.DefaultKey)
+        if (PinMetadata(_pivSession!.Value).KeyStatus == PivKeyStatus.Default)
         {
             notes.Add(defaultKeys + warning + Texts.DialogYubiKeyPinDefault + "\n");
             defaultKeys = string.Empty;
         }
 
-        if (PukMetadata(_pivSession!.Value).KeyStatus == PivKeyStatus.DefaultKey)
+        if (PukMetadata(_pivSession!.Value).KeyStatus == PivKeyStatus.Default)
         {
             notes.Add(defaultKeys + warning + Texts.DialogYubiKeyPukDefault + "\n");
             defaultKeys = string.Empty;

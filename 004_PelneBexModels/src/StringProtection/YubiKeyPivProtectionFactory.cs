@@ -3,8 +3,8 @@ using PelneBex.Models.Abstractions;
 namespace PelneBex.Models.StringProtection;
 
 /// <summary>
-/// Creates string protection backed by the PIV application of a hardware key; construction failures
-/// other than a missing native library are not caught here.
+/// Creates string protection backed by the PIV application of a hardware key; a native library that
+/// cannot load gives UnsupportedProtection, other construction failures are not caught here.
 /// </summary>
 public class YubiKeyPivProtectionFactory : IYubiKeyPivProtectionFactory
 {
@@ -30,8 +30,8 @@ public class YubiKeyPivProtectionFactory : IYubiKeyPivProtectionFactory
             {
             }
 
-            // Every DllNotFoundException is rethrown unchanged, whatever its message.
-            throw;
+            // Whatever library is missing (an old GLIBC, no PC/SC), the protection is unsupported here.
+            return new UnsupportedProtection(ModelPlatform, EzVersion);
         }
     }
 

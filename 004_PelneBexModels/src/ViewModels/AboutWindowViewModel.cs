@@ -10,7 +10,7 @@ using Gardavex.Licensing.Abstractions;
 using Gardavex.Licensing.Implementation;
 using Gardavex.Sdk;
 using Gardavex.Sdk.Abstractions;
-using Gardavex.Sdk.Models.XfEncryptedKeys;
+using static Gardavex.Sdk.Models.XfEncryptedKeys;
 using Gardavex.Texts;
 
 namespace PelneBex.Models.ViewModels;
@@ -32,7 +32,7 @@ public partial class AboutWindowViewModel : ViewModelBase
 
         var isInDesignMode = design.IsInDesignMode;
         // Design mode is passed through so the splash text can differ when shown in a designer.
-        Splash = Texts.Texts.Splash(
+        Splash = Texts.Splash(
             InvariantResources.splash,
             ezVersion.Version,
             ezVersion.Runtime,
@@ -164,7 +164,7 @@ public partial class AboutWindowViewModel : ViewModelBase
 
         if (extraCredentials.Passwords.Count > 0)
         {
-            extraInfo.Append(Texts.Texts.DecryptionPasswordsAbout(extraCredentials.Passwords.Count));
+            extraInfo.Append(Texts.DecryptionPasswordsAbout(extraCredentials.Passwords.Count));
         }
 
         // Flattens the encrypted keys of every user key, so one user key with several encrypted
@@ -187,7 +187,7 @@ public partial class AboutWindowViewModel : ViewModelBase
         // Example: 3 encrypted keys with 2 unlocked gives PrivateKeysAbout(2, 3).
         var unlocked = userKeys.Count(uk => uk.PrivateKeyStatus == PrivateKeyPassword.Unlocked);
 
-        extraInfo.Append(Texts.Texts.PrivateKeysAbout(
+        extraInfo.Append(Texts.PrivateKeysAbout(
             unlocked,
             userKeys.Length));
 

@@ -3,7 +3,6 @@ namespace PelneBex.Models.ViewModels;
 using ReactiveUI;
 using ReactiveUI.Primitives;
 using ReactiveUI.SourceGenerators;
-using Texts;
 using Gardavex.Common.Models;
 using PelneBex.Models.Abstractions;
 using Gardavex.Licensing.Abstractions;
@@ -164,7 +163,7 @@ public partial class AddPasswordDialogViewModel : ViewModelBase
         // Runs after the subscription above, so this copy from the main window is itself forwarded
         // back to it.
         this.HidePremium = this._mainWindowViewModel.HidePremium;
-        this.IsLicensed = this._license.Status() == LicenseStatus.Licensed;
+        this.IsLicensed = this._license.Status() == LicenseStatus.Valid;
         var s = (await this._users.Current.Data.SettingsAsync()).Value;
         // Saving permanently is only offered when licensed; an unset setting counts as true, so a
         // licensed user with no stored choice starts with it checked.

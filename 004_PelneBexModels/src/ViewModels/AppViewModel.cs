@@ -54,7 +54,7 @@ public partial class AppViewModel : ViewModelBase
     [ReactiveCommand]
     IObservable<RxVoid> AboutWindow()
     {
-        return AboutWindowInteraction.Handle(RxVoid.Default);
+        return AboutWindowInteraction.WhenHandled(RxVoid.Default);
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ public partial class AppViewModel : ViewModelBase
     [ReactiveCommand]
     IObservable<RxVoid> Show()
     {
-        return ShowInteraction.Handle(RxVoid.Default);
+        return ShowInteraction.WhenHandled(RxVoid.Default);
     }
 
     public Interaction<RxVoid, RxVoid> ShowInteraction { get; }

@@ -41,7 +41,7 @@ public partial class ChangePasswordDialogViewModel : ViewModelBase, IPasswordVal
 			nameof(CurrentPassword),
 			this.ObserveAnySync(nameof(CurrentPassword), nameof(KeyPair), nameof(ValidationEnabled)).Select(
 				_ => CurrentPasswordValidationRule(CurrentPassword, KeyPair, ValidationEnabled)),
-			Texts.Texts.DialogValidationWrongPassword));
+			Texts.DialogValidationWrongPassword));
 
 		// Any edit to the current password resets KeyPair to Empty, which is not null, so a
 		// previous wrong-password error clears and the command is enabled again.
@@ -167,7 +167,7 @@ public partial class ChangePasswordDialogViewModel : ViewModelBase, IPasswordVal
 			user.Credentials.KeyPair = KeyPair;
 
 			// Encrypts the key pair that now carries the new password, assigned just above.
-			XfEncryptedKeyPair encryptedKeyPair = await _transform.Create(user).EncryptKeyPairAsync(user.Credentials.KeyPair);
+			XfEncryptedKeyPair encryptedKeyPair = await _transform.Create(user, CancellationToken.None).EncryptKeyPairAsync(user.Credentials.KeyPair);
 			user.Data.SaveEncryptedKeyPair(encryptedKeyPair);
 
 			await extraCredentials.SaveAsync();

@@ -16,7 +16,7 @@ public partial class ClearPasswordsDialogViewModel : ViewModelBase
 		// -1 marks the count as not yet loaded; the label starts with zero until activation reads
 		// the real count.
 		_passwordCount = -1;
-		_passwordCountText = Texts.Texts.LabelClearPasswords(0);
+		_passwordCountText = Texts.LabelClearPasswords(0);
 	}
 
 	protected override async Task<RxVoid> WhenActivatedAsync(Action<IDisposable> onDispose)
@@ -26,13 +26,13 @@ public partial class ClearPasswordsDialogViewModel : ViewModelBase
 		// Counted once on activation; it is not refreshed after clearing, the dialog being
 		// expected to close.
 		PasswordCount = extraCredentials.Passwords.Count;
-		PasswordCountText = Texts.Texts.LabelClearPasswords(PasswordCount);
+		PasswordCountText = Texts.LabelClearPasswords(PasswordCount);
 
 		return RxVoid.Default;
 	}
 
 	[ReactiveCommand]
-	private void Help() => _fileShellOpen.Open(new Uri(Texts.Texts.GardavexHelpUrl()));
+	private void Help() => _fileShellOpen.Open(new Uri(Texts.GardavexHelpUrl()));
 
 	[ReactiveCommand]
 	private void Cancel()

@@ -43,17 +43,17 @@ public partial class CreateUserDialogViewModel :
         _randomNameGenerator = randomNameGenerator;
         _strengthMeter = strengthMeter;
         _cultures = cultures;
-        ExitCancelButtonText = Texts.Texts.ButtonExit;
-        HeadingPromptText = Texts.Texts.HeadingCreateNewUser;
+        ExitCancelButtonText = Texts.ButtonExit;
+        HeadingPromptText = Texts.HeadingCreateNewUser;
         UserEmail = string.Empty;
         Password = string.Empty;
         Confirmation = string.Empty;
         PasswordChar = "●";
-        Title = $"{Texts.Texts.DisplayNameProgram} {ezVersion.Version}";
+        Title = $"{Texts.DisplayNameProgram} {ezVersion.Version}";
         // Nonzero only in design mode so the strength meter is visible in the designer; at run
         // time it follows Password.
         PasswordStrength = design.IsInDesignMode ? 50 : 0;
-        ActionButtonLabel = Texts.Texts.ButtonCreate;
+        ActionButtonLabel = Texts.ButtonCreate;
     }
 
     /// <summary>
@@ -86,11 +86,11 @@ public partial class CreateUserDialogViewModel :
         // FirstTime takes precedence over IsEmergencyReset; both are read once here, so set them
         // before activation or the heading and buttons keep their constructor defaults.
         HeadingPromptText = FirstTime.GetValueOrDefault()
-            ? Texts.Texts.HeadingCreateUserFirstTimeSetup
-            : IsEmergencyReset ? Texts.Texts.HeadingEmergencyReset : Texts.Texts.HeadingCreateNewUser;
-        ActionButtonLabel = IsEmergencyReset ? Texts.Texts.ButtonReset : Texts.Texts.ButtonCreate;
+            ? Texts.HeadingCreateUserFirstTimeSetup
+            : IsEmergencyReset ? Texts.HeadingEmergencyReset : Texts.HeadingCreateNewUser;
+        ActionButtonLabel = IsEmergencyReset ? Texts.ButtonReset : Texts.ButtonCreate;
         SupportsScaleFactor = false;
-        ExitCancelButtonText = FirstTime.GetValueOrDefault() ? Texts.Texts.ButtonExit : Texts.Texts.ButtonCancel;
+        ExitCancelButtonText = FirstTime.GetValueOrDefault() ? Texts.ButtonExit : Texts.ButtonCancel;
 
         return RxVoid.Default;
     }
@@ -117,7 +117,7 @@ public partial class CreateUserDialogViewModel :
         catch (XfException ex) when (ex.ExitCode == 63)
         {
             ValidationEnabled = true;
-            ValidationContext.SetError(nameof(UserEmail), Texts.Texts.DialogValidationInvalidEmail);
+            ValidationContext.SetError(nameof(UserEmail), Texts.DialogValidationInvalidEmail);
             return false;
         }
         // Reached only after CreateKeyPairAsync succeeded, so encryptedKeyPair is set here despite

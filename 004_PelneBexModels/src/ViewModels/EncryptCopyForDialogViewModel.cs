@@ -32,7 +32,7 @@ public partial class EncryptCopyForDialogViewModel(
     protected override async Task<RxVoid> WhenActivatedAsync(Action<IDisposable> c)
     {
         ShowPublicKeys = design.IsInDesignMode;
-        IsLicensed = license.Status() == LicenseStatus.Licensed;
+        IsLicensed = license.Status() == LicenseStatus.Valid;
 
         c(this.ObserveAny(nameof(ShowingPassword)).Subscribe(_ =>
         {

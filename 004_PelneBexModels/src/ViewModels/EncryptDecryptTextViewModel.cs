@@ -72,7 +72,7 @@ public partial class EncryptDecryptTextViewModel : ViewModelBase
         this.HidePremium = this.mainWindowViewModel.HidePremium;
 
         // Update license
-        IsLicensed = this.license.Status() == Gardavex.Licensing.Abstractions.LicenseStatus.Licensed;
+        IsLicensed = this.license.Status() == Gardavex.Licensing.Abstractions.LicenseStatus.Valid;
 
         // Load current settings, for the extra sharing password to use automatically, and remember the extra sharing password setting
         UserSettings data = (await this.users.Current.Data.SettingsAsync()).Value;

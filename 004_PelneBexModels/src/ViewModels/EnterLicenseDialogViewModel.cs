@@ -1,4 +1,5 @@
 using ReactiveUI.SourceGenerators;
+using ReactiveUI.Primitives.Extensions;
 
 namespace PelneBex.Models.ViewModels;
 

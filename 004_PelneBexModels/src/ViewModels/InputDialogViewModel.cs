@@ -22,7 +22,7 @@ public partial class InputDialogViewModel : ViewModelBase
     [ReactiveCommand]
     private string Input() => Validate(InputText)
         ? InputText
-        : (Error = Texts.Texts.DialogInputValidationError, string.Empty).Item2;
+        : (Error = Texts.DialogInputValidationError, string.Empty).Item2;
     /// <summary>
     /// Each new error is shown, then replaced with an empty string after three seconds; Switch
     /// drops a pending timer when the error changes again, and DistinctUntilChanged stops the
@@ -31,7 +31,7 @@ public partial class InputDialogViewModel : ViewModelBase
     private IDisposable ErrorMessageDisplaý() => this.ObserveAny(v => v.Error)
         .Select(_ => Error)
         .SelectMany(e => new[] { Signal.Return(e), Signal.Timer(TimeSpan.FromSeconds(3)).Select(_ => string.Empty) })
-        .Switch()
+        .SwitchTo()
         .DistinctUntilChanged()
         .Subscribe(e => Error = e);
 }

@@ -26,7 +26,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         var files = await this.SelectFilesInteraction.Handle(StorageSelectionOptions.Decrypt);
         if (await this.ManyFilesOk(files.Length))
         {
-            await this.BeCancelableBusyAsync(files.Length == 1, async () => await this.DecryptFilesTask(files));
+            await this.BeCancelableBusyAsync(files.Length == 1, async () => await this.DecryptInPlaceAsync(files));
         }
     }
 
@@ -51,7 +51,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
         await this.BeCancelableBusyAsync(
             files.Length == 1,
-            async () => await this.EncryptFilesAsync(credentials, files, wipe, toFolder));
+            async () => await this.DoEncryptAsync(credentials, files, wipe, toFolder));
     }
 
     /// <summary>
@@ -62,15 +62,15 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     {
         // The edit stays open for the whole method, so the seen version set below is saved only
         // when the method exits.
-        await using var applicationSettings = (await this.applicationSettingsController.OpenApplicationSettingsAsync()).BeginEdit();
-        if (applicationSettings.Value.LastReleaseNotesSeenVersion == this.environment.Version)
+        await using var applicationSettings = (await this.dataStore.OpenApplicationSettingsAsync()).BeginEdit();
+        if (applicationSettings.Value.LastReleaseNotesSeenVersion == this.ezVersion.Version)
         {
             return false;
         }
 
         // This block ends before the dialog so that the cleared inhibition is saved before the
         // dialog reads the settings.
-        await using (var userSettingsData = (await this.settingsController.Current.Data.SettingsAsync()).BeginEdit())
+        await using (var userSettingsData = (await this.users.Current.Data.SettingsAsync()).BeginEdit())
         {
             // Clear any earlier inhibition, so the release notes are shown now.
             userSettingsData.Value.SetShowAgain(DontShowAgain.ReleaseNotesInformation);
@@ -79,13 +79,13 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         var dontShowAgain = await this.ReleaseNotesInteraction.Handle(RxVoid.Default);
 
         // Read again after the dialog, because the dialog may have changed the user's preference.
-        var userSettings = await this.settingsController.Current.Data.SettingsAsync();
+        var userSettings = await this.users.Current.Data.SettingsAsync();
         // If neither condition holds, the version is not recorded, so the notes are shown again on
         // the next call.
         if (dontShowAgain || !userSettings.Value.ShouldShow(DontShowAgain.ReleaseNotesInformation))
         {
             // Only record as seen if the user does not want to see it again.
-            applicationSettings.Value.LastReleaseNotesSeenVersion = this.environment.Version;
+            applicationSettings.Value.LastReleaseNotesSeenVersion = this.ezVersion.Version;
         }
 
         return true;
@@ -98,12 +98,12 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     public async Task<bool> AcceptRemovableMasterKeySystemTask()
     {
         // A warning is needed only when the device is removable and also writable.
-        if (!this.fileLocations.IsRealDeviceRemovable)
+        if (!this.appLocation.IsRealDeviceRemovable)
         {
             return false;
         }
 
-        if (!this.fileLocations.IsRealRootWritable)
+        if (!this.appLocation.IsRealRootWritable)
         {
             return false;
         }
@@ -120,12 +120,12 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         // The last interval is repeated.
         int firstNextReviewDays = this.IsDebug ? 0 : 30, secondNextReviewDays = firstNextReviewDays + (this.IsDebug ? 1 : 90), thirdNextReviewDays = secondNextReviewDays + (this.IsDebug ? 2 : 180), additionalNextReviewDays = this.IsDebug ? 1 : 180;
         // Uses the injected clock so that the schedule follows it. All stored times are UTC.
-        DateTimeOffset nowOffset = this.clock.GetUtcNow();
+        DateTimeOffset nowOffset = this.timeProvider.GetUtcNow();
         DateTime now = nowOffset.UtcDateTime;
 
         // The block ends before the prompt so the first start and the cleared inhibition are saved
         // first.
-        await using (var editUserSettings = (await this.settingsController.Current.Data.SettingsAsync()).BeginEdit())
+        await using (var editUserSettings = (await this.users.Current.Data.SettingsAsync()).BeginEdit())
         {
             var userSettings = editUserSettings.Value;
 
@@ -148,7 +148,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         await this.RequestReviewInteraction.Handle(RxVoid.Default);
 
         // Show another review request in future.
-        await using (var saveUserSettings = (await this.settingsController.Current.Data.SettingsAsync()).BeginEdit())
+        await using (var saveUserSettings = (await this.users.Current.Data.SettingsAsync()).BeginEdit())
         {
             // Whole calendar days in UTC, so the time of day of the first start does not shift the
             // count.
@@ -193,6 +193,6 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
         await this.BeCancelableBusyAsync(
             files.Length == 1,
-            async () => await this.ReEncryptFilesTask(files));
+            async () => await this.ReEncryptAsync(files));
     }
 }

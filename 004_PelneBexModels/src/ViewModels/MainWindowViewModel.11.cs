@@ -1,6 +1,5 @@
 using System.IO.Compression;
 using PelneBex.Models.Abstractions;
-using PelneBex.Models.Messages;
 using PelneBex.Models.Models;
 using Gardavex.Licensing.Abstractions;
 using Gardavex.Licensing.Implementation;
@@ -24,14 +23,14 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 			return;
 		}
 		// The sender's own credentials are added so the copies stay readable by the sender.
-		toCredentials.AddCredentials(credentials);
-		await BeCancelableBusyAsync(files.Length == 1, () => credentials.EncryptCopy(toCredentials, files, toFolder)).ConfigureAwait(true);
+		toCredentials.Add(credentials);
+		await BeCancelableBusyAsync(files.Length == 1, () => DoEncryptAsync(toCredentials, files, false, toFolder)).ConfigureAwait(true);
 	}
 	private async Task<(string[] files, string toFolder)> SelectFilesAndToFolderAsync(string startFolder = "")
 	{
 		var files = await SelectFilesInteraction.Handle(StorageSelectionOptions.AllFiles with
 		{
-			Title = Texts.Texts.DialogTitleSelectFilesToEncrypt,
+			Title = Texts.DialogTitleSelectFilesToEncrypt,
 			StartFolder = startFolder,
 		});
 		if (files.Length == 0)
@@ -40,7 +39,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 		}
 		var folder = await SelectDestinationFolderInteraction.Handle(StorageSelectionOptions.Folder with
 		{
-			Title = Texts.Texts.DialogTitleSelectDestinationFolder,
+			Title = Texts.DialogTitleSelectDestinationFolder,
 			AllowMultiple = false,
 		});
 		return folder.Length == 0
@@ -49,7 +48,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 	}
 	private async Task<string[]> SelectFolderFilesForEncryptAsync(Func<string[], string[]> filter)
 	{
-		var folders = await SelectFolderInteraction.Handle(StorageSelectionOptions.Folder with { Title = Texts.Texts.DialogTitleSelectFolder });
+		var folders = await SelectFolderInteraction.Handle(StorageSelectionOptions.Folder with { Title = Texts.DialogTitleSelectFolder });
 		if (folders.Length == 0)
 		{
 			return [];
@@ -61,12 +60,12 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 	private async Task<string> SelectOpenFileForSaveAsync(OpenFile openFile)
 	{
 		string result;
-		StorageSelectionOptions options = StorageSelectionOptions.SaveAs(openFile.EncryptedFullName.PathEllipsis(50), MsPath.GetFileName(openFile.EncryptedFullName), suggestLS: true);
+		StorageSelectionOptions options = StorageSelectionOptions.SaveAs(openFile.EncryptedFullName.PathEllipsis(50), MsPath.GetFileName(openFile.EncryptedFullName), showOverwritePrompt: true);
 		do
 		{
 			result = await SaveAsInteraction.Handle(options);
 		}
-		while (result.Length != 0 && !new FileInfo(result).CanOverwrite(_dialogs, true));
+		while (result.Length != 0 && !new FileInfo(result).CanOverwrite(platform, true));
 		return result;
 	}
 	private async Task SuggestPasswordInteractively()
@@ -94,7 +93,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 			openFiles = await ProbeReEncryptDestinationsAsync(openFiles, interactive).ConfigureAwait(true);
 			await BeBusyAsync(async () =>
 			{
-				await CurrentUser.Credentials.CloseAll(openFiles).ConfigureAwait(true);
+				await ReEncryptOpenFilesAsync(openFiles).ConfigureAwait(true);
 				return true;
 			}).ConfigureAwait(true);
 		}
@@ -104,25 +103,25 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 		}
 		catch (Exception x) when (!x.IsFatalException())
 		{
-			_ = _logger.TryLogException(x, "re-encrypt when closing all files", out _);
+			_ = appContext.TryLogException(x, "re-encrypt when closing all files", out _);
 			errorMessage = x.Message;
 		}
 		// Files still open after closing are reported as failures, all carrying the same message,
 		// which is empty when the closing threw exit code 12 or nothing at all.
-		return [.. ExistingOpenFiles().Select(x => x.AsFailedOpenFile(errorMessage))];
+		return [.. ExistingOpenFiles().Select(x => new FailedOpenFile(x, errorMessage))];
 	}
 	private async Task<bool> ApplyLicenseAsync(string licenseString)
 	{
-		var subscription = _license.Subscription(await _license.GetBestValidLicenseTokenAsync([licenseString]));
+		var subscription = license.Subscription(await license.GetBestValidLicenseTokenAsync([licenseString]));
 		if (subscription == LicenseSubscription.Empty)
 		{
-			ErrorMessage = Texts.Texts.MessageTextBadLicenseString;
+			ErrorMessage = Texts.MessageTextBadLicenseString;
 			return false;
 		}
-		var status = _license.Status(subscription);
+		var status = license.Status(subscription);
 		if (status != LicenseStatus.Valid)
 		{
-			ErrorMessage = _licenseTexts.ToString(status, subscription);
+			ErrorMessage = licenseBlurb.ToString(status, subscription);
 			// A parsed but not valid license returns true with the status shown as an error, so
 			// only an unparseable string returns false.
 			return true;
@@ -134,8 +133,8 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 		{
 			await CurrentUser.ChangeEmail(subscription.Licensee);
 		}
-		IsLicensed = _license.Status() == LicenseStatus.Valid;
-		InfoMessage = _licenseTexts.ToString();
+		IsLicensed = license.Status() == LicenseStatus.Valid;
+		InfoMessage = licenseBlurb.ToString();
 		return true;
 	}
 	private async Task<bool> CheckForUpdateIfDueAsync()
@@ -143,15 +142,15 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 		// The edit scope is disposed at method exit, so the updated LastUpdateCheckUtc is written
 		// only after the check interaction completes; an early return leaves the stored time
 		// unchanged.
-		var settings = await _settingsStore.OpenApplicationSettingsAsync();
+		var settings = await dataStore.OpenApplicationSettingsAsync();
 		await using var editScope = settings.BeginEdit();
 		var lastCheck = editScope.Value.LastUpdateCheckUtc;
-		var now = _timeProvider.GetUtcNow().UtcDateTime;
+		var now = timeProvider.GetUtcNow().UtcDateTime;
 		// Debug builds recheck after 1 hour, beta builds after 7 days, others after 30 days; a
 		// missing last check always counts as due.
-		var threshold = _buildInfo.IsDebugBuild
+		var threshold = buildUtc.IsDebugBuild
 			? TimeSpan.FromHours(1)
-			: _buildInfo.IsBetaBuild
+			: buildUtc.IsBetaBuild
 				? TimeSpan.FromDays(7)
 				: TimeSpan.FromDays(30);
 		if (lastCheck.HasValue && now - lastCheck.Value < threshold)

@@ -14,72 +14,68 @@ namespace PelneBex.Models.ViewModels;
 
 public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
 {
-    private async Task<RxVoid> ConfigureReactionsAsync(Action<IDisposable> disposables)
+    protected override async Task<RxVoid> WhenActivatedAsync(Action<IDisposable> disposables)
     {
         // In design mode no subscriptions are made and no settings are read.
-        if (_designMode.IsInDesignMode)
+        if (design.IsInDesignMode)
         {
             return RxVoid.Default;
         }
 
         disposables(CurrentUser.OpenFilesCache.OpenFilesChanged
                                .ObserveOn(RxSchedulers.MainThreadScheduler)
-                               .Select(_ => CurrentUser.OpenFilesCache.OpenFiles)
-                               .Subscribe(NewFiles));
+                               .Select(GetExistingOpenFiles)
+                               .Subscribe(OnOpenFilesResult));
 
         disposables(this.ObserveAnySync(nameof(VisibleRecentFiles))
-                        .Subscribe(_ => VisibleFilesSetter()));
+                        .Subscribe(OnRecentFilesChanged));
 
-        Title = Texts.Texts.EzTitle(_applicationInfo.Version, _signInState.IsSignedIn, _signInState.IsSignedIn
+        Title = Texts.EzTitle(ezVersion.Version, users.IsSignedIn, users.IsSignedIn
                 ? CurrentUser.Credentials.KeyPair.Email
                 : string.Empty);
 
         disposables(this.ObserveAny(nameof(OpenCount))
-                        .Select(_ => InitialsEligible ? string.Empty : string.Format(Texts.Texts.NeedInitialsForOpenCountFiles, OpenCount))
-                        .Subscribe(withCount => OpenCountText = BaseFileOpenModel.SetChunk(withCount, BaseFileOpenModel.OpenCountChunkName)));
+                        .Select(ProjectOpenFilesText)
+                        .Subscribe(SetOpenFilesText));
 
-        disposables(CurrentUser.Credentials.Changed.Subscribe(_ =>
-                {
-                    this.RaisePropertyChanged(nameof(ShowIdea));
-                    this.RaisePropertyChanged(nameof(HideIdea));
-                }));
+        disposables(CurrentUser.Credentials.Changed.Subscribe(OnTitleUpdate));
 
         // Each close event is turned into an inner sequence and concatenated, so closing and token
         // reloads run one at a time in arrival order. An error ends this subscription after it is
         // reported.
-        disposables(YubiKeyData.Closed
+        disposables(openProcessMonitor.Closed
                                .ObserveOn(RxSchedulers.MainThreadScheduler)
-                               .Select(WhenYubiKeyClosed)
+                               .Select(DelayIfBusyAsync)
                                .Concat()
-                               .Select(ReloadToken)
+                               .Select(ReEncryptFileAsync)
                                .Concat()
                                .Subscribe(_ => { }, ReportError));
-        disposables(YubiKeyData.Faulted.ObserveOn(RxSchedulers.MainThreadScheduler).Subscribe(ReportError));
+        disposables(openProcessMonitor.Faulted.ObserveOn(RxSchedulers.MainThreadScheduler).Subscribe(ReportError));
 
         // Select Theme
         disposables(this.ObserveAny(nameof(CurrentTheme))
-                        .Select(_ => CurrentTheme)
-                        .Subscribe(t => Settings.CurrentTheme = t));
+                        .Select(OnGetTheme)
+                        .Subscribe(t => OnOSThemeChanged(t ?? string.Empty)));
 
         // Inactivity timeout
-        disposables(LocalApplication.ObserveAny(nameof(ApplicationViewModel.IsInactive))
-                                    .Select(_ => LocalApplication.IsInactive)
-                                    .Subscribe(i => Enabled = !i));
+        disposables(inactivity.ObserveAny(nameof(Operations.Inactivity.IsInactive))
+                                    .Select(GetIsInactive)
+                                    .Subscribe(OnRequestExited));
 
-        // The cast truncates to whole milliseconds; the timer interval is an int.
+        // The timeout is handed to the inactivity monitor, which raises IsInactive after it.
         disposables(this.ObserveAny(nameof(InactivityTimeout))
-                        .Select(_ => InactivityTimeout)
-                        .Subscribe(x => _inactTimer.Interval = (int)x.TotalMilliseconds));
+                        .Select(GetInactivityTimeout)
+                        .Subscribe(OnInactivityTimeoutChanged));
 
         // Busy Drain
         disposables(this.ObserveAny(["Busy", "PermilleWorkDone", "WorkTicker"])
-                        .Subscribe(_ => PermilleWorkDoneVisible = Busy && PermilleWorkDone != 1000));
+                        .Subscribe(_ => PermilleWorkDoneVisible = Busy == true && PermilleWorkDone != 1000));
 
-        IsLicensed      = Licensing.Status() == LicenseStatus.Active;
+        IsLicensed = license.Status() == LicenseStatus.Valid;
         MainWindowActive = true;
-        Shared.ServerStartListen(this);
+        clientServer.ServerStartListen(this);
 
-        var applicationSettings = await _settingsStorage.OpenApplicationSettingsAsync();
+        var applicationSettings = await dataStore.OpenApplicationSettingsAsync();
         // The edit scope is disposed asynchronously when the block exits, including after the
         // early return.
         await using (var editScope = applicationSettings.BeginEdit())
@@ -88,7 +84,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             // minutes, so 5 gives a 300000 ms timer interval through the InactivityTimeout
             // reaction.
             InactivityTimeout = IsLicensed is true ? TimeSpan.FromMinutes(editScope.Value.InactivityTimeout) : TimeSpan.Zero;
-            await _dispatcher.InvokeAsync(CurrentUser.ExtraCredentialsAsync);
+            await uiThread.InvokeAsync(CurrentUser.ExtraCredentialsAsync);
             return RxVoid.Default;
         }
     }
@@ -97,7 +93,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     {
         var filesResult = await SelectFilesInteraction!.Handle(StorageSelectionOptions.AllFiles with
         {
-            Title = Texts.Texts.DialogTitleSelectFilesToWipe,
+            Title = Texts.DialogTitleSelectFilesToWipe,
         });
 
         var files = filesResult;
@@ -111,15 +107,8 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         {
             // A single file is passed as true to the busy helper, so the cancel handling can
             // differ from a multi file wipe.
-            await BeCancelableBusyAsync(files.Length == 1, async () => await WipeFileListAsync(files));
+            await BeCancelableBusyAsync(files.Length == 1, async () => await DoWipeAsync(files));
         }
-    }
-
-    private async Task EncryptFilesAsync(string[] fullFileNames)
-    {
-        await BeBusyAsync(() => EncryptFileListAsync(fullFileNames));
-        // FilesDone is set only after the busy work has finished without throwing.
-        FilesDone = fullFileNames.Length;
     }
 
     /// <summary>
@@ -151,27 +140,27 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         }
         catch (EzException exc) when (exc.Status == EzStatus.NonExisting)
         {
-            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextFileDoesNotExist, exc.Files, 75);
+            ErrorMessage = Extensions.AppendPaths(Texts.DialogTextFileDoesNotExist, exc.Files, 75);
         }
         catch (EzException exc) when (exc.Status == EzStatus.InsufficientRights)
         {
-            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextInsufficientRights, exc.Files, 75);
+            ErrorMessage = Extensions.AppendPaths(Texts.DialogTextInsufficientRights, exc.Files, 75);
         }
         catch (EzException exc) when (exc.Status == EzStatus.SystemProtected)
         {
-            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextSystemProtected, exc.Files, 75);
+            ErrorMessage = Extensions.AppendPaths(Texts.DialogTextSystemProtected, exc.Files, 75);
         }
         catch (EzException exc) when (exc.Status == EzStatus.RelatedAccess)
         {
-            ErrorMessage = Extensions.AppendPaths(Texts.Texts.DialogTextRelatedAccess, exc.Files, 75);
+            ErrorMessage = Extensions.AppendPaths(Texts.DialogTextRelatedAccess, exc.Files, 75);
         }
         catch (EzException exc) when (exc.Status == EzStatus.ZeroLength)
         {
-            ErrorMessage = Extensions.AppendPaths(Texts.Texts.MessageZeroLength, exc.Files, 75);
+            ErrorMessage = Extensions.AppendPaths(Texts.MessageZeroLength, exc.Files, 75);
         }
         catch (EzException exc) when (exc.Status == EzStatus.NotEncrypted)
         {
-            ErrorMessage = Extensions.AppendPaths(Texts.Texts.MessageNotEncrypted, exc.Files, 75);
+            ErrorMessage = Extensions.AppendPaths(Texts.MessageNotEncrypted, exc.Files, 75);
         }
         catch (XfException exc) when (exc.ExitCode == 12)
         {
@@ -185,9 +174,9 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             // other sub status falls back to the generic format error.
             var substitution = exc.SubStatusCode switch
                                {
-                                       XfSubStatusCode.ZeroLengthFile => Texts.Texts.MessageZeroLength,
-                                       XfSubStatusCode.NotEncryptedFile => Texts.Texts.MessageNotEncrypted,
-                                       _ => Texts.Texts.MessageFileFormatError,
+                                       XfSubStatusCode.ZeroLengthFile => Texts.MessageZeroLength,
+                                       XfSubStatusCode.NotEncryptedFile => Texts.MessageNotEncrypted,
+                                       _ => Texts.MessageFileFormatError,
                                };
 
             // This exception carries its paths in Args, not Files as EzException does; 75 is the

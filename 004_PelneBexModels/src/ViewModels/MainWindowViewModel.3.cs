@@ -27,6 +27,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     {
         OpenCount = files.Length;
         OpenFileNames = string.Join("\n", files.Select(f => Path.GetFileName(f.DecryptedFullName))).ToNullIfEmpty();
+        VisibleRecentFiles = CurrentUser.OpenFilesCache.AvailableRecentFiles;
     }
 
     private void OnRecentFilesChanged(RxVoid _)
@@ -46,7 +47,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     {
         // The e-mail is read only when signed in, so CurrentUser is never dereferenced for a
         // signed-out title.
-        Title = Texts.EzTitle(_version.Version, _users.IsSignedIn, _users.IsSignedIn ? CurrentUser.Credentials.KeyPair.Email : string.Empty);
+        Title = Texts.EzTitle(ezVersion.Version, users.IsSignedIn, users.IsSignedIn ? CurrentUser.Credentials.KeyPair.Email : string.Empty);
     }
 
     /// <summary>
@@ -70,19 +71,19 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
     private void OnOSThemeChanged(string ct)
     {
-        LightThemeHeader = _themes.ToHeader(_themes.LightThemeName);
+        LightThemeHeader = visualTheme.ToHeader(visualTheme.LightThemeName);
         // Exactly one of the three flags is true when the theme matches a known name; an unknown
         // name leaves all three false.
-        IsLightTheme = ct == _themes.LightThemeName;
-        DarkThemeHeader = _themes.ToHeader(_themes.DarkThemeName);
-        IsDarkTheme = ct == _themes.DarkThemeName;
-        SystemThemeHeader = _themes.ToHeader(_themes.SystemThemeName);
-        IsSystemTheme = ct == _themes.SystemThemeName;
+        IsLightTheme = ct == visualTheme.LightThemeName;
+        DarkThemeHeader = visualTheme.ToHeader(visualTheme.DarkThemeName);
+        IsDarkTheme = ct == visualTheme.DarkThemeName;
+        SystemThemeHeader = visualTheme.ToHeader(visualTheme.SystemThemeName);
+        IsSystemTheme = ct == visualTheme.SystemThemeName;
     }
 
     private bool GetIsInactive(RxVoid _)
     {
-        return _inactivity.IsInactive;
+        return inactivity.IsInactive;
     }
 
     private void OnRequestExited(bool isInactive)
@@ -98,10 +99,10 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
     private void OnInactivityTimeoutChanged(TimeSpan timeOut)
     {
-        _inactivity.Delay = timeOut;
+        inactivity.Delay = timeOut;
     }
 
-    private void OnPing(RxVoid _) => _inactivity.Ping();
+    private void OnPing(RxVoid _) => inactivity.Ping();
 
     /// <summary>
     /// Files on the clipboard take precedence over text; whitespace-only text counts as empty and
@@ -148,7 +149,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
     private async Task<bool> AreReleaseNotesUnseen()
     {
-        await using var scopedAppSettings = (await _store.OpenApplicationSettingsAsync()).BeginEdit();
+        await using var scopedAppSettings = (await dataStore.OpenApplicationSettingsAsync()).BeginEdit();
         return scopedAppSettings.Value.LastUpdateCheckUtc is not null ||
             scopedAppSettings.Value.LastReleaseNotesSeenVersion > new Version(0, 0, 0, 0);
     }

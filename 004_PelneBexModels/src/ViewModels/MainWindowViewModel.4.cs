@@ -8,7 +8,6 @@ using System.Linq;
 using Gardavex.Sdk;
 using Gardavex.Sdk.Models;
 using PelneBex.Models.Abstractions;
-using PelneBex.Models.Messages;
 using PelneBex.Models.Models;
 
 using ReactiveUI;
@@ -19,18 +18,9 @@ using Gardavex.Words.Abstractions;
 using System.Collections.Generic;
 
 using Gardavex.Licensing;
-using PelneBex.Models.Abstractions.A;
-
-using Util = PelneBex.Models.Models.Util;
-using PelneBex.Models.Resources;
 
 
-using FullNameComparer = System.Collections.Generic.KeyComparer<PelneBex.Models.Models.OpenFile, string>;
-using FullNameEqualityComparer = System.Collections.Generic.KeyEqualityComparer<PelneBex.Models.Models.OpenFile, string>;
-using DecryptedFullNameEqualityComparer = System.Collections.Generic.KeyEqualityComparer<PelneBex.Models.Models.OpenFile, string>;
-using PelneBex.Models.Messages.A;
-using PelneBex.Common.Models.Abstractions;
-using PelneBex.Common.Models.Models;
+
 
 namespace PelneBex.Models.ViewModels;
 
@@ -131,14 +121,18 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             newNames = await DoRandomRename(files);
         });
 
-        // Pairs each input with the new name at the same index, so newNames must be at least as
-        // long as files. Otherwise newNames[i] throws outside the error check.
+        // A failed rename leaves newNames short; then there is nothing to list.
+        if (newNames.Length < files.Length)
+        {
+            return;
+        }
+
         var fileSystemName = string.Join(
             Environment.NewLine,
             files.Select((file, i) => Path.GetFileName(file) + " -> " + Path.GetFileName(newNames[i])));
 
-        // The null-conditional call means nothing is shown when no ShowMessage handler is set.
-        IMainWindowDataAgent.ShowMessage?.Invoke(Labels.NewFilesName + Environment.NewLine + fileSystemName);
+        // The renamed files are listed for the user, one "old -> new" pair per line.
+        await RenamedFilesInteraction.Handle(fileSystemName);
     }
 
     public async STask WipeFilesAsync(string[] files)

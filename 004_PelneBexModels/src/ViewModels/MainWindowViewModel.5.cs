@@ -13,6 +13,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     /// Re-reads the clipboard and updates the license flag, paste label and data flag, but only
     /// when the text or file list has changed since the last check.
     /// </summary>
+    [ReactiveUI.SourceGenerators.ReactiveCommand]
     public async Task CheckClipboard()
     {
         // A call made while a check is running returns at once rather than waiting.
@@ -43,7 +44,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
                 return;
             }
 
-            ClipboardHasLicense = _licenseParser.ExtractCandidate(text).Length > 0;
+            ClipboardHasLicense = licenseCandidates.ExtractCandidate(text).Length > 0;
             PasteCommandHeader = ClipboardHasLicense == true ? Gardavex.Texts.Texts.MenuEnterLicense : Gardavex.Texts.Texts.MenuPaste;
             // Plain text that holds no license leaves this false.
             ClipboardHasData = ClipboardHasLicense == true || files.Length != 0;
@@ -77,7 +78,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         // The page opens only after the user confirms.
         if (await LaunchLicensePageInteraction.Handle(RxVoid.Default))
         {
-            _browserLauncher.Open(new Uri(clipboardText));
+            fileShellOpen.Open(new Uri(clipboardText));
             await Clipboard.ClearAsync();
             await CheckClipboard();
         }

@@ -17,7 +17,7 @@ public partial class MainWindowViewModel
             userSettings.Value.DontShowAgain = default;
             userSettings.Value.NextReviewFromFirstStart = default;
             userSettings.Value.TrialDeclined = default;
-            await using IEditScope<ApplicationSettings> settings = (await audit.OpenApplicationSettingsAsync()).BeginEdit();
+            await using IEditScope<ApplicationSettings> settings = (await dataStore.OpenApplicationSettingsAsync()).BeginEdit();
             settings.Value.LastUpdateCheckUtc = default;
             // Version zero sorts before any real version, so the release notes count as unseen.
             settings.Value.LastReleaseNotesSeenVersion = new(0, 0, 0, 0);
@@ -36,21 +36,21 @@ public partial class MainWindowViewModel
 
     private async Task<bool> EnsureOpenFileApiAnnouncedAsync()
     {
-        Gardavex.Sdk.Cli.Models.CliToolInformation toolInfo = await cliExeCreator.Create().CliToolInformationAsync();
+        Gardavex.Sdk.Cli.Models.CliToolInformation toolInfo = await apiFactory.Create().CliToolInformationAsync();
         Version? cliVersion = TryGetCliVersion(toolInfo.CliToolSplash);
         // No warning when the tool's version can't be read or equals the app's; returning false
         // means the mismatch interaction was never shown.
-        if (cliVersion is null || cliVersion == app.Version)
+        if (cliVersion is null || cliVersion == ezVersion.Version)
         {
             return false;
         }
 
-        await using IEditScope<ApplicationSettings> appSettings = (await audit.OpenApplicationSettingsAsync()).BeginEdit();
-        await using IEditScope<UserSettings> userSettings = (await user.Current.Data.SettingsAsync()).BeginEdit();
+        await using IEditScope<ApplicationSettings> appSettings = (await dataStore.OpenApplicationSettingsAsync()).BeginEdit();
+        await using IEditScope<UserSettings> userSettings = (await users.Current.Data.SettingsAsync()).BeginEdit();
         // The key pairs the app version with the tool version, so a new pairing of either side
         // re-enables the warning once; an already seen pairing keeps the user's don't-show-again
         // choice.
-        string announceKey = $"{app.Version}|{cliVersion}";
+        string announceKey = $"{ezVersion.Version}|{cliVersion}";
         if (appSettings.Value.LastCliVersionMismatchSeenKey != announceKey)
         {
             userSettings.Value.SetShowAgain(DontShowAgain.CliVersionMismatchWarning);
@@ -60,7 +60,7 @@ public partial class MainWindowViewModel
         return await CliVersionMismatchInteraction.Handle((
             cliVersion.ToString(),
             toolInfo.CliToolFullName,
-            app.Version.ToString()));
+            ezVersion.Version.ToString()));
     }
 
     private async Task CombineSecretShares()
@@ -76,71 +76,12 @@ public partial class MainWindowViewModel
         }
     }
 
+    [ReactiveUI.SourceGenerators.ReactiveCommand]
     private async Task CreateUser()
     {
         if (await Licensed())
         {
             await CreateUserInteraction.Handle(default);
-        }
-    }
-
-    private async Task AddFilesAsync(string[] fullFileNames)
-    {
-        XfFileResult[] results = [];
-        async Task FileNamesAction()
-        {
-            if (DecryptToDestinationEnabled)
-            {
-                results = Decryptor(Destination).FileNames(fullFileNames);
-            }
-            else
-            {
-                results = en.FileNames(fullFileNames);
-            }
-        }
-
-        if (await WithFileAccessErrorCheck(FileNamesAction))
-        {
-            fullFileNames = results.Failed();
-            // Counts only this round, so a retry overwrites the count from the previous call
-            // instead of adding to it.
-            FilesDone = results.Length - fullFileNames.Length;
-            if (fullFileNames.Length > 0)
-            {
-                string title = Texts.Texts.DialogTextUnknownPassword.AppendPaths(fullFileNames);
-                if (await AddPasswordInteraction.Handle(title))
-                {
-                    // Retries only the files that failed, after a password was added; each round
-                    // shrinks the list or ends when the user declines, so recursion stops.
-                    await AddFilesAsync(fullFileNames);
-                }
-            }
-        }
-    }
-
-    private async Task DecryptAsync(
-        string[] fullNames,
-        string destinationFolderFullName,
-        bool wipe,
-        XfCredentials credentials)
-    {
-        DecryptResult result = null!;
-        async Task Async()
-        {
-            result = await Decryptor(destinationFolderFullName).DecryptAsync(fullNames, wipe, credentials);
-        }
-
-        // The result is assigned only inside the checked action, so it is read only when that
-        // action completed without a file access error.
-        if (await WithFileAccessErrorCheck(Async))
-        {
-            Failed = result!.Failed;
-            // Assignment, not comparison: stores the done state and branches on it.
-            if (Done = result.Done)
-            {
-                OpenExplorerButton();
-                await ClearPasswordsInteraction.Handle(default);
-            }
         }
     }
 }

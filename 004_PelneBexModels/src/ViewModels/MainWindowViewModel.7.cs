@@ -2,92 +2,24 @@ using System.Threading.Tasks;
 using ReactiveUI;
 using ReactiveUI.Primitives;
 using PelneBex.Models.Abstractions;
-using PelneBex.Models.Implementation;
 using PelneBex.Models.Models;
-using PelneBex.Models.Models.Common;
-using PelneBex.Models.Services;
 using Gardavex.Licensing.Abstractions;
 using Gardavex.Licensing.Implementation;
 using Gardavex.Sdk.Models;
 using Gardavex.Texts;
-using static PelneBex.Models.Abstractions.IDatabaseViewModel;
 
 namespace PelneBex.Models.ViewModels
 {
     public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
     {
-        private async Task DecryptFilesAsync(XfCredentials credentials,
-            string destinationFolderFullName,
-            bool wipe, string[] fullNames)
-        {
-            var notEncryptedFullNames = fullNames.NotEncrypted().ToArray();
-
-            // Zero-length files are only checked among the files that are not encrypted; a refusal
-            // in the warning stops the whole decrypt before any work.
-            if (notEncryptedFullNames.ZeroLength().ToArray() is { Length: > 0 } files)
-            {
-                if (!await ZeroLengthWarningInteraction.Handle(files))
-                    return;
-            }
-
-            // FilesDone is set only when the whole batch reports success, and then counts every
-            // file passed in, since there are no per-file results here.
-            if (await WithFileAccessErrorCheck(() => Work.DecryptFromFilesAsync(
-                    credentials, destinationFolderFullName,
-                    wipe, notEncryptedFullNames)))
-            {
-                FilesDone = notEncryptedFullNames.Length;
-            }
-        }
-
-        private async Task EncryptFilesAsync(string encryptedFullName)
-        {
-            // Retries the same batch after each extra password the user adds, until no file fails
-            // or the dialog is declined.
-            while (true)
-            {
-                var results = Array.Empty<XfFileResult>();
-
-                if (!await WithFileAccessErrorCheck(() =>
-                        Work.EncryptFilesAsync(encryptedFullName,
-                            fullFileNames, p => results = p)))
-                    return;
-
-                var failed = results.Failed();
-                // With 5 results and 2 failed, FilesDone becomes 3.
-                FilesDone = results.Length - failed.Length;
-
-                if (failed.Length == 0)
-                    break;
-
-                if (!await AddPasswordInteraction
-                        .Handle(Texts.DialogTextWrongPasswordOpen))
-                    break;
-            }
-        }
-
-        private async Task<string[]> AsyncDecrypt(string[] fullFileNames)
-        {
-            var newNames = Array.Empty<string>();
-
-            if (!await WithFileAccessErrorCheck(() =>
-                    Work.DecryptInPlaceAsync(fullFileNames, n => newNames = n)))
-                return Array.Empty<string>();
-
-            FilesDone = fullFileNames.Length;
-
-            return newNames;
-        }
-
         private async Task DecryptInPlaceAsync(string[] fullFileNames)
         {
             while (true)
             {
                 var results = Array.Empty<XfFileResult>();
 
-                if (!await WithFileAccessErrorCheck(() =>
-                        Work.DecryptInPlaceAsync(fullFileNames,
-                            p => results = p)))
+                if (!await WithFileAccessErrorCheck(async () =>
+                        results = await Transform().DecryptFilesAsync(await CurrentUser.DecryptionXfCredentialsAsync(), fullFileNames, this)))
                     return;
 
                 var failed = results.Failed();
@@ -112,7 +44,7 @@ namespace PelneBex.Models.ViewModels
         private async Task EncryptFilesAsync(string[] fullFileNames)
         {
             if (!await WithFileAccessErrorCheck(() =>
-                    Work.EncryptFilesAsync(fullFileNames)))
+                    DoEncryptNotEncryptedFiles(fullFileNames)))
                 return;
 
             FilesDone = fullFileNames.Length;
@@ -208,7 +140,7 @@ namespace PelneBex.Models.ViewModels
                 return true;
 
             if (!await WithFileAccessErrorCheck(() =>
-                    Work.EncryptFilesAsync(folders[0], fullFileNames)))
+                    EncryptToFolderAsync(fullFileNames, folders)))
                 return false;
 
             FilesDone = fullFileNames.Length;
@@ -228,36 +160,6 @@ namespace PelneBex.Models.ViewModels
                 if (await TryUpdateLicenseAsync(licenseKey))
                     await Clipboard.ClearAsync();
             }
-        }
-
-        private async Task<bool> TryUpdateLicenseAsync(string serial)
-        {
-            var data = await _store.ModifyUserSettingsAsync();
-
-            var t = data.Value.Licenses.Try(serial, out var subscription, out var error);
-            if (t is { Length: > 0 })
-            {
-                t = data.Value.Licenses.Try(serial, out subscription, out error);
-            }
-
-            // When the try fails but no error is given, execution goes on to the licensed check
-            // below.
-            if (t is not { Length: 0 } || subscription is null)
-            {
-                if (error is not null)
-                {
-                    await _messageService.Publish(error);
-                    return false;
-                }
-            }
-
-            IsLicensed = subscription.IsLicensed(DateTime.UtcNow.Date);
-            data.Value.Licenses.Save(serial);
-
-            // The settings are committed only after the serial has been saved into the licenses.
-            await data.CommitAsync();
-
-            return true;
         }
     }
 }

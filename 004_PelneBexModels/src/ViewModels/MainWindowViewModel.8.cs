@@ -39,10 +39,10 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     {
         // Already encrypted files are dropped before counting, so the many-files check sees only
         // files that will be added.
-        var notEncryptedFiles = (await SelectFilesInteraction.Handle(StorageSelectionOptions.AllFiles with { Title = Texts.Texts.DialogTitleSelectFilesToEncrypt })).NotEncrypted().ToArray();
+        var notEncryptedFiles = (await SelectFilesInteraction.Handle(StorageSelectionOptions.AllFiles with { Title = Texts.DialogTitleSelectFilesToEncrypt })).NotEncrypted().ToArray();
         if (await ManyFilesOk(notEncryptedFiles.Length).ConfigureAwait(true))
         {
-            await BeCancelableBusyAsync(notEncryptedFiles.Length == 1, () => ((ReactiveCommand<FileSelection?, IEnumerable<FileSelection>>)FilesSelections.AddCommand).Execute(notEncryptedFiles).WithCancellation(cancellationTokenSource!.Token)).ConfigureAwait(true);
+            await BeCancelableBusyAsync(notEncryptedFiles.Length == 1, () => DoEncryptNotEncryptedFiles(notEncryptedFiles)).ConfigureAwait(true);
         }
     }
 
@@ -78,8 +78,8 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
             var informText = subscription.LicenseType switch
             {
-                LicenseType.Demo or LicenseType.Personal => Texts.Texts.ExpiredCheckWarning,
-                _ => Texts.Texts.ExpiredCheckPurchaseWarning
+                LicenseType.Demo or LicenseType.Personal => Texts.ExpiredCheckWarning,
+                _ => Texts.ExpiredCheckPurchaseWarning
             };
 
             var proceed = await ExpiredCheckInteraction.Handle(informText);

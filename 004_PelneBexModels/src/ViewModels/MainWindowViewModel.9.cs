@@ -3,7 +3,6 @@ using System.Text.Json;
 using ReactiveUI.Primitives;
 using ReactiveUI.Primitives.Signals;
 using PelneBex.Models.Abstractions;
-using PelneBex.Models.Configuration;
 using PelneBex.Models.Models;
 using Gardavex.Sdk;
 using Gardavex.Sdk.Models;
@@ -43,8 +42,8 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             do
             {
                 // A file access error ends the whole open, with no password retry.
-                if (!await WithFileAccessErrorCheck(
-                        () => CurrentUser.XfASync.OpenAsync(files, results)))
+                if (!await WithFileAccessErrorCheck(async () =>
+                        results = await DecryptFileToMemoryAsync(files)))
                 {
                     return;
                 }
@@ -94,6 +93,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         return await ConfirmManyFilesInteraction.Handle(count);
     }
 
+#if APP_SHARE
     /// <summary>
     /// Triggered by AppShare.
     /// </summary>
@@ -163,6 +163,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             ClipboardHasLicense = false;
         }
     }
+#endif
 
     /// <summary>
     /// Triggered by SignIn.
@@ -179,7 +180,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
                 string[] newNames = [];
                 // Cancelable only when a single file is selected.
                 await BeCancelableBusyAsync(files.Length == 1,
-                    async () => await CurrentUser.XfASync.RenameRandomAsync(files, newNames));
+                    async () => newNames = await Transform().RandomRenameFilesAsync(files, this));
                 if (newNames.Length > 0)
                 {
                     // Keeps at most 26 entries: indexes 0 to 25 take the new name if one exists,
@@ -219,12 +220,11 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
                 await BeBusyAsync(async () =>
                     {
-                        var results = await CurrentUser.ReEncryptOpenFilesAsync(openFiles);
-                        // A non-empty result array is shown as the list of error results.
+                        var results = (await Transform().ReEncryptOpenFilesAsync(await CurrentUser.DecryptionXfCredentialsAsync(), openFiles, this)).Failed();
+                        // Files that failed to re-encrypt stay open; they are listed in the error message.
                         if (results.Length > 0)
                         {
-                            ErrorResults = results;
-                            await ReEncryptedInteraction.Handle(RxVoid.Default);
+                            ErrorMessage = Texts.OpenFilesRemainMessage.AppendPaths(results);
                         }
                     });
             }
@@ -234,8 +234,8 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             }
             catch (Exception exception) when (!exception.IsFatalException())
             {
-                logger.TryLogException(exception, "re-encrypt on close", out _);
-                ErrorMessage = Extensions.AppendPaths(exception.Message, [decryptedFullName], maxLineLength: 75);
+                appContext.TryLogException(exception, "re-encrypt on close", out _);
+                ErrorMessage = Extensions.AppendPaths(exception.Message, [decryptedFullName!], 75);
             }
         }
     }
@@ -260,7 +260,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         OpenFile[] probedFiles = toProbe.Length == 0
             ? Array.Empty<OpenFile>()
             : await BeBusyAsync(
-                async () => await CurrentUser.ProbeReEncryptDestinationsAsync(interactive, toProbe));
+                () => Task.FromResult(UnwritableDestinations(toProbe)));
 
         // set of single secret open files, i.e. "*.xd.txt", that couldn't be written
         HashSet<OpenFile> excluded = new();

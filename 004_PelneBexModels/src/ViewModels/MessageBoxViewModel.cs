@@ -32,7 +32,7 @@ public partial class MessageBoxViewModel : ViewModelBase
     {
         c(
             this.ObserveAny(nameof(DontShowAgainCheckBox))
-                .Select(_ => DontShowAgainCheckBox)
+                .Select(_ => DontShowAgainCheckBox == true)
                 .InvokeCommand(SaveDontSetAgainCommand)
         );
 
@@ -102,7 +102,7 @@ public partial class MessageBoxViewModel : ViewModelBase
     }
 
     public string EzTitle =>
-        Texts.Texts.EzTitle(
+        Texts.EzTitle(
             _ezVersion.Version,
             _users.IsSignedIn,
             _users.IsSignedIn ? _users.Current.Credentials.KeyPair.Email : string.Empty

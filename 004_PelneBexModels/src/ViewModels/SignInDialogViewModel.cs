@@ -7,7 +7,6 @@ using ReactiveUI.Primitives.Concurrency;
 using ReactiveUI.Primitives.Signals;
 using ReactiveUI.SourceGenerators;
 
-using Splat.Logging;
 
 using Gardavex.Common.Abstractions;
 using Gardavex.Common.Models;
@@ -76,7 +75,7 @@ public partial class SignInDialogViewModel : ViewModelBase
         this._observableSettings = observableSettings;
 
         // Title
-        this.Title = $"{Texts.Texts.DisplayNameProgram} {this.ezVersion.Version}";
+        this.Title = $"{Texts.DisplayNameProgram} {this.ezVersion.Version}";
 
         // Scale
         this.DecreaseScaleFactorCommand = new ScaleFactor(observableSettings, -0.25).ChangeScaleFactorCommand;
@@ -144,7 +143,7 @@ public partial class SignInDialogViewModel : ViewModelBase
         .ObserveAny(nameof(this.Error))
         .Select(_ => this.Error)
         .SelectMany(e => new[] { Signal.Return(e), Signal.Timer(TimeSpan.FromSeconds(3)).Select(_ => string.Empty) })
-        .Switch()
+        .SwitchTo()
         .DistinctUntilChanged()
         .Subscribe(e => this.Error = e);
 
@@ -202,10 +201,10 @@ public partial class SignInDialogViewModel : ViewModelBase
     private ObservableAppSettings _observableSettings;
 
     [ReactiveCommand]
-    private void Help() => fileShellOpen.Open(new Uri(Texts.Texts.GardavexHelpUrl()));
+    private void Help() => fileShellOpen.Open(new Uri(Texts.GardavexHelpUrl()));
 
     [ReactiveCommand]
-    private void ForgotPassword() => fileShellOpen.Open(new Uri(Texts.Texts.GardavexHelpUrl(Texts.Texts.PasswordResetId)));
+    private void ForgotPassword() => fileShellOpen.Open(new Uri(Texts.GardavexHelpUrl(Texts.PasswordResetId)));
 
     [ReactiveCommand]
     private bool? ShowHidePassword() => this.ShowingPassword = !this.ShowingPassword.GetValueOrDefault();
@@ -304,7 +303,7 @@ public partial class SignInDialogViewModel : ViewModelBase
             return false;
         }
 
-        var dialogTask = await this.ShowProgressSplashInteraction.Handle(Texts.Texts.DialogYubiKeyLooking);
+        var dialogTask = await this.ShowProgressSplashInteraction.Handle(Texts.DialogYubiKeyLooking);
 
         var decryptTask = Task.Run(async () =>
         {

@@ -2,7 +2,6 @@ namespace PelneBex.Models.ViewModels;
 
 using System;
 using System.IO;
-using System.Reactive.Linq;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -10,7 +9,6 @@ using ReactiveUI;
 using ReactiveUI.Primitives;
 using ReactiveUI.Primitives.Concurrency;
 using ReactiveUI.Primitives.Disposables;
-using ReactiveUI.Primitives.Subjects;
 using ReactiveUI.SourceGenerators;
 using PelneBex.Models.Abstractions;
 using PelneBex.Models.Models;

@@ -18,10 +18,10 @@ public partial class Slip39ShowSharesDialogViewModel : ViewModelBase
 	{
 		_fileShellOpen = fileShellOpen;
 		_xfApiFactory = xfApiFactory;
-		_description = string.Empty;
-		_secret = string.Empty;
-		_maskingChar = "●";
-		_shareFormat = "Slip39";
+		Description = string.Empty;
+		Secret = string.Empty;
+		MaskingChar = "●";
+		ShareFormat = "Slip39";
 		Shares = [];
 	}
 

@@ -12,8 +12,8 @@ public partial class SuggestPasswordDialogViewModel : ViewModelBase
 	public SuggestPasswordDialogViewModel(RandomNameGenerator randomNameGenerator)
 	{
 		_randomNameGenerator = randomNameGenerator;
-		_strongPassword = string.Empty;
-		_simplePassword = string.Empty;
+		StrongPassword = string.Empty;
+		SimplePassword = string.Empty;
 	}
 
 	/// <summary>

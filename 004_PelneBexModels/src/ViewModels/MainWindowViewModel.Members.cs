@@ -1,0 +1,119 @@
+using ReactiveUI.SourceGenerators;
+using Gardavex.Licensing.Abstractions;
+using Gardavex.Licensing.Implementation;
+using Gardavex.Sdk.Abstractions;
+using PelneBex.Models.Operations;
+
+namespace PelneBex.Models.ViewModels;
+
+/// <summary>
+/// The members the other pieces of the main window view model call, and the state the views read.
+/// </summary>
+public partial class MainWindowViewModel
+{
+    private IUser CurrentUser => users.Current!;
+
+    private ITransform Transform() => transform.Create(CurrentUser, BusyCancellation?.Token ?? CancellationToken.None);
+
+    private Task<bool> Licensed() => IsLicensedFeature();
+
+    private Task<bool> TryUpdateLicenseAsync(string licenseString) => ApplyLicenseAsync(licenseString);
+
+    private Task<FailedOpenFile[]> TryCloseAllFilesAsync(bool interactive) => CloseAllRepositoryFiles(interactive);
+
+    private Task<string> SelectReEncryptDestinationAsync(OpenFile openFile) => SelectOpenFileForSaveAsync(openFile);
+
+    private OpenFile[] ExistingOpenFiles() => [.. CurrentUser.OpenFilesCache.AllOpenFiles];
+
+    private OpenFile[] UnwritableDestinations(OpenFile[] files) =>
+        [.. files.Where(f => !f.EncryptedFullName.CanWriteRelated(platform, false))];
+
+    /// <summary>
+    /// Encrypts leftover files to a folder the user picks; false when the encryption failed.
+    /// </summary>
+    public Task<bool> EncryptFilesElsewhereAsync(string[] fullFileNames) => HandleSelectAndEncryptFilesAsync(fullFileNames);
+
+    public Interaction<FailedOpenFile[], RxVoid> FilesRemainOpenInteraction { get; }
+
+    public IObservable<bool> AnyOpenObservable => this.ObserveAny(nameof(OpenCount)).Select(_ => OpenCount > 0);
+
+    [ReactiveCommand]
+    private void Cancel() => BusyCancellation?.Cancel();
+
+    [ReactiveCommand]
+    private Task<bool> Paste() => CheckClipboardOnDemand();
+
+    [ReactiveCommand]
+    private Task FileCloseAll() => CloseAllFilesAndReportAsync();
+
+    [ReactiveCommand]
+    private Task FileMenuOpened() => CheckClipboard();
+
+    [ReactiveCommand]
+    private Task UpdateDontShowAgain() => CheckForNecessaryIndoctrination();
+
+    [ReactiveCommand]
+    private async Task License() => await LicenseInteraction.Handle(RxVoid.Default);
+
+    [ReactiveCommand]
+    private void BuyNow() => fileShellOpen.Open(new Uri(Texts.SiteUrl));
+
+    private ReactiveCommand<RxVoid, RxVoid>? _downloadTrialCommand;
+
+    public ReactiveCommand<RxVoid, RxVoid> DownloadTrialCommand => _downloadTrialCommand ??=
+        ReactiveCommand.Create(() => fileShellOpen.Open(new Uri(Texts.SiteUrl)));
+
+    [Reactive] public partial string FileToOpen { get; set; } = string.Empty;
+
+    [Reactive] public partial string ErrorMessage { get; set; } = string.Empty;
+
+    [Reactive] public partial string InfoMessage { get; set; } = string.Empty;
+
+    [Reactive] public partial string Title { get; set; } = string.Empty;
+
+    [Reactive] public partial string OpenText { get; set; } = string.Empty;
+
+    [Reactive] public partial string PasteCommandHeader { get; set; } = string.Empty;
+
+    [Reactive] public partial string LightThemeHeader { get; set; } = string.Empty;
+
+    [Reactive] public partial string DarkThemeHeader { get; set; } = string.Empty;
+
+    [Reactive] public partial string SystemThemeHeader { get; set; } = string.Empty;
+
+    [Reactive] public partial string? OpenFileNames { get; set; }
+
+    [Reactive] public partial string? CurrentTheme { get; set; }
+
+    [Reactive] public partial int FilesDone { get; set; } = -1;
+
+    [Reactive] public partial int OpenCount { get; set; }
+
+    [Reactive] public partial int ThreadBusyCount { get; set; }
+
+    [Reactive] public partial bool? IsLicensed { get; set; }
+
+    [Reactive] public partial bool? HidePremium { get; set; }
+
+    [Reactive] public partial bool? AnyRecentFiles { get; set; }
+
+    [Reactive] public partial bool? IsLightTheme { get; set; }
+
+    [Reactive] public partial bool? IsDarkTheme { get; set; }
+
+    [Reactive] public partial bool? IsSystemTheme { get; set; }
+
+    [Reactive] public partial bool? Exit { get; set; }
+
+    [Reactive] public partial bool? ClipboardHasLicense { get; set; }
+
+    [Reactive] public partial bool? ClipboardHasData { get; set; }
+
+    [Reactive] public partial bool? Canceled { get; set; }
+
+    [Reactive] public partial bool PermilleWorkDoneVisible { get; set; }
+
+    [Reactive] public partial TimeSpan InactivityTimeout { get; set; }
+
+    [Reactive] public partial IEnumerable<string>? VisibleRecentFiles { get; set; } = [];
+}
