@@ -17,6 +17,7 @@ using PelneBex.Views;
 using Gardavex.Sdk;
 using Gardavex.Sdk.Abstractions;
 using Gardavex.Texts;
+using Texts = Gardavex.Texts;
 
 namespace PelneBex;
 
@@ -94,7 +95,7 @@ public class App: Application
         {
             // When started with the exception argument, only the error message window is shown and
             // normal startup is skipped.
-            if (Args is [Program.ExceptionArgument, ..])
+            if (Args is [var a0, ..] && a0 == Program.ExceptionArgument[0])
             {
                 InitializeExceptionView();
                 return;
@@ -390,6 +391,10 @@ public class App: Application
         // Preserve object creation order and globally disposable.
         var disposables = new MultipleDisposable();
 
+        // Startup closes each window before it shows the next one, and the program ends by its
+        // explicit Shutdown calls.
+        DesktopLifetime.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+
         // All startup work runs in the Startup event. The locked files stay held until Exit
         // disposes them.
         DesktopLifetime.Startup += async (_, _) =>
@@ -428,10 +433,14 @@ public class App: Application
             }
 
             // Intentional crash-handling test code.
-            if (Args is [Program.CrashArgument, ..])
+            if (Args is [var c0, ..] && c0 == Program.CrashArgument[0])
             {
                 GetService<IAvaloniaPlatform>().HardCrash();
             }
+
+            // FirstTimeStartup is set by the app view model's activation.
+            disposables.Add(ViewModel.Activator.Activate());
+            await ViewModel.ActivationTask;
 
             if (!await CreateUserAndOrSignIn())
             {
@@ -465,7 +474,7 @@ public class App: Application
             };
         }
 
-        MainWindow.WhenActivated(WhenActivated);
+        WhenActivated(d => disposables.Add(d));
 
         return;
 

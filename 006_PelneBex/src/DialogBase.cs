@@ -40,9 +40,9 @@ public abstract class DialogBase<T, TResult> : ReactiveWindow<T>, IAsyncDisposab
     {
         _scope = scope;
         // Setting DataContext is what fills base.ViewModel; the getter below relies on it.
-        DataContext = _scope.Scoped<T>();
+        DataContext = ModelServices.Scoped<T>(scope);
 
-        var avaloniaPlatform = _scope.Scoped<IAvaloniaPlatform>();
+        var avaloniaPlatform = ModelServices.Scoped<IAvaloniaPlatform>(scope);
         ViewModel.Clipboard = avaloniaPlatform.CreateClipboard(this);
         ViewModel.CreateMenuHelper = avaloniaPlatform.CreateMenuHelper;
     }

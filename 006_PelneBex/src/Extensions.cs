@@ -39,6 +39,20 @@ static partial class Extensions
             // finished opening.
             await System.Threading.Tasks.Task.Delay(1);
 
+            // The view model is activated when the window is loaded, which can come after Opened;
+            // the block may rely on an activated view model.
+            if (!window.IsLoaded)
+            {
+                var loaded = new System.Threading.Tasks.TaskCompletionSource();
+                void OnLoaded(object? s, Avalonia.Interactivity.RoutedEventArgs a)
+                {
+                    window.Loaded -= OnLoaded;
+                    loaded.TrySetResult();
+                }
+                window.Loaded += OnLoaded;
+                await loaded.Task;
+            }
+
             block(disposables.Add);
         }
 

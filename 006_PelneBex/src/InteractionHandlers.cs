@@ -17,7 +17,7 @@ namespace PelneBex;
 
 internal class InteractionHandlers : IAsyncDisposable
 {
-    public static Func<ReactiveUI.IInteractionContext<PelneBex.Models.Models.StorageSelectionOptions, string[]>, Task> SelectFiles(
+    public static Func<ReactiveUI.Binding.IInteractionContext<PelneBex.Models.Models.StorageSelectionOptions, string[]>, Task> SelectFiles(
         global::Avalonia.Controls.TopLevel topLevel)
         => async context =>
         {
@@ -55,7 +55,7 @@ internal class InteractionHandlers : IAsyncDisposable
             }
         };
 
-    public static Func<ReactiveUI.IInteractionContext<PelneBex.Models.Models.StorageSelectionOptions, string>, Task> SaveFileAs(
+    public static Func<ReactiveUI.Binding.IInteractionContext<PelneBex.Models.Models.StorageSelectionOptions, string>, Task> SaveFileAs(
         global::Avalonia.Controls.TopLevel topLevel)
         => async context =>
         {
@@ -118,7 +118,7 @@ internal class InteractionHandlers : IAsyncDisposable
         }
     }
 
-    public static Func<ReactiveUI.IInteractionContext<PelneBex.Models.Models.StorageSelectionOptions, string[]>, Task> SelectFolder(
+    public static Func<ReactiveUI.Binding.IInteractionContext<PelneBex.Models.Models.StorageSelectionOptions, string[]>, Task> SelectFolder(
         global::Avalonia.Controls.TopLevel topLevel)
         => async context =>
         {
@@ -155,13 +155,13 @@ internal class InteractionHandlers : IAsyncDisposable
         if (folderFullName.Length > 0)
         {
             startFolder = await toplevel.StorageProvider
-                .TryGetFolderFromPathAsync(folderFullName).ConfigureAwait(true);
+                .TryGetFolderFromPathAsync(new Uri(folderFullName)).ConfigureAwait(true);
         }
         return startFolder;
     }
 
-    public static Func<ReactiveUI.IInteractionContext<RxVoid, RxVoid>, Task<bool>> FeatureNotFree(Avalonia.Controls.Window parent)
-        => async (ReactiveUI.IInteractionContext<RxVoid, RxVoid> context) =>
+    public static Func<ReactiveUI.Binding.IInteractionContext<RxVoid, RxVoid>, Task<bool>> FeatureNotFree(Avalonia.Controls.Window parent)
+        => async (ReactiveUI.Binding.IInteractionContext<RxVoid, RxVoid> context) =>
         {
             bool answer = await MessageBox.Show(
                 parent: parent,
@@ -186,31 +186,31 @@ internal class InteractionHandlers : IAsyncDisposable
     /// </summary>
     private readonly Microsoft.Extensions.DependencyInjection.AsyncServiceScope _scope = ModelServices.Scope();
 
-    public Func<ReactiveUI.IInteractionContext<ProtectionCallbackReason, string>, Task> YubiKeyKeyCollector<T, TResult>(DialogBase<T, TResult> parent) where T : ViewModelBase
+    public Func<ReactiveUI.Binding.IInteractionContext<ProtectionCallbackReason, string>, Task> YubiKeyKeyCollector<T, TResult>(DialogBase<T, TResult> parent) where T : ViewModelBase
     {
         return async context =>
         {
             switch (context.Input)
             {
-                case ProtectionCallbackReason.CancelTouchCollection:
+                case ProtectionCallbackReason.Touch:
                     // The touch splash is kept in the same field as the progress splash, so
                     // opening one replaces the reference to the other.
                     _splashDialog = ModelServices.Scoped<ProgressSplashDialog>(_scope, "touch");
                     _splashDialog.ViewModel.Title = Gardavex.Texts.Texts.DialogYubiKeyTouchPrompt;
                     _splashDialog.AlertIcon.Data = (global::Avalonia.Media.Geometry)parent.StaticIcon["fingerprint_regular"];
                     // The dialog is not awaited, so the callback can return while the user touches
-                    // the key. DismissTouchCollection closes it later.
+                    // the key. Complete closes it later.
                     _ = _splashDialog.ShowDialog(parent);
                     context.SetOutput(string.Empty);
                     break;
 
-                case ProtectionCallbackReason.DismissTouchCollection:
+                case ProtectionCallbackReason.Complete:
                     _splashDialog?.Close();
                     _splashDialog = null;
                     context.SetOutput(string.Empty);
                     break;
 
-                case ProtectionCallbackReason.CollectPin:
+                case ProtectionCallbackReason.Pin:
                     // Each prompt gets its own scope, so a new dialog is resolved every time and
                     // disposed after it closes.
                     await using (var scope = ModelServices.Scope())
@@ -226,7 +226,7 @@ internal class InteractionHandlers : IAsyncDisposable
                     }
                     break;
 
-                case ProtectionCallbackReason.CollectKey:
+                case ProtectionCallbackReason.Key:
                     await using (var scope = ModelServices.Scope())
                     {
                         var keyDialog = ModelServices.Scoped<InputDialog>(scope);
@@ -251,9 +251,9 @@ internal class InteractionHandlers : IAsyncDisposable
     /// <summary>
     /// Show the splash dialog when operations are in progress.
     /// </summary>
-    public Action<ReactiveUI.IInteractionContext<string, Task>> ShowSplash<T, TResult>(
+    public Action<ReactiveUI.Binding.IInteractionContext<string, Task>> ShowSplash<T, TResult>(
         DialogBase<T, TResult> parent,
-        string? icon) where T : ViewModelBase
+        string? icon = null) where T : ViewModelBase
     {
         return context =>
         {
@@ -279,7 +279,7 @@ internal class InteractionHandlers : IAsyncDisposable
         };
     }
 
-    public Action<ReactiveUI.IInteractionContext<RxVoid, RxVoid>> CloseSplash()
+    public Action<ReactiveUI.Binding.IInteractionContext<RxVoid, RxVoid>> CloseSplash()
         => context =>
         {
             // Closing is safe to repeat because a null field is skipped.

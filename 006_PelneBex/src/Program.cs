@@ -25,6 +25,7 @@ using PelneBex.Platform;
 using PelneBex.Views;
 using Gardavex.Sdk;
 using Gardavex.Texts;
+using Texts = Gardavex.Texts;
 using Gardavex.Words;
 
 namespace PelneBex;
@@ -303,7 +304,7 @@ class Program
 		args.StartNewInstance();
 	}
 
-	private static ServiceProvider BuildServiceProvider()
+	internal static ServiceProvider BuildServiceProvider()
 	{
 		var services = new ServiceCollection()
 			.AddModelServices(typeof(Program))

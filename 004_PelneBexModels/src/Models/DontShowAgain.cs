@@ -30,4 +30,15 @@ public enum DontShowAgain
     /// mean.
     /// </summary>
     CliVersionMismatchWarning = 1 << 10,
+    ManyFiles = ManyFilesWarning,
+    PasteDirectory = PasteDirectoryWarning,
+    Wipe = WipeFilesWarning,
+    ClearRecent = ClearRecentListWarning,
+    MixedFiles = MixedFilesWarning,
+    RemovableDrive = RemovableDriveWarning,
+    ZeroLength = ZeroLengthWarning,
+    ExpiresSoon = ExpiresSoonInformation,
+    ReleaseNotes = ReleaseNotesInformation,
+    RequestReview = ReviewRequest,
+    CliVersionMismatch = CliVersionMismatchWarning,
 }

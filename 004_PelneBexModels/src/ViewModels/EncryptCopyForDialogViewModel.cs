@@ -22,7 +22,7 @@ public partial class EncryptCopyForDialogViewModel(
     [Reactive] bool? showingPassword;
     [Reactive(SetModifier = AccessModifier.Private)] bool? isLicensed;
     [Reactive] bool? hidePremium;
-    [Reactive(SetModifier = AccessModifier.Private)] bool? savePermanently;
+    [Reactive] bool? savePermanently;
     /// <summary>
     /// The design-time value of 50 only gives the strength meter something to show in the designer.
     /// </summary>

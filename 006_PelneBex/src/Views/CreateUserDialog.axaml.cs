@@ -27,7 +27,7 @@ public partial class CreateUserDialog : DialogBase<CreateUserDialogViewModel, bo
     /// Wires the view-model commands and property changes to the dialog when it is opened.
     /// </summary>
     /// <param name="c">Receives each subscription so that it can be disposed later.</param>
-    protected override void WhenOpened(Action<IDisposable> c)
+    protected override async void WhenOpened(Action<IDisposable> c)
     {
         // Base wiring runs first and adds its subscriptions to the same disposal callback.
         base.WhenOpened(c);
@@ -39,6 +39,9 @@ public partial class CreateUserDialog : DialogBase<CreateUserDialogViewModel, bo
 
         // Exit always closes the dialog cleanly.
         c(ViewModel.ExitCommand.Subscribe(_ => Complete()));
+
+        // The scale-factor commands exist only once the view model's activation has finished.
+        await ViewModel.ActivationTask;
 
         // The two scale-factor commands close the dialog once the restart task has completed.
         c(ViewModel.IncreaseScaleFactorCommand.Subscribe(async _ => await RestartComplete()));

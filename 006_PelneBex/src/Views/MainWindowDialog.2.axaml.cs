@@ -2,12 +2,14 @@ using System.Globalization;
 using Avalonia.Input;
 using ReactiveUI;
 using ReactiveUI.Primitives;
+using ReactiveUI.Primitives.Signals;
 using PelneBex.Models;
 using PelneBex.Models.Abstractions;
 using PelneBex.Models.Models;
 using PelneBex.Models.ViewModels;
 using Gardavex.Sdk.Models;
 using static Gardavex.Texts.Texts;
+using DontShowAgain = PelneBex.Models.Models.DontShowAgain;
 
 namespace PelneBex.Views;
 

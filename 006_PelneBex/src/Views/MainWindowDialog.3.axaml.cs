@@ -11,6 +11,7 @@ using PelneBex.Models.Models;
 using PelneBex.Models.ViewModels;
 using Gardavex.Sdk;
 using Gardavex.Texts;
+using Texts = Gardavex.Texts;
 
 namespace PelneBex.Views
 {
@@ -43,7 +44,7 @@ namespace PelneBex.Views
                 if (created)
                 {
                     // Start gardavex, with no (empty) files to open
-                    Extensions.StartNewInstance(
+                    Models.Extensions.StartNewInstance(
                         XfApiFactory.Start().StartArgs(string.Empty));
 
                     Close();
@@ -136,7 +137,7 @@ namespace PelneBex.Views
                 MessageBox.MessageBoxStyle.Warning,
                 string.Empty,
                 Texts.Texts.DialogTextOrphanedDocumentsFiles.AppendPaths(remainingOpenFiles
-                    .Select(f => f.Filename)
+                    .Select(f => f.File.EncryptedFullName)
                     .ToArray(), 75),
                 MessageBox.MessageBoxButtons.Ok);
         }

@@ -6,7 +6,9 @@ using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
+#if MAINWINDOW_UNUSED
 using MessageBox;
+#endif
 using PelneBex.Implementation;
 using PelneBex.Models;
 using PelneBex.Models.Models;
@@ -16,6 +18,7 @@ namespace PelneBex.Views;
 
 public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 {
+#if MAINWINDOW_UNUSED
     /// <summary>
     /// Shows one warning listing the encrypted full name of every file still open; an empty
     /// sequence still shows the message, just with no paths appended.
@@ -30,6 +33,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
                 Gardavex.Texts.Texts.OpenFilesRemainMessage.AppendPaths(new ListReadOnlyWrapper<string>(remainingOpenFiles.Select(file => file.File.EncryptedFullName).ToList()), 75),
                 MessageBoxButtons.Ok);
     }
+#endif
 
     /// <summary>
     /// Factories that build resources on demand from the service provider supplied by the XAML

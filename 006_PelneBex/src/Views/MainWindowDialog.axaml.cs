@@ -8,7 +8,10 @@ using Avalonia.Platform.Storage;
 using ReactiveUI;
 using ReactiveUI.Primitives.Disposables;
 using Gardavex.Common.Extensions;
+#if MAINWINDOW_UNUSED
 using PelneBex.Models.Dispatchers;
+#endif
+using PelneBex.Models;
 using PelneBex.Models.ViewModels;
 using Gardavex.Texts;
 
@@ -33,6 +36,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
     {
         if (!Design.IsDesignMode)
         {
+#if MAINWINDOW_UNUSED
             // The window stays disabled until both menus are rebuilt, so no item is clicked while
             // its list is empty.
             IsEnabled = false;
@@ -73,6 +77,9 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 
             PreferencesMenu.IsEnabled = true;
             IsEnabled = true;
+#else
+            FileMenuOpenedAsync();
+#endif
         }
     }
 

@@ -13,7 +13,9 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Threading;
+#if MAINWINDOW_UNUSED
 using MessageBox;
+#endif
 using ReactiveUI;
 using ReactiveUI.Primitives;
 using ReactiveUI.Primitives.Signals;
@@ -79,6 +81,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 	protected override void WhenOpened(Action<IDisposable> c)
 	{
 		base.WhenOpened(c);
+#if MAINWINDOW_UNUSED
 		Closing += MainWindow_Closing;
 		// Key-up can be missed while the pointer is outside, so the tracked state is reset on
 		// leaving.
@@ -295,6 +298,9 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 					DebugMenu.IsVisible = isd ?? false;
 				}));
 
+#else
+		WireMainWindow(c);
+#endif
 		//	Check for new stuff to do
 		c(ViewModel.ChecksWithDialogsCommand.Execute().Subscribe());
 	}
@@ -315,6 +321,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 
 	private KeyModifiers CopyKeyModifier => _avaloniaPlatform.KeyModifier;
 
+#if MAINWINDOW_UNUSED
 	private void SetupDragAndDrop()
 	{
 		//	Allow drag and drop
@@ -502,4 +509,5 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 			ModelServices.New<IEzAppContext>().TryLogException(new InvalidOperationException(Texts.Texts.OpenFilesRemainMessage.AppendPaths(lines, 75)), "unattended close all", out _);
 		}
 	}
+#endif
 }

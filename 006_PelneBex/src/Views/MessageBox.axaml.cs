@@ -8,6 +8,7 @@ using PelneBex.Models;
 using PelneBex.Models.Models;
 using PelneBex.Models.ViewModels;
 using Gardavex.Texts;
+using Texts = Gardavex.Texts;
 
 namespace PelneBex.Views;
 
@@ -65,7 +66,7 @@ public partial class MessageBox : DialogBase<MessageBoxViewModel, bool>
         return Create(style, string.Empty, vers, buttons, DontShowAgain.None);
     }
 
-	public static MessageBox Create(MessageBoxStyle style, string vers, string text, MessageBoxButtons buttons, DontShowAgain dontShowAgain)
+	public static MessageBox Create(MessageBoxStyle style, string vers, string text, MessageBoxButtons buttons, DontShowAgain dontShowAgain = DontShowAgain.None)
 	{
 		var messageBox = new MessageBox();
         if (vers.Length > 0)

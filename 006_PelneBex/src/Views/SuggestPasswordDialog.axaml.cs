@@ -14,18 +14,9 @@ using ReactiveUI.Primitives;
 
 namespace PelneBex.Views
 {
-    public class SuggestPasswordDialog
+    public partial class SuggestPasswordDialog
         : DialogBase<SuggestPasswordDialogViewModel, bool>
     {
-        [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.1.2.0")]
-        internal TextBox StrongPasswordTextBox;
-
-        [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.1.2.0")]
-        internal Button CopyStrongButton;
-
-        [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.1.2.0")]
-        internal TextBox SimplePasswordTextBox;
-
         public SuggestPasswordDialog()
         {
             InitializeComponent();
@@ -48,18 +39,6 @@ namespace PelneBex.Views
 
             // Focus strong password copy button
             CopyStrongButton.Focus(NavigationMethod.Tab, KeyModifiers.None);
-        }
-
-        [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.1.2.0")]
-        [ExcludeFromCodeCoverage]
-        public void InitializeComponent(bool loadXaml = true)
-        {
-            if (loadXaml)
-            {
-                AvaloniaXamlLoader.Load(this);
-            }StrongPasswordTextBox = this.FindNameScope()?.Find<TextBox>("StrongPasswordTextBox");
-CopyStrongButton = this.FindNameScope()?.Find<Button>("CopyStrongButton");
-SimplePasswordTextBox = this.FindNameScope()?.Find<TextBox>("SimplePasswordTextBox");
         }
     }
 }

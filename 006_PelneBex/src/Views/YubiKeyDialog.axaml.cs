@@ -54,7 +54,7 @@ public partial class YubiKeyDialog
             handlers.YubiKeyKeyCollector(this)));
 
         c(ViewModel.ObserveAny(nameof(ViewModel.Notes))
-            .Subscribe(_ => FindControl<TextBlock>(nameof(Notes))!
+            .Subscribe(_ => this.FindControl<TextBlock>(nameof(Notes))!
                 .RenderWithHyperlinks(ViewModel.Notes)));
 
         // Only a true result closes the dialog; on false it stays open so the error can be shown.

@@ -1,0 +1,2 @@
+// [SupportedOSPlatform] on the platform classes.
+global using System.Runtime.Versioning;
