@@ -27,6 +27,9 @@ internal class ValidationContext : IValidationContext
     public event EventHandler<DataErrorsChangedEventArgs>? ErrorsChanged;
 
 
+    public bool HasErrors => _errors.Values.Any(messages => !messages.IsEmpty);
+
+
     public void SetError(string propertyName, string message)
     {
         // An empty message is ignored, so it can never be stored as an error.

@@ -13,7 +13,8 @@ public abstract partial class ViewModelBase :
     ReactiveObject,
     IActivatableViewModel,
     IAsyncDisposable,
-    IValidatableViewModel
+    IValidatableViewModel,
+    INotifyDataErrorInfo
 {
     public Task ActivationTask => _activationTask;
 
@@ -110,6 +111,9 @@ public abstract partial class ViewModelBase :
 
 
     public event EventHandler<DataErrorsChangedEventArgs>? ErrorsChanged;
+
+
+    public bool HasErrors => ValidationContext is ValidationContext { HasErrors: true };
 
 
     /// <summary>

@@ -406,7 +406,7 @@ internal class XfApi(
         }
 
         await builder.Execute(progress)
-            .Do(_ => { }, ex => throw ex);
+            .DefaultIfEmpty();
 
         return result;
     }
@@ -450,7 +450,7 @@ internal class XfApi(
         }
 
         await builder.Execute(progress)
-            .Do(_ => { }, ex => throw ex);
+            .DefaultIfEmpty();
     }
 
     /// <inheritdoc />
@@ -471,7 +471,7 @@ internal class XfApi(
         using var output = new MemoryStream();
 
         await builder.Execute(Stream.Null, output)
-            .Do(_ => { }, ex => throw ex);
+            .DefaultIfEmpty();
 
         var json = JsonSerializer.Deserialize(
             Encoding.UTF8.GetString(output.ToArray()),

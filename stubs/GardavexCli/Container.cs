@@ -398,9 +398,9 @@ internal sealed class Credentials
     /// <summary>
     /// An encrypted PKCS#8 PEM opened with the first password that fits, or null.
     /// </summary>
-    public RSA? OpenPrivateKey(string pem)
+    public RSA? OpenPrivateKey(string pem, int passwords = int.MaxValue)
     {
-        foreach (var password in Passwords)
+        foreach (var password in Passwords.Take(passwords))
         {
             var rsa = RSA.Create();
             try

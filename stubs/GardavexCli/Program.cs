@@ -5,6 +5,7 @@
 //
 // Transport: argv "--sdk"; stdin = one JSON header line {"license","debug","workFolder","crashLog","ops":[{"op","args"}]},
 // then the caller's data; stdout = data for "+" targets; stderr = one JSON XfMessage per line, the last one Exit.
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -33,6 +34,7 @@ internal static class Program
     private static readonly StreamWriter StdErr = new(Console.OpenStandardError(), new UTF8Encoding(false)) { AutoFlush = true };
     private static readonly JsonSerializerOptions MessageOptions = new() { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingDefault };
     private static long _done, _doneAtLastProgress, _ticksAtLastProgress;
+    private static volatile bool _stopped;
 
     private static int Main(string[] args)
     {
@@ -46,6 +48,8 @@ internal static class Program
         var readsStdin = false;
         var exit = XfStatusCode.Success;
         var last = new XfMessage { OpCode = XfOpCode.Exit };
+        // The SDK's Cancel sends SIGTERM: reading stops, and the half-written temp file is removed on the way out.
+        using var stop = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => (c.Cancel, _stopped) = (true, true));
         try
         {
             var header = JsonNode.Parse(ReadHeaderLine()) ?? throw new ToolError(XfStatusCode.InvalidArgument, "No header.");
@@ -115,6 +119,14 @@ internal static class Program
         StdErr.WriteLine(JsonSerializer.Serialize(message, MessageOptions));
     }
 
+    public static void ThrowIfStopped()
+    {
+        if (_stopped)
+        {
+            throw new ToolError(XfStatusCode.Canceled, "Canceled.");
+        }
+    }
+
     /// <summary>
     /// Counts work done (bytes read or wiped) and sends a Progress line at most every 100 ms or 1 MiB.
     /// </summary>
@@ -146,6 +158,7 @@ internal sealed class CountingStream(Stream inner, string file) : Stream
 
     public override int Read(byte[] buffer, int offset, int count)
     {
+        Program.ThrowIfStopped();
         var n = inner.Read(buffer, offset, count);
         Program.AddDone(n, file);
         return n;

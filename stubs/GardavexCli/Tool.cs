@@ -204,8 +204,8 @@ internal sealed class Tool(List<(int Op, string[] Args)> ops)
     }
 
     /// <summary>
-    /// The private-keys JSON from stdin, every private key that a password opens re-encrypted with the first password
-    /// (status Unlocked); the others unchanged (status Locked). Always the full JSON on stdout; empty in, empty out.
+    /// The private-keys JSON from stdin, every private key that a password opens re-encrypted with the first password unless
+    /// that one already opens it (status Unlocked); the others unchanged (status Locked). Always the full JSON on stdout; empty in, empty out.
     /// </summary>
     private void UpdatePrivateKeys()
     {
@@ -225,7 +225,8 @@ internal sealed class Tool(List<(int Op, string[] Args)> ops)
             foreach (var (key, pair) in Credentials.PrivateKeyEntries(root))
             {
                 var rsa = _credentials.OpenPrivateKey((string)pair["private"]!);
-                if (rsa is not null)
+                // A key the first password already opens is kept as it is, so unchanged keys read back unchanged.
+                if (rsa is not null && _credentials.OpenPrivateKey((string)pair["private"]!, 1) is null)
                 {
                     pair["private"] = rsa.ExportEncryptedPkcs8PrivateKeyPem(_credentials.Passwords[0], Credentials.PemEncryption);
                 }

@@ -5,7 +5,9 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Logging;
 using Avalonia.LogicalTree;
 using Avalonia.Threading;
+using Gardavex.Common.Abstractions;
 using Gardavex.Common.Models;
+using System.Reflection;
 using Microsoft.Extensions.DependencyInjection;
 using PelneBex.Models;
 using PelneBex.Models.Abstractions;
@@ -13,6 +15,7 @@ using PelneBex.Models.Models;
 using PelneBex.Models.Operations;
 using PelneBex.Models.ViewModels;
 using PelneBex.Views;
+using ReactiveUI;
 using ReactiveUI.Avalonia;
 using ReactiveUI.Primitives.Signals;
 using Xunit;
@@ -23,26 +26,66 @@ namespace PelneBex.Tests;
 
 public class AppTests
 {
+    private static readonly string Top = Directory.CreateTempSubdirectory("pelnebex-app-").FullName;
+    private static ServiceProvider? _services;
+    private static ReactiveUI.Primitives.Concurrency.ISequencer? _uiScheduler;
+
     /// <summary>
     /// The program's own App and services on the headless platform, over a fresh profile.
     /// </summary>
     public static AppBuilder BuildAvaloniaApp()
     {
-        Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("pelnebex-app-").FullName);
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
-        var services = Program.BuildServiceProvider();
-        // As Program.MainInternal does from the (here empty) settings.
-        ModelServices.New<Cultures>().SetBestCurrent(string.Empty);
-        return AppBuilder.Configure(() => new TestApp(services))
+        var defaultScheduler = RxSchedulers.MainThreadScheduler;
+        return AppBuilder.Configure<TestApp>()
             .UseHeadless(new AvaloniaHeadlessPlatformOptions())
-            .UseReactiveUI(_ => { });
+            .UseReactiveUI(_ => { })
+            .AfterSetup(_ =>
+            {
+                // The dispatcher scheduler runs only inside these tests; others keep the default.
+                _uiScheduler = RxSchedulers.MainThreadScheduler;
+                RxSchedulers.MainThreadScheduler = defaultScheduler;
+            });
     }
 
     /// <summary>
-    /// The start-up steps (settings, tool check, sign-in) need the desktop lifetime, which the
-    /// headless platform has not; the dialogs are opened by the tests instead.
+    /// Makes the program's services (built once, as Program does) the static ModelServices provider
+    /// until disposed. Other test classes build their own provider and profile folder; both, and
+    /// the main-thread scheduler, are put back afterwards, so test order does not matter.
     /// </summary>
-    private sealed class TestApp(ServiceProvider services) : App(services)
+    private static IDisposable ProgramServices()
+    {
+        var global = typeof(ModelServices).GetField("_serviceProvider", BindingFlags.NonPublic | BindingFlags.Static)!;
+        var (previous, previousTop, previousScheduler) =
+            (global.GetValue(null), Environment.GetEnvironmentVariable("XDG_DATA_HOME"), RxSchedulers.MainThreadScheduler);
+        RxSchedulers.MainThreadScheduler = _uiScheduler ?? previousScheduler;
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Top);
+        if (_services is null)
+        {
+            _services = Program.BuildServiceProvider();
+            // As Program.MainInternal does from the (here empty) settings.
+            ModelServices.New<Cultures>().SetBestCurrent(string.Empty);
+        }
+
+        global.SetValue(null, _services);
+        return new Restore(() =>
+        {
+            global.SetValue(null, previous);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", previousTop);
+            RxSchedulers.MainThreadScheduler = previousScheduler;
+        });
+    }
+
+    private sealed class Restore(Action restore) : IDisposable
+    {
+        public void Dispose() => restore();
+    }
+
+    /// <summary>
+    /// The program's App (its styles and icons) without its start-up steps (settings, tool check,
+    /// sign-in), which need the desktop lifetime; the dialogs are opened by the tests instead.
+    /// It starts beside the other test classes, so the program's services are set up only by the tests.
+    /// </summary>
+    public sealed class TestApp : App
     {
         public override void OnFrameworkInitializationCompleted()
         {
@@ -79,6 +122,7 @@ public class AppTests
     [MemberData(nameof(JobDialogs))]
     public async Task DialogShowsWithoutBindingOrResourceProblems(Type dialogType)
     {
+        using var programServices = ProgramServices();
         await SignedInAsync();
         var problems = new Problems();
         Logger.Sink = problems;
@@ -104,6 +148,12 @@ public class AppTests
         if (users.IsSignedIn)
         {
             return;
+        }
+
+        // The sign-in lock is per local user id and process; other test classes hold theirs.
+        await using (var settings = (await ModelServices.New<IGardavexDataStore>().OpenApplicationSettingsAsync()).BeginEdit())
+        {
+            settings.Value.NextLocalUserId = 100;
         }
 
         await using (var scope = ModelServices.Scope())

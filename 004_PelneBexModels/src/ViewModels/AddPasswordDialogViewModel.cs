@@ -25,7 +25,7 @@ public partial class AddPasswordDialogViewModel : ViewModelBase
     [Reactive(SetModifier = AccessModifier.Private)]
     private bool _isLicensed = true;
 
-    [Reactive(SetModifier = AccessModifier.Private)]
+    [Reactive]
     private bool? _savePermanently;
 
     [Reactive]

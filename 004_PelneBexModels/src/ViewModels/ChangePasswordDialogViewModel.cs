@@ -79,8 +79,8 @@ public partial class ChangePasswordDialogViewModel : ViewModelBase, IPasswordVal
 	private async Task<bool> ChangePassword()
 	{
 		// The first failed attempt turns validation on, so errors appear only after the user tries
-		// to submit.
-		if (!this.IsConfirmationValid())
+		// to submit; an empty current password is such a failure too.
+		if (!this.IsConfirmationValid() || CurrentPassword.Length == 0)
 		{
 			ValidationEnabled = true;
 			return false;

@@ -94,9 +94,9 @@ public partial class EncryptDecryptTextViewModel : ViewModelBase
         this.textEncryptionDecryption.Text = value;
         IsEncrypted = this.textEncryptionDecryption.IsEncrypted;
         IsDecrypted = this.textEncryptionDecryption.IsDecrypted;
-        // Text that reads as neither encrypted nor decrypted gets the format error. An empty
-        // string means no error.
-        return (IsEncrypted == true) || (IsDecrypted == true) ? string.Empty : Gardavex.Texts.Texts.MessageFileFormatError;
+        // Text that reads as neither encrypted nor decrypted gets the format error; no text is no
+        // error yet. An empty string means no error.
+        return value.Length == 0 || (IsEncrypted == true) || (IsDecrypted == true) ? string.Empty : Gardavex.Texts.Texts.MessageFileFormatError;
     }
 
     [Reactive]
@@ -164,8 +164,10 @@ public partial class EncryptDecryptTextViewModel : ViewModelBase
     [ReactiveCommand]
     private async Task SaveInSettings()
     {
-        // Turning saving off is always allowed. Turning it on without a license reverts it to
-        // false and shows the not-free prompt, and nothing is written.
+        // The check box binds one way, so a click toggles the value here. Turning saving off is
+        // always allowed. Turning it on without a license reverts it to false and shows the
+        // not-free prompt, and nothing is written.
+        SavePermanently = SavePermanently != true;
         if (SavePermanently == true)
         {
             if (IsLicensed != true)
@@ -222,10 +224,11 @@ public partial class EncryptDecryptTextViewModel : ViewModelBase
     [ReactiveCommand(CanExecute = nameof(CanDecrypt))]
     private async Task Decrypt()
     {
-        // The password is registered before the decryption credentials are fetched, so that they
-        // include it.
-        await this.users.Current.UseExtraSharingPasswordAsync(Password, SavePermanently == true);
+        // The typed password is tried with the user's own and saved passwords, whether or not it
+        // is saved.
+        Gardavex.Sdk.Models.XfCredentials typed = await this.users.Current.UseExtraSharingPasswordAsync(Password, SavePermanently == true);
         Gardavex.Sdk.Models.XfCredentials xfEncryptionCredentials = await this.users.Current.DecryptionXfCredentialsAsync();
+        xfEncryptionCredentials.Add(typed);
         this.textEncryptionDecryption.Text = this.InputText;
         try
         {

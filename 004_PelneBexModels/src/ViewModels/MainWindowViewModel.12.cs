@@ -1,5 +1,6 @@
 using ReactiveUI;
 using ReactiveUI.Primitives;
+using ReactiveUI.Primitives.Extensions;
 using ReactiveUI.Primitives.Signals;
 using Gardavex.Common;
 using Gardavex.Common.Abstractions;
@@ -56,6 +57,13 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         disposables(this.ObserveAny(nameof(CurrentTheme))
                         .Select(OnGetTheme)
                         .Subscribe(t => OnOSThemeChanged(t ?? string.Empty)));
+
+        // The "hide premium features" answer is kept for the next start, which reads it back.
+        disposables(this.ObserveAny(nameof(HidePremium))
+                        .Skip(1)
+                        .Select(_ => HidePremium)
+                        .SelectAsync(SaveHidePremiumAsync)
+                        .Subscribe());
 
         // Inactivity timeout
         disposables(inactivity.ObserveAny(nameof(Operations.Inactivity.IsInactive))

@@ -110,6 +110,10 @@ namespace PelneBex.Models.ViewModels
                 encryptedFiles = [];
             }
 
+            var zeroLength = notEncryptedFiles.Where(f => new FileInfo(f).Length == 0).ToArray();
+            if (zeroLength.Length > 0 && !await ZeroLengthWarningInteraction.Handle(zeroLength))
+                return false;
+
             // The count is taken after the mixed-type pruning, so dropped encrypted files do not
             // add to the many-files warning.
             if (!await ManyFilesOk(encryptedFiles.Length + notEncryptedFiles.Length))

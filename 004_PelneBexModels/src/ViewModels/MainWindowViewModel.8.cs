@@ -40,6 +40,12 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         // Already encrypted files are dropped before counting, so the many-files check sees only
         // files that will be added.
         var notEncryptedFiles = (await SelectFilesInteraction.Handle(StorageSelectionOptions.AllFiles with { Title = Texts.DialogTitleSelectFilesToEncrypt })).NotEncrypted().ToArray();
+        var zeroLength = notEncryptedFiles.Where(f => new FileInfo(f).Length == 0).ToArray();
+        if (zeroLength.Length > 0 && !await ZeroLengthWarningInteraction.Handle(zeroLength))
+        {
+            return;
+        }
+
         if (await ManyFilesOk(notEncryptedFiles.Length).ConfigureAwait(true))
         {
             await BeCancelableBusyAsync(notEncryptedFiles.Length == 1, () => DoEncryptNotEncryptedFiles(notEncryptedFiles)).ConfigureAwait(true);

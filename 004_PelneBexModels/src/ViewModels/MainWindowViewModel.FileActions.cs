@@ -122,8 +122,10 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             return;
         }
 
-        // Each call makes a new token source and replaces the one that was there before.
+        // Each call makes a new token source and replaces the one that was there before, and the
+        // last run's file count gives way to this run's progress.
         BusyCancellation = new();
+        FilesDone = -1;
         ThreadBusyCount = single
             ? 1
             : ThreadBusyCount + 1;
@@ -131,6 +133,10 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         try
         {
             await action();
+        }
+        catch (Sdk.XfException canceled) when (canceled.ExitCode == 12)
+        {
+            // Cancel stopped the tool; the progress bar shows the run as canceled.
         }
         finally
         {

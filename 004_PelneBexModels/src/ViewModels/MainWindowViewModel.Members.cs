@@ -56,6 +56,47 @@ public partial class MainWindowViewModel
     private async Task License() => await LicenseInteraction.Handle(RxVoid.Default);
 
     [ReactiveCommand]
+    private async Task AboutWindow() => await AboutWindowInteraction.Handle(RxVoid.Default);
+
+    /// <summary>
+    /// Help > Check for Updates asks at once, whether or not the start-up check is due.
+    /// </summary>
+    [ReactiveCommand]
+    private async Task CheckForUpdates() => await UpdateCheckInteraction.Handle(RxVoid.Default);
+
+    /// <summary>
+    /// The chosen theme is saved in the application settings, so the next start applies it too.
+    /// </summary>
+    [ReactiveCommand]
+    private async Task SetTheme(string theme)
+    {
+        await visualTheme.SaveCurrentAsync(theme);
+        CurrentTheme = theme;
+    }
+
+    /// <summary>
+    /// The chosen inactivity timeout (minutes, 0 = never) is saved in the application settings, so
+    /// the next start applies it too; the menu offering it is enabled only when licensed.
+    /// </summary>
+    [ReactiveCommand]
+    private async Task SetInactivityTimeout(int minutes)
+    {
+        await using (var edit = (await dataStore.OpenApplicationSettingsAsync()).BeginEdit())
+        {
+            edit.Value.InactivityTimeout = minutes;
+        }
+
+        InactivityTimeout = TimeSpan.FromMinutes(minutes);
+    }
+
+    private async Task<RxVoid> SaveHidePremiumAsync(bool? hidePremium)
+    {
+        await using var settings = (await dataStore.OpenApplicationSettingsAsync()).BeginEdit();
+        settings.Value.HidePremium = hidePremium;
+        return RxVoid.Default;
+    }
+
+    [ReactiveCommand]
     private void BuyNow() => fileShellOpen.Open(new Uri(Texts.SiteUrl));
 
     private ReactiveCommand<RxVoid, RxVoid>? _downloadTrialCommand;

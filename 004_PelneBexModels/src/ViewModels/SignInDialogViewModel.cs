@@ -221,6 +221,9 @@ public partial class SignInDialogViewModel : ViewModelBase
             --this.PasswordTriesLeft;
         }
 
+        // The emergency reset is offered once the tries are used up.
+        this.ShowEmergencyReset = this.PasswordTriesLeft == 0;
+
         this.Error = Operations.SignIn.SignInMessage(signInResult);
 
         return signInResult == Models.SignInStatus.Success;

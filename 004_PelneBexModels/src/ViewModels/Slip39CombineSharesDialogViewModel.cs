@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using ReactiveUI;
 using ReactiveUI.Primitives;
+using ReactiveUI.Primitives.Extensions;
 using ReactiveUI.SourceGenerators;
 using PelneBex.Models.Abstractions;
 using Gardavex.Sdk.Abstractions;
@@ -38,6 +39,12 @@ public partial class Slip39CombineSharesDialogViewModel : ViewModelBase
 				Shares.Add(new ShareViewModel());
 			}
 		}));
+		// The shares are combined when typing pauses, so OK is offered once they give the secret.
+		c(Shares.ObserveAnyItem(nameof(ShareViewModel.Share))
+			.Throttle(TimeSpan.FromSeconds(0.5))
+			.ObserveOn(RxSchedulers.MainThreadScheduler)
+			.SelectAsync(async _ => { await CombineAsync(); return RxVoid.Default; })
+			.Subscribe());
 		return Task.FromResult(RxVoid.Default);
 	}
 
@@ -57,15 +64,20 @@ public partial class Slip39CombineSharesDialogViewModel : ViewModelBase
 
 	[Reactive] public partial bool? Exit { get; set; }
 
-	/// <summary>
-	/// Combines the non-empty shares; too few or unrelated shares give no secret and an error.
-	/// </summary>
 	[ReactiveCommand]
-	private async Task Ok()
+	private void Ok()
+	{
+		Exit = IsOk;
+	}
+
+	/// <summary>
+	/// Combines the non-empty shares; from two on, too few or unrelated shares give no secret and an error.
+	/// </summary>
+	private async Task CombineAsync()
 	{
 		string[] shares = [.. Shares.Select(s => s.Share.Trim()).Where(s => s.Length > 0)];
 		Error = string.Empty;
-		if (shares.Length == 0)
+		if (shares.Length < 2)
 		{
 			return;
 		}
@@ -73,7 +85,7 @@ public partial class Slip39CombineSharesDialogViewModel : ViewModelBase
 		var combined = await BeBusyAsync(() => _xfApiFactory.Create().Slip39CombineAsync(shares));
 		Secret = combined?.Value?.Text ?? string.Empty;
 		IsOk = Secret.Length > 0;
-		Error = IsOk == true ? string.Empty : Gardavex.Texts.Texts.MessageFileFormatError;
+		Error = IsOk == true ? string.Empty : Gardavex.Texts.Texts.MessageNoCombination;
 	}
 
 	[ReactiveCommand]

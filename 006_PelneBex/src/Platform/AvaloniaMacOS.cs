@@ -69,7 +69,7 @@ internal sealed class AvaloniaMacOS(AvaloniaPlatform avaloniaPlatform) : IAvalon
     public INativeMenuFixup NativeMenuFixup => new NativeMenuFixupDefault(this);
 
     /// <inheritdoc/>
-    public string PlatformIdentifier => "macos";
+    public string PlatformIdentifier => OperatingSystem.IsMacOS() ? "macos" : "linux";
 
     /// <inheritdoc/>
     public void SetupMainWindow(MainWindowDialog mainWindow, Action<IDisposable> setupTimer)

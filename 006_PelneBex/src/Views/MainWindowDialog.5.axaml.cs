@@ -36,6 +36,9 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
         PointerEntered += OnPointerEventTrackControl;
         PointerMoved += OnPointerEventTrackControl;
         KeyDown += OnKeyDownTrackControl;
+        // Any pointer or key activity in the main window restarts the inactivity countdown.
+        PointerMoved += (_, _) => _inactivity.Ping();
+        KeyDown += (_, _) => _inactivity.Ping();
         KeyUp += OnKeyUpTrackControl;
         PointerPressed += OnPointerPressedTrackControl;
         AddHandler(DragDrop.DragOverEvent, OnDragOverFiles);
@@ -117,14 +120,32 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
     private void EnqueueSnackbar(string message) => ViewModel.ErrorMessage = message;
 
     private void ThemeMenu_Click(object? sender, RoutedEventArgs e) =>
-        ViewModel.CurrentTheme = (string)((MenuItem)sender!).Tag!;
+        ViewModel.SetThemeCommand.Execute((string)((MenuItem)sender!).Tag!).Subscribe();
 
     private void TimeoutMenu_Click(object? sender, RoutedEventArgs e) =>
-        ViewModel.InactivityTimeout = TimeSpan.FromMinutes(int.Parse((string)((MenuItem)sender!).Tag!));
+        ViewModel.SetInactivityTimeoutCommand.Execute(int.Parse((string)((MenuItem)sender!).Tag!)).Subscribe();
+
+    /// <summary>
+    /// After the start-up checks, files left open by an earlier run are closed (encrypted back
+    /// when changed) and other leftover documents are offered for encryption or wiping.
+    /// </summary>
+    private async void CloseLeftOversAtStartAsync()
+    {
+        try
+        {
+            await ViewModel.FileCloseAllCommand.Execute();
+            await HandleOrphanedFilesAsync([]);
+        }
+        catch (Exception ex) when (!ex.IsFatalException())
+        {
+            EnqueueSnackbar(ex.Message);
+        }
+    }
 
     /// <summary>
     /// Every close (File > Exit, the close box, tray Exit, Exit set by the view model) is held
-    /// until the leftover documents are dealt with, then the program shuts down.
+    /// until the open files are closed and the leftover documents are dealt with, then the
+    /// program shuts down.
     /// </summary>
     private async void OnMainWindowClosing(object? sender, WindowClosingEventArgs e)
     {
@@ -142,6 +163,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
         _isClosing = true;
         try
         {
+            await ViewModel.FileCloseAllCommand.Execute();
             if (await HandleOrphanedFilesAsync([]))
             {
                 _closeApproved = true;

@@ -302,6 +302,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 		WireMainWindow(c);
 #endif
 		//	Check for new stuff to do
+		c(ViewModel.ChecksWithDialogsCommand.Subscribe(_ => CloseLeftOversAtStartAsync()));
 		c(ViewModel.ChecksWithDialogsCommand.Execute().Subscribe());
 	}
 

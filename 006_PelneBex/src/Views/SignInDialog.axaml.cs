@@ -48,6 +48,8 @@ public partial class SignInDialog : DialogBase<SignInDialogViewModel, bool>
             var createUserDialog = ModelServices.Scoped<CreateUserDialog>(scope);
             createUserDialog.ViewModel.IsEmergencyReset = true;
             createUserDialog.ViewModel.User = context.Input;
+            // The e-mail box is disabled for a reset, so the key pair is made for the user's own e-mail.
+            createUserDialog.ViewModel.UserEmail = context.Input.Data.EncryptedKeyPairs.First().Email;
             await createUserDialog.ShowDialog<bool>(this);
             context.SetOutput(RxVoid.Default);
         }));

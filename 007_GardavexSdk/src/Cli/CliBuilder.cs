@@ -166,10 +166,7 @@ internal sealed class CliBuilder(
 			throw new XfException((int)XfStatusCode.CliToolNotFound, $"GardavexCli not found at {CliToolFullName}", ex);
 		}
 
-		using var kill = ct.Register(() =>
-		{
-			try { process.Kill(entireProcessTree: true); } catch (InvalidOperationException) { }
-		});
+		using var kill = ct.Register(() => Stop(process));
 
 		var header = CliHeader.ToJsonLine(license, debug, workFolder, crashLogName, _ops);
 		var input = Task.Run(() => WriteInputAsync(process.StandardInput.BaseStream, header, stdin));
@@ -205,6 +202,27 @@ internal sealed class CliBuilder(
 			throw new XfException(exitCode, (XfSubStatusCode)(failure?.SubStatus ?? 0), message, args);
 		}
 	}
+
+	/// <summary>
+	/// Asks the tool to stop (SIGTERM outside Windows, so it removes what it has half written) and kills it when it is
+	/// still running two seconds later.
+	/// </summary>
+	private static void Stop(Process process)
+	{
+		try
+		{
+			if (OperatingSystem.IsWindows() || kill(process.Id, 15) != 0 || !process.WaitForExit(2000))
+			{
+				process.Kill(entireProcessTree: true);
+			}
+		}
+		catch (InvalidOperationException)
+		{
+		}
+	}
+
+	[System.Runtime.InteropServices.DllImport("libc", SetLastError = true)]
+	private static extern int kill(int pid, int signal);
 
 	/// <summary>
 	/// The header line, then the caller's bytes; a tool that exits without reading them closes the pipe, which is fine.
