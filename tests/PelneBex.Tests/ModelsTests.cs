@@ -28,6 +28,8 @@ public class ModelsTests
     {
         var top = Directory.CreateTempSubdirectory("pelnebex-models-");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", top.FullName);
+        // The sign-in locks live in the temporary folder: a folder of its own keeps other classes' users out.
+        Environment.SetEnvironmentVariable("TMPDIR", top.FullName);
         new ServiceCollection()
             .AddModelServices(typeof(ModelsTests))
             .AddSingleton<IDesign, NoDesign>()

@@ -130,10 +130,17 @@ internal class SystemGlobalMacOS : ISystemGlobal
 
             // Disposing the probe also drops any connection made to a live owner.
             using var probe = new global::System.Net.Sockets.Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+            // The owner never accepts, so earlier probes fill its backlog; a blocking connect would
+            // then wait forever, a non-blocking one answers "would block" at once.
+            probe.Blocking = false;
             try
             {
                 probe.Connect(new UnixDomainSocketEndPoint(path));
                 // A live owner answered, so this process does not get the lock.
+                return null;
+            }
+            catch (SocketException busy) when (busy.SocketErrorCode == SocketError.WouldBlock)
+            {
                 return null;
             }
             catch (SocketException)
