@@ -159,6 +159,9 @@ public class AppTests
         await using (var scope = ModelServices.Scope())
         {
             var createUser = ModelServices.Scoped<CreateUserDialogViewModel>(scope);
+            // As on the program's first start, which also stores the culture: with none stored, the sign-in
+            // dialog would save the current one and restart the program, here the test host.
+            createUser.FirstTime = true;
             createUser.UserEmail = "user@mail.example";
             createUser.Password = createUser.Confirmation = "Correct-Horse-42";
             Assert.True(await createUser.CreateCommand.Execute());
