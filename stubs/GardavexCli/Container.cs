@@ -286,23 +286,13 @@ internal sealed class Container
         }
     }
 
-    private sealed class ChunkReader(Stream input, byte[] key) : Stream
+    private sealed class ChunkReader(Stream input, byte[] key) : ReadOnlyStream
     {
         private readonly AesGcm _aes = new(key, TagSize);
         private byte[] _plain = [];
         private int _position;
         private long _index;
         private bool _last;
-
-        public override bool CanRead => true;
-        public override bool CanSeek => false;
-        public override bool CanWrite => false;
-        public override long Length => throw new NotSupportedException();
-        public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
-        public override void Flush() { }
-        public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
-        public override void SetLength(long value) => throw new NotSupportedException();
-        public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
 
         public override int Read(byte[] buffer, int offset, int count)
         {

@@ -144,7 +144,22 @@ internal static class Program
 /// <summary>
 /// Counts the bytes read from the wrapped stream as work done; it never disposes that stream.
 /// </summary>
-internal sealed class CountingStream(Stream inner, string file) : Stream
+internal sealed class CountingStream(Stream inner, string file) : ReadOnlyStream
+{
+
+    public override int Read(byte[] buffer, int offset, int count)
+    {
+        Program.ThrowIfStopped();
+        var n = inner.Read(buffer, offset, count);
+        Program.AddDone(n, file);
+        return n;
+    }
+}
+
+/// <summary>
+/// A stream that is only read from start to end.
+/// </summary>
+internal abstract class ReadOnlyStream : Stream
 {
     public override bool CanRead => true;
     public override bool CanSeek => false;
@@ -155,12 +170,4 @@ internal sealed class CountingStream(Stream inner, string file) : Stream
     public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
     public override void SetLength(long value) => throw new NotSupportedException();
     public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
-
-    public override int Read(byte[] buffer, int offset, int count)
-    {
-        Program.ThrowIfStopped();
-        var n = inner.Read(buffer, offset, count);
-        Program.AddDone(n, file);
-        return n;
-    }
 }

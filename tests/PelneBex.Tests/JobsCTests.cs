@@ -37,6 +37,8 @@ public class JobsCTests
         var top = Directory.CreateTempSubdirectory("pelnebex-jobs-c-");
         var temp = Environment.GetEnvironmentVariable("TMPDIR");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", top.FullName);
+        // Older key files to import are looked for in the home folder: another class's must not count here.
+        Environment.SetEnvironmentVariable("HOME", top.FullName);
         // The sign-in lock (a socket in TMPDIR, held while signed in) is kept apart from other test classes' users.
         Environment.SetEnvironmentVariable("TMPDIR", top.FullName);
         new ServiceCollection()
