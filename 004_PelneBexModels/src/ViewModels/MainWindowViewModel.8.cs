@@ -54,7 +54,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
     async Task CloseAllFilesAndReportAsync()
     {
-        var failedFiles = await TryCloseAllFilesAsync(true).ConfigureAwait(true);
+        var failedFiles = await CloseAllRepositoryFiles(true).ConfigureAwait(true);
         // With no files left open there is nothing to report.
         if (failedFiles.Length == 0)
         {

@@ -288,7 +288,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             {
                 foreach (var openFile in probedFiles)
                 {
-                    var encryptedFullName = await SelectReEncryptDestinationAsync(openFile);
+                    var encryptedFullName = await SelectOpenFileForSaveAsync(openFile);
                     // An empty name means no destination was chosen; that file is skipped.
                     if (encryptedFullName.Length > 0)
                     {

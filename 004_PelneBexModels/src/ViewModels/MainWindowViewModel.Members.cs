@@ -19,10 +19,6 @@ public partial class MainWindowViewModel
 
     private Task<bool> TryUpdateLicenseAsync(string licenseString) => ApplyLicenseAsync(licenseString);
 
-    private Task<FailedOpenFile[]> TryCloseAllFilesAsync(bool interactive) => CloseAllRepositoryFiles(interactive);
-
-    private Task<string> SelectReEncryptDestinationAsync(OpenFile openFile) => SelectOpenFileForSaveAsync(openFile);
-
     private OpenFile[] ExistingOpenFiles() => [.. CurrentUser.OpenFilesCache.AllOpenFiles];
 
     private OpenFile[] UnwritableDestinations(OpenFile[] files) =>
