@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Security.Cryptography;
 using System.Text;
 using Gardavex.Common.Models;
@@ -176,13 +177,14 @@ public class JobsBTests
     public async Task B5_DecryptAsksForAnUnknownPasswordAndRetriesOnlyTheFailedFiles()
     {
         var user = await User.Value;
-        var folder = Folder("b5", "mine.txt", "sub/theirs.txt");
+        var folder = Folder("b5", "mine.txt", "also mine.txt", "sub/theirs.txt");
         var mine = await EncryptedAsync(await user.EncryptionXfCredentialsAsync(), folder, "mine.txt");
+        var alsoMine = await EncryptedAsync(await user.EncryptionXfCredentialsAsync(), folder, "also mine.txt");
         var other = new XfCredentials();
         other.AddPassword("their password");
         var theirs = await EncryptedAsync(other, Path.Combine(folder, "sub"), "theirs.txt");
         var asked = new List<string>();
-        using var a = Vm.SelectFilesInteraction.RegisterHandler(c => c.SetOutput([mine, theirs]));
+        using var a = Vm.SelectFilesInteraction.RegisterHandler(c => c.SetOutput([mine, alsoMine, theirs]));
         using var b = Vm.AddPasswordInteraction.RegisterHandler(async c =>
         {
             // As the add-password dialog does with what the user types: a wrong guess, then the right one.
@@ -200,7 +202,9 @@ public class JobsBTests
         Assert.DoesNotContain(mine, asked[0]);
         Assert.Equal("mine.txt", File.ReadAllText(Path.Combine(folder, "mine.txt")));
         Assert.Equal("sub/theirs.txt", File.ReadAllText(Path.Combine(folder, "sub", "theirs.txt")));
-        Assert.False(File.Exists(mine) || File.Exists(theirs));
+        Assert.False(File.Exists(mine) || File.Exists(alsoMine) || File.Exists(theirs));
+        // The status counts the files decrypted over both passes, not only the retried one.
+        Assert.Equal(3, Vm.FilesDone);
         Assert.Equal(1, await RefusedAsync(Vm.DecryptFolderCommand));
     }
 
@@ -224,6 +228,25 @@ public class JobsBTests
         Assert.False(File.Exists(copy));
         Assert.Empty(user.OpenFilesCache.AllOpenFiles);
         Assert.Equal("open me.txt" + Edit, await DecryptAsync("b6 share", encrypted));
+    }
+
+    [Fact]
+    public async Task B6_FileOpenedAgainStaysMonitoredUntilTheNewerViewerCloses()
+    {
+        await User.Value;
+        var monitor = ModelServices.New<IOpenProcessMonitor>();
+        var copy = Path.Combine(_top.FullName, "opened twice.txt");
+        var closed = new List<string>();
+        using var _ = monitor.Closed.Subscribe(closed.Add);
+        monitor.Add(Process.Start("sleep", "8"), copy);
+        monitor.Add(Process.Start("sleep", "5"), copy);
+
+        // The replaced monitor wakes after its three-second wait while its viewer still runs.
+        await Task.Delay(3500);
+        Assert.True(monitor.IsMonitored(copy));
+        await Until(() => closed.Count > 0);
+        Assert.Equal([copy], closed);
+        Assert.False(monitor.IsMonitored(copy));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace PelneBex.Tests;
 /// </summary>
 public class JobsCTests
 {
-    private const string Email = "cleo@example.com", Password = "cleo's sign-in words", Secret = "Vault 7741-2290";
+    private const string Email = "cleo+c@example.com", Password = "cleo's sign-in words", Secret = "Vault 7741-2290";
 
     private static readonly Urls Opened = new();
 
@@ -224,7 +224,9 @@ public class JobsCTests
         Assert.True(await get.LicenseCommand.Execute().ToTask());
 
         Assert.Equal(before + 1, Opened.Count);
-        Assert.Equal(string.Format(Texts.GetLicenseUrlFormat, Email, "1234"), Opened[^1].OriginalString);
+        // The page reads the user's own address back from the query, '+' included.
+        var query = System.Web.HttpUtility.ParseQueryString(Opened[^1].Query);
+        Assert.Equal((Email, "1234"), (query["email"], query["last4"]));
     }
 
     [Fact]

@@ -59,7 +59,8 @@ internal class OpenProcessMonitor : IOpenProcessMonitor
             {
                 // Both this Cancel and the later one can run off the calling thread while the
                 // dictionary is unsynchronized.
-                Cancel(decryptedFullName);
+                if (!cancellationTokenSource.IsCancellationRequested)
+                    Cancel(decryptedFullName);
                 return;
             }
             var canceled = false;
@@ -71,9 +72,10 @@ internal class OpenProcessMonitor : IOpenProcessMonitor
             {
                 canceled = true;
             }
-            // Runs on both normal exit and cancellation; when a newer Add replaced this entry it
-            // removes that newer monitor.
-            Cancel(decryptedFullName);
+            // Removes the entry only while this monitor still owns it; a monitor that was cancelled,
+            // for example replaced by a newer Add, leaves the newer entry alone.
+            if (!cancellationTokenSource.IsCancellationRequested)
+                Cancel(decryptedFullName);
             // Only a real exit reports the file; cancellation through Cancel or Dispose never
             // does.
             if (!canceled && process.HasExited)

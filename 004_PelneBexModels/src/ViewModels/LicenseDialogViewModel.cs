@@ -44,8 +44,8 @@ public partial class LicenseDialogViewModel : ViewModelBase
             ValidationEnabled = true;
             return false;
         }
-        // Email and Last4 are placed into the URL format as they are, without escaping.
-        this.fileShellOpen.Open(new Uri(string.Format(Gardavex.Texts.Texts.GetLicenseUrlFormat, Email, Last4)));
+        // Email and Last4 are escaped as query values, so the page receives them as typed.
+        this.fileShellOpen.Open(new Uri(string.Format(Gardavex.Texts.Texts.GetLicenseUrlFormat, Uri.EscapeDataString(Email), Uri.EscapeDataString(Last4))));
         return true;
     }
     private IDisposable Last4Validation()

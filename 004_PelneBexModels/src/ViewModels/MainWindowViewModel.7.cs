@@ -14,6 +14,7 @@ namespace PelneBex.Models.ViewModels
     {
         private async Task DecryptInPlaceAsync(string[] fullFileNames)
         {
+            var done = 0;
             while (true)
             {
                 var results = Array.Empty<XfFileResult>();
@@ -23,10 +24,9 @@ namespace PelneBex.Models.ViewModels
                     return;
 
                 var failed = results.Failed();
-                // Counts against the current input list, which is cut to the failed files on each
-                // retry; with 4 files and 1 failed the first pass gives 3, and the retry counts
-                // only against the 1 file left.
-                FilesDone = fullFileNames.Length - failed.Length;
+                // Counts the files decrypted over all passes, as each retry holds only the failed files.
+                done += fullFileNames.Length - failed.Length;
+                FilesDone = done;
 
                 if (failed.Length == 0)
                     break;
