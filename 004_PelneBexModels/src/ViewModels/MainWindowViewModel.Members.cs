@@ -95,10 +95,10 @@ public partial class MainWindowViewModel
     [ReactiveCommand]
     private void BuyNow() => fileShellOpen.Open(new Uri(Texts.SiteUrl));
 
-    private ReactiveCommand<RxVoid, RxVoid>? _downloadTrialCommand;
-
-    public ReactiveCommand<RxVoid, RxVoid> DownloadTrialCommand => _downloadTrialCommand ??=
-        ReactiveCommand.Create(() => fileShellOpen.Open(new Uri(Texts.SiteUrl)));
+    /// <summary>
+    /// The free trial is had from the same site page as a purchase.
+    /// </summary>
+    public ReactiveCommand<RxVoid, RxVoid> DownloadTrialCommand => BuyNowCommand;
 
     [Reactive] public partial string FileToOpen { get; set; } = string.Empty;
 
