@@ -39,6 +39,13 @@ public class JobsATests
         Assert.True(await CreateUserAsync(Ann, Pw1));
         profile.Start();
         Assert.False(await FirstTimeStartupAsync());
+
+        // A second start, whose temp folder is its own, still finds this one running.
+        var first = ModelServices.New<ISystemGlobal>();
+        Environment.SetEnvironmentVariable("TMPDIR", Directory.CreateTempSubdirectory().FullName);
+        await using var second = new SystemGlobalMacOS(ModelServices.New<IEzAppContext>());
+        Assert.True(await first.IsOnlyInstanceRunningAsync());
+        Assert.False(await second.IsOnlyInstanceRunningAsync());
     }
 
     [AvaloniaFact]
@@ -150,7 +157,13 @@ public class JobsATests
         Assert.Equal(new[] { "Keys-ann.b@example.org.axx" }, Directory.GetFiles(settings, "Keys-*").Select(Path.GetFileName));
         await RestartAsync(profile);
         Assert.Equal(SignInStatus.Success, await SignInAsync(0, Pw1));
-        Assert.Equal("ann.b@example.org", ModelServices.New<IUsers>().Current!.Credentials.KeyPair.Email);
+        var user = ModelServices.New<IUsers>().Current!;
+        Assert.Equal("ann.b@example.org", user.Credentials.KeyPair.Email);
+
+        var store = await ((UserData)user.Data).UserStoreAsync();
+        var key = (await store.GetSignInKeysAsync()).Single();
+        await store.ReplaceSignInKeyAsync(key, key, "Ann B", "ann.b@example.org");
+        Assert.Equal("Ann B", (await user.Data.SettingsAsync()).Value.UserDisplayName);
     }
 
     [AvaloniaFact]
@@ -411,7 +424,7 @@ public class JobsATests
     }
 
     /// <summary>
-    /// A fresh profile folder (also the temp folder, where the sign-in locks live) with the program's services
+    /// A fresh profile folder (also the temp folder) with the program's services
     /// built over it; the previous provider and folders are put back on dispose.
     /// </summary>
     private sealed class Profile : IDisposable
@@ -432,6 +445,7 @@ public class JobsATests
         /// </summary>
         public void Start()
         {
+            ReleaseLocks();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Top);
             Environment.SetEnvironmentVariable("TMPDIR", Top);
             Program.BuildServiceProvider();
@@ -440,9 +454,21 @@ public class JobsATests
 
         public void Dispose()
         {
+            ReleaseLocks();
             Global.SetValue(null, _previous);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", _dataHome);
             Environment.SetEnvironmentVariable("TMPDIR", _temp);
+        }
+
+        /// <summary>
+        /// The instance and sign-in locks (shared by every process of the OS user) go as they do when the program quits.
+        /// </summary>
+        private void ReleaseLocks()
+        {
+            if (Global.GetValue(null) != _previous)
+            {
+                ModelServices.New<ISystemGlobal>().DisposeAsync().AsTask().Wait();
+            }
         }
     }
 }

@@ -163,7 +163,7 @@ internal sealed class EzUserDataStore : IUserDataStore
         // The edit ends when the scope is disposed at the end of this block.
         await using (editScope)
         {
-            editScope.Value.UserDisplayName = baseDisplayName;
+            editScope.Value.UserDisplayName = displayName;
         }
     }
     private void LogJsonException(string jsonPath, Exception exception)

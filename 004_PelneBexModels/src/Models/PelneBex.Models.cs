@@ -87,7 +87,8 @@ internal partial class PlatformMacOS : IModelPlatform
                 // '/' after "Original Path:" to the last non-whitespace character, so spaces
                 // inside the path are kept.
                 Match match          = OriginalTranslocatedPathRegex().Match(output);
-                string originalPath = match.Groups[1].Value;
+                // Output without the original path, such as an error message, keeps the given path.
+                string originalPath = match.Success ? match.Groups[1].Value : folder;
                 return originalPath;
             }
             catch

@@ -53,9 +53,9 @@ internal class PlatformWindows : IModelPlatform
     /// </summary>
     public string[] IgnoreFilePatterns { get; } = ["Desktop.ini", "Thumbs.db", "ehthumbs.db"];
 
-    public string WarningSymbol => "ⓘ";
+    public string WarningSymbol => "⚠";
 
-    public string InfoSymbol => "⚠";
+    public string InfoSymbol => "ⓘ";
 
     public string CopyKeyName => "Ctrl ⌃";
 

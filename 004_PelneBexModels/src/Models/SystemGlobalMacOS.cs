@@ -102,9 +102,9 @@ internal class SystemGlobalMacOS : ISystemGlobal
     private static (global::System.Net.Sockets.Socket Listener, string Path)? TryAcquireSocketLock(string name)
     {
         // Socket paths are limited to 104 bytes on macOS (sockaddr_un), so keep the endpoint directly under
-        // the shared temp directory: identical for every process of the user, and re-derivable by the next
-        // launch after a crash. ".sock" suffix guarantees the UTF-8 path comfortably fits the limit.
-        string path = Path.Combine(Path.GetTempPath(), $"{name}.sock");
+        // /tmp, not the per-process TMPDIR: identical for every process of the user, and re-derivable by the
+        // next launch after a crash. ".sock" suffix guarantees the UTF-8 path comfortably fits the limit.
+        string path = Path.Combine("/tmp", $"{name}.sock");
         // The first attempt allows exactly one stale-endpoint recovery.
         return TryBind(path, path, staleRetry: false);
     }

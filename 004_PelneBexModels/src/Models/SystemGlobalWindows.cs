@@ -28,9 +28,9 @@ internal class SystemGlobalWindows : ISystemGlobal
                 using Mutex mutex = new(true,
                     instanceScopePrefix.WithInstanceScope(_appContext),
                     out bool initiallyLocked);
-                // WaitOne(0) also returns true when an earlier owner quit without releasing, which
-                // surfaces as an abandoned-mutex exception rather than false.
-                _isOnlyInstanceRunning = initiallyLocked || mutex.WaitOne(0);
+                // A mutex that an earlier owner quit without releasing is acquired all the same; the
+                // wait reports that as an abandoned-mutex exception, which TryTake counts as true.
+                _isOnlyInstanceRunning = initiallyLocked || TryTake(mutex);
                 // Signalled before any blocking wait, so readers learn the first-try result
                 // without waiting for the mutex.
                 _isReady.Set();
@@ -38,7 +38,14 @@ internal class SystemGlobalWindows : ISystemGlobal
                 {
                     // At this point we know the mutex was not acquired. We will now wait until it could be
                     // acquired or until cancelled.
-                    WaitHandle.WaitAny([mutex, _cts.Token.WaitHandle]);
+                    try
+                    {
+                        WaitHandle.WaitAny([mutex, _cts.Token.WaitHandle]);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        // The running instance quit without releasing, and the mutex is now held here.
+                    }
                 }
 
                 // Cancellation while still waiting means the mutex is not held, so nothing may be
@@ -100,7 +107,7 @@ internal class SystemGlobalWindows : ISystemGlobal
                         mutexName,
                         out bool initiallyLocked);
                     // When the mutex is held elsewhere, sign-in fails at once instead of waiting.
-                    if (!initiallyLocked && !mutex.WaitOne(0))
+                    if (!initiallyLocked && !TryTake(mutex))
                     {
                         // We did not lock it and could not immediately aquire it
                         acquired.SetResult(false);
@@ -179,6 +186,19 @@ internal class SystemGlobalWindows : ISystemGlobal
     public string AddUserScope(string userScope)
     {
         // Appending the session id keeps scopes of different logged-on sessions distinct.
-        return $"{userScope}-{Process.GetCurrentProcess().SessionId}";
+        using Process process = Process.GetCurrentProcess();
+        return $"{userScope}-{process.SessionId}";
+    }
+
+    private static bool TryTake(Mutex mutex)
+    {
+        try
+        {
+            return mutex.WaitOne(0);
+        }
+        catch (AbandonedMutexException)
+        {
+            return true;
+        }
     }
 }

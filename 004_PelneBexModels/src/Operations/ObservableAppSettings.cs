@@ -58,7 +58,7 @@ internal sealed class ObservableAppSettings(IPersistentData<ApplicationSettings>
     {
         try
         {
-            // Set before saving so callers can tell a restart is under way even if saving fails.
+            // Set before saving so callers can tell a restart is under way; a failed restart clears it.
             Restarted = true;
             // Opening an edit scope and saving it persists the new values before the new instance
             // starts and reads them.
@@ -67,6 +67,8 @@ internal sealed class ObservableAppSettings(IPersistentData<ApplicationSettings>
             Extensions.StartNewInstance(start.StartArgs(string.Empty));
         }
         catch (Exception)
-        { }
+        {
+            Restarted = false;
+        }
     }
 }

@@ -367,11 +367,12 @@ internal class Transform : ITransform
             bool changeAttributes = decrypted.IsReadOnly;
 
             decrypted.IsReadOnly = false;
+            long thisFileBytes = 0;
             try
             {
                 await xfApi.WipeFilesAsync( new[] { entry.DecryptedFullName }, m =>
                 {
-                    alreadyCompletedBytes = ProgressAction( m, workModel, totalBytes, alreadyCompletedBytes );
+                    thisFileBytes = ProgressAction( m, workModel, totalBytes, alreadyCompletedBytes );
                 } );
             }
             catch
@@ -384,6 +385,7 @@ internal class Transform : ITransform
                 throw;
             }
 
+            alreadyCompletedBytes += thisFileBytes;
             await OpenFilesCache.RemoveDecryptedAsync( entry.DecryptedFullName );
             results.Add( new XfFileResult( entry.EncryptedFullName, entry.OriginalName, true ) );
         }
@@ -392,14 +394,16 @@ internal class Transform : ITransform
         {
             // This encrypts the copy back over its encrypted file and wipes the copy. The cache
             // entry is removed only after the call returns.
+            long thisFileBytes = 0;
             _ = await xfApi.EncryptFilesAsync( credentials,
                 true,
                 true,
                 new[] { entry.ToXfFilePair() },
                 m =>
                 {
-                    alreadyCompletedBytes = ProgressAction( m, workModel, totalBytes, alreadyCompletedBytes );
+                    thisFileBytes = ProgressAction( m, workModel, totalBytes, alreadyCompletedBytes );
                 } );
+            alreadyCompletedBytes += thisFileBytes;
             await OpenFilesCache.RemoveDecryptedAsync( entry.DecryptedFullName );
             results.Add( new XfFileResult( entry.EncryptedFullName, entry.OriginalName, true ) );
         }

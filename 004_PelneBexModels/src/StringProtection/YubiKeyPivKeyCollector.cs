@@ -86,9 +86,16 @@ internal class YubiKeyPivKeyCollector
 						return false;  // collect aborted
 					}
 
-					// The user enters the key as hex, and a string that is not hex throws
-					// FormatException.
-					keyEntryData.SubmitValue(Convert.FromHexString(key));
+					// The user enters the key as hex; a string that is not hex aborts the collect
+					// like an empty one.
+					try
+					{
+						keyEntryData.SubmitValue(Convert.FromHexString(key));
+					}
+					catch (FormatException)
+					{
+						return false;
+					}
 				}
 				break;
 

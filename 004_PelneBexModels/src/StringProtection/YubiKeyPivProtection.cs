@@ -536,7 +536,7 @@ public partial class YubiKeyPivProtection : ReactiveObject, IStringProtection
                         (byte)slot.Slot,
                         KeyType.RSA2048,
                         PivPinPolicy.Once,
-                        PivTouchPolicy.Never);
+                        PivTouchPolicy.Always);
                     break;
                 case ProtectionMode.Touch:
                     pivSession.GenerateKeyPair(

@@ -101,8 +101,8 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     {
         var sharedPasswords = await SelectFilesInteraction.Handle(StorageSelectionOptions.OpenEncrypted);
 
-        // More than one selected file makes SingleOrDefault throw, rather than return null.
-        var encryptedFullName = sharedPasswords.SingleOrDefault();
+        // Only the first selected file is read; none selected gives null.
+        var encryptedFullName = sharedPasswords.FirstOrDefault();
 
         if (encryptedFullName == null)
         {
@@ -185,12 +185,11 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
                 {
                     // Keeps at most 26 entries: indexes 0 to 25 take the new name if one exists,
                     // else the original path. With 40 files, entries 0 to 24 are names and entry
-                    // 25 becomes an ellipsis; with exactly 26 files the last name is also replaced
-                    // by the ellipsis.
+                    // 25 becomes an ellipsis; with exactly 26 files all 26 names are shown.
                     var truncatedNames = files.Select((_, i) => i > 25 ? null : newNames.Length > i ? newNames[i] : files[i])
                         .Take(26)
                         .ToArray()!;
-                    if (truncatedNames.Length > 25)
+                    if (files.Length > 26)
                     {
                         truncatedNames[25] = "…";
                     }

@@ -313,6 +313,9 @@ public partial class SignInDialogViewModel : ViewModelBase
             try
             {
                 await protection.ReadyAsync();
+                // Read before the close below is posted, so this dialog's own close is not taken
+                // for an early close by the user.
+                var closedEarly = dialogTask.IsCompleted;
 
                 // This dialog might get closed early. Try and resolve the race condition without relying too much on magic delays.
                 this.uIThread.Post(async () =>
@@ -326,9 +329,9 @@ public partial class SignInDialogViewModel : ViewModelBase
                     }
                 });
 
-                // If the splash task already completed, the dialog was closed before the key
+                // If the splash task had already completed, the dialog was closed before the key
                 // became ready, so no unprotect is attempted and the attempt counts as not tried.
-                if (dialogTask.IsCompleted)
+                if (closedEarly)
                 {
                     return false;
                 }
