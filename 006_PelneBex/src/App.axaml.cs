@@ -223,6 +223,8 @@ public class App: Application
             await using var scope = ModelServices.Scope();
             var aboutDialog = ModelServices.Scoped<AboutDialog>(scope);
             aboutDialog.Show();
+            // The scope, and the dialog's view model with it, lives until the dialog closes.
+            await aboutDialog.CompletedTask;
             context.SetOutput(RxVoid.Default);
         }
 

@@ -21,7 +21,7 @@ public class EllipsisConverter : IValueConverter
     /// <returns>The new value.</returns>
     public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
     {
-        if (value is string path && targetType.IsAssignableTo(typeof(string)))
+        if (value is string path && targetType.IsAssignableFrom(typeof(string)))
         {
             // The parameter must be a numeric string such as "50"; anything else produces a
             // binding error.

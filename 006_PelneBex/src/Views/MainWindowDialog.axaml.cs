@@ -19,6 +19,11 @@ namespace PelneBex.Views;
 
 public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 {
+#if MAINWINDOW_UNUSED
+    // The menu subscription of the last opening; the next opening disposes it first.
+    private IDisposable? _mainMenuSubscription;
+#endif
+
     private void ButtonExit_Click(object? sender, RoutedEventArgs e)
     {
         MenuExit_Click(sender, e);
@@ -50,26 +55,27 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 
             RecentMenu.ItemsSource = await AppServices.ServiceProvider.RecentMenuData(MenuExit_Click);
 
-            this.IfIsNotNull<Menu, IDisposable>(
+            _mainMenuSubscription?.Dispose();
+            _mainMenuSubscription = this.IfIsNotNull<Menu, IDisposable>(
                 this.FindControl<Menu>("MainMenu"),
                  (menu) =>
                  {
                      // On macOS the open state of a submenu is not relied on. The list is
                      // refreshed and the opener enabled while the pointer is over the menu.
-                     return OperatingSystem.IsMacOS() ? menu.WhenAnyValue(m => m.IsPointerOver).Subscribe((pointerOver) =>
+                     return OperatingSystem.IsMacOS() ? menu.WhenAnyValue(m => m.IsPointerOver).Subscribe(async (pointerOver) =>
                      {
                          opener.IsEnabled = pointerOver;
                          if (pointerOver)
                          {
-                             // This blocks on the async call, so the refresh finishes before the
-                             // menu is shown.
-                             ViewModel.EnumerateContextKeyHandlespaces(this).GetAwaiter().GetResult();
+                             // Awaited, not blocked on, so the UI thread stays free for the
+                             // call to resume on.
+                             await ViewModel.EnumerateContextKeyHandlespaces(this);
                          }
-                     }) : RecentMenu.WhenAnyValue(m => m.IsSubMenuOpen).Subscribe((isOpen) =>
+                     }) : RecentMenu.WhenAnyValue(m => m.IsSubMenuOpen).Subscribe(async (isOpen) =>
                      {
                          if (isOpen)
                          {
-                             ViewModel.EnumerateContextKeyHandlespaces(this).GetAwaiter().GetResult();
+                             await ViewModel.EnumerateContextKeyHandlespaces(this);
                          }
                      });
                  }

@@ -97,7 +97,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 				_hasEntered = true;
 				//	Contrarily, if there is no file to process (--file option) then the window is not fully set up yet (why?).
 				//	So we need to wait a bit before moving the mouse.
-				if (!string.IsNullOrEmpty(ViewModel.FileToOpen))
+				if (string.IsNullOrEmpty(ViewModel.FileToOpen))
 				{
 					_ = Task.Run(async () =>
 					{
@@ -357,7 +357,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 		KeyUp += (_, e) => _ = Dispatcher.UIThread.InvokeAsync(async () =>
 		{
 			_isControlKeyDown = e.KeyModifiers == CopyKeyModifier;
-			if (!_isControlKeyDown && ViewModel.IsBusy != true)
+			if (_isControlKeyDown && ViewModel.IsBusy != true)
 			{
 				// Only the copy modifier may accompany the key; any other modifier ignores the
 				// shortcut.
@@ -406,7 +406,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 		{
 			_ = Dispatcher.UIThread.InvokeAsync(async () =>
 			{
-				await (Owner as MainWindowDialog)!.ViewModel.Execute(() => ViewModel.OnMessageBox(MessageBoxIcon.Alert, new MessageBox.MessageBoxButtonAttribute(Gardavex.Texts.Texts.Continue, MessageBoxResult.Done)), null);
+				await ViewModel.Execute(() => ViewModel.OnMessageBox(MessageBoxIcon.Alert, new MessageBox.MessageBoxButtonAttribute(Gardavex.Texts.Texts.Continue, MessageBoxResult.Done)), null);
 				ViewModel.Favorites.Remove(f => f.Password.InfoCalculated?.Charset.UnknownAscii > 0);
 			});
 		}
@@ -416,8 +416,8 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 	private async void MainWindow_Closing(object? sender, CancelEventArgs e)
 	{
 		// The first close request is always cancelled, so cleanup can await dialogs. The app then
-		// exits through Shutdown instead. If AllowClose refuses, _isClosing stays false and a
-		// later close runs the checks again.
+		// exits through Shutdown instead. If AllowClose or the cleanup refuses, _isClosing is false
+		// and a later close runs the checks again.
 		if (!_isClosing)
 		{
 			//	This cancels the current closing.
@@ -451,6 +451,10 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 							appLifetime.Shutdown();
 						});
 					}
+					else
+					{
+						_isClosing = false;
+					}
 				}
 			}
 			catch (Exception ex)
@@ -462,12 +466,12 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
 
 	private async Task<bool> CleanUpForInteractiveClose(FailedOpenFile[] remainingOpenFiles)
 	{
-		// Each step only runs its prompt when files remain. The value from the line that checks
-		// for files on disk decides whether the remaining-files notice is shown.
+		// Each step only runs its prompt when files remain. An abort in a prompt, or files still on
+		// disk, shows the remaining-files notice.
 		var aborted = remainingOpenFiles.Length > 0 && !await ViewModel.CloseAnyTempOpenFiles(remainingOpenFiles);
 		aborted = remainingOpenFiles.Length > 0 && !await ViewModel.CloseTextBoxEncryptionFiles(aborted);
 		// Files held only in memory are ignored; only open paths still present on disk count.
-		aborted = remainingOpenFiles.Where(f => !f.IsMainMemory).Select(f => f.File.OpenFilePath()).Any(File.Exists) && !aborted;
+		aborted = remainingOpenFiles.Where(f => !f.IsMainMemory).Select(f => f.File.OpenFilePath()).Any(File.Exists) || aborted;
 		if (aborted)
 		{
 			await ShowFilesRemainOpenAsync(remainingOpenFiles);

@@ -206,11 +206,12 @@ public partial class MessageBox : DialogBase<MessageBoxViewModel, bool>
     public static async Task<MessageBoxResult> Show(Window parent, MessageBoxStyle style, string title, string text, MessageBoxButtons buttons, DontShowAgain dontShowAgain)
 	{
 		var box = MessageBox.Create(style, title, text, buttons, dontShowAgain);
-        // The box is built before this check; when the user opted out it is never shown and
+        // The box is built before this check; when the user opted out it is disposed unshown and
         // NotShown is returned.
         var shouldShow = await box.ViewModel.ShouldShow(dontShowAgain);
         if (!shouldShow)
         {
+            await box.DisposeAsync();
             return MessageBoxResult.NotShown;
         }
 
