@@ -166,8 +166,8 @@ internal class XfApi(
     public async Task<XfEncryptedKeyPair> EncryptKeyPairAsync(XfKeyPair keyPair)
     {
         var identity = keyPair.ToCliIdentity();
-        // The key name passed to the tool is the hash code of the public key PEM text.
-        var keyName = identity.Keys.PublicKey.Pem.GetHashCode();
+        // The key name passed to the tool is the owner's e-mail, as for a created key pair.
+        var keyName = keyPair.Email;
 
         var byteStream = new MemoryStream();
         var memoryStream = new MemoryStream(

@@ -106,6 +106,10 @@ public sealed class CliToolTests : IDisposable
         Assert.Equal("user@example.com", keyPair?.Email);
         Assert.Contains("PRIVATE KEY", keyPair!.PrivateKey);
         Assert.Null(await _api.DecryptKeyPairAsync("other", pairs));
+
+        // Saved again (a changed password or e-mail), the key pair is stored under its owner's name, as when created.
+        var resaved = await _api.EncryptKeyPairAsync(keyPair);
+        Assert.Equal("user@example.com.json", await _api.DecryptStreamAsync(Password("pw"), new MemoryStream(resaved.Data), new MemoryStream()));
     }
 
     [Fact]

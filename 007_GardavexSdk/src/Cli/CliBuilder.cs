@@ -85,8 +85,8 @@ internal sealed class CliBuilder(
 
 	public CliBuilder CreateKeyPair(string email, string password) => Add(XfOpCode.CreateKeyPair, email, password);
 
-	public CliBuilder EncryptKeyPair(int keyName, string password)
-		=> Add(XfOpCode.EncryptKeyPair, keyName.ToString(CultureInfo.InvariantCulture), password);
+	public CliBuilder EncryptKeyPair(string keyName, string password)
+		=> Add(XfOpCode.EncryptKeyPair, keyName, password);
 
 	public IObservable<XfMessage> Execute(Action<XfMessage> progress) => Execute(Stream.Null, Stream.Null).Do(progress);
 
