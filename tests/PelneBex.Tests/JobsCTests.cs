@@ -197,7 +197,7 @@ public class JobsCTests
         enter.LicenseString = "Licence: ABCD-1234 (no token here)";
         Assert.False(canEnter);
         enter.LicenseString = $"Your licence:\n{token}\n";
-        await Until(() => enter.Error.Length > 0);
+        await Until(() => enter.Error.Length > 0 && !canEnter);
         Assert.Equal(Texts.MessageTextBadLicenseString, enter.Error);
         Assert.False(canEnter);
 
