@@ -40,12 +40,23 @@ public class JobsATests
         profile.Start();
         Assert.False(await FirstTimeStartupAsync());
 
-        // A second start, whose temp folder is its own, still finds this one running.
+        // A second start, whose temp folder is its own, still finds this one running and hands its file to it.
         var first = ModelServices.New<ISystemGlobal>();
+        Assert.Equal(SignInStatus.Success, await SignInAsync(0, Pw1));
+        var main = await ActivatedAsync(ModelServices.New<MainWindowViewModel>());
+        var file = Directory.GetFiles(profile.Top, "Keys-*.axx", SearchOption.AllDirectories).Single();
         Environment.SetEnvironmentVariable("TMPDIR", Directory.CreateTempSubdirectory().FullName);
         await using var second = new SystemGlobalMacOS(ModelServices.New<IEzAppContext>());
         Assert.True(await first.IsOnlyInstanceRunningAsync());
         Assert.False(await second.IsOnlyInstanceRunningAsync());
+
+        Assert.True(await new NamedPipeClientServer(second, ModelServices.New<IUsers>(), ModelServices.New<IEzAppContext>()).ClientOpenFile(file));
+        for (var i = 0; i < 100 && main.FileToOpen != file; i++)
+        {
+            await Task.Delay(20);
+        }
+
+        Assert.Equal(file, main.FileToOpen);
     }
 
     [AvaloniaFact]

@@ -84,7 +84,9 @@ internal sealed class NamedPipeClientServer : IClientServer
         // Example: LocalUserId 42 gives "synovia-xfez-u-42", then extended with instance and user
         // scope.
         var result = systemGlobal.AddUserScope($"synovia-xfez-u-{settings.Value.LocalUserId}".WithInstanceScope(AppContext, '-'));
-        return result;
+        // Off Windows a pipe is a socket file, kept under /tmp like the sign-in lock rather than the
+        // per-process temp folder, so the other process finds it.
+        return OperatingSystem.IsWindows() ? result : Path.Combine("/tmp", result);
     }
 
     private async Task ListenerThreadAsync(IFileOpenModel fileOpenModel)
