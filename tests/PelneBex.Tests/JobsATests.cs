@@ -472,13 +472,15 @@ public class JobsATests
         }
 
         /// <summary>
-        /// The instance and sign-in locks (shared by every process of the OS user) go as they do when the program quits.
+        /// The instance and sign-in locks and the open-file pipe (shared by every process of the OS user) go as they do
+        /// when the program quits.
         /// </summary>
         private void ReleaseLocks()
         {
             if (Global.GetValue(null) != _previous)
             {
                 ModelServices.New<ISystemGlobal>().DisposeAsync().AsTask().Wait();
+                ModelServices.New<IClientServer>().Dispose();
             }
         }
     }
