@@ -14,9 +14,8 @@ namespace Gardavex.Net.Core
         /// Builds metadata for PublicKeyThumbprint. It has no JSON properties, so it always
         /// serializes as an empty object.
         /// </summary>
-        private JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.PublicKeyThumbprint> Create_PublicKeyThumbprint(JsonSerializerOptions c)
+        private JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.PublicKeyThumbprint> Create_PublicKeyThumbprint(JsonSerializerOptions options)
         {
-            JsonSerializerOptions options = c;
             // A converter registered in the options for this type takes precedence. In that case
             // the object metadata below is never built, and only the resolver is stamped.
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.PublicKeyThumbprint>(options, out JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.PublicKeyThumbprint> jsonTypeInfo)) {
@@ -44,7 +43,7 @@ namespace Gardavex.Net.Core
             return jsonTypeInfo;
         }
 
-        private static JsonPropertyInfo[] PublicKeyThumbprintPropInit(JsonSerializerOptions c)
+        private static JsonPropertyInfo[] PublicKeyThumbprintPropInit(JsonSerializerOptions options)
         {
             // The empty array matches the handler below, which writes no members.
             var properties = new JsonPropertyInfo[0];
@@ -69,9 +68,8 @@ namespace Gardavex.Net.Core
         /// Builds metadata for UserPublicKey. Reading uses the parameterless constructor and then
         /// each property setter.
         /// </summary>
-        private JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey> Create_UserPublicKey(JsonSerializerOptions c)
+        private JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey> Create_UserPublicKey(JsonSerializerOptions options)
         {
-            JsonSerializerOptions options = c;
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey>(options, out JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey> jsonTypeInfo)) {
                 JsonObjectInfoValues<global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey> objectInfo = new JsonObjectInfoValues<global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey>
                 {
@@ -91,7 +89,7 @@ namespace Gardavex.Net.Core
             return jsonTypeInfo;
         }
 
-        private static JsonPropertyInfo[] UserPublicKeyPropInit(JsonSerializerOptions c)
+        private static JsonPropertyInfo[] UserPublicKeyPropInit(JsonSerializerOptions options)
         {
             // The slot order here should match the write order in UserPublicKeySerializeHandler so
             // both serialization paths emit members in the same sequence.
@@ -115,7 +113,7 @@ namespace Gardavex.Net.Core
                 AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey).GetProperty("Email", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, binder: null, returnType: typeof(global::CyveZo.Core.UI.EmailAddress), types: global::System.Array.Empty<global::System.Type>(), modifiers: null),
             };
 
-            properties[0] = JsonMetadataServices.CreatePropertyInfo<global::CyveZo.Core.UI.EmailAddress>(c, info0);
+            properties[0] = JsonMetadataServices.CreatePropertyInfo<global::CyveZo.Core.UI.EmailAddress>(options, info0);
             // These nullability flags are only enforced when the options enable
             // RespectNullableAnnotations. Without that option a null Email passes through.
             properties[0].IsGetNullable = false;
@@ -139,7 +137,7 @@ namespace Gardavex.Net.Core
                 AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey).GetProperty("GroupName", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, binder: null, returnType: typeof(string), types: global::System.Array.Empty<global::System.Type>(), modifiers: null),
             };
 
-            properties[1] = JsonMetadataServices.CreatePropertyInfo<string>(c, info1);
+            properties[1] = JsonMetadataServices.CreatePropertyInfo<string>(options, info1);
             properties[1].IsGetNullable = false;
             properties[1].IsSetNullable = false;
 
@@ -163,7 +161,7 @@ namespace Gardavex.Net.Core
                 AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Asymmetric.UserPublicKey).GetProperty("PublicKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, binder: null, returnType: typeof(IAsymmetricPublicKey), types: global::System.Array.Empty<global::System.Type>(), modifiers: null),
             };
 
-            properties[2] = JsonMetadataServices.CreatePropertyInfo<IAsymmetricPublicKey>(c, info2);
+            properties[2] = JsonMetadataServices.CreatePropertyInfo<IAsymmetricPublicKey>(options, info2);
             // Only the getter is flagged non-nullable. A null "publickey" in incoming JSON is not
             // rejected by this flag.
             properties[2].IsGetNullable = false;
@@ -189,7 +187,7 @@ namespace Gardavex.Net.Core
             };
 
             // A bool cannot be null, so no nullability flags are set.
-            properties[3] = JsonMetadataServices.CreatePropertyInfo<bool>(c, info3);
+            properties[3] = JsonMetadataServices.CreatePropertyInfo<bool>(options, info3);
 
             return properties;
         }
@@ -224,9 +222,8 @@ namespace Gardavex.Net.Core
         /// Builds metadata for Passphrase. Reading goes through the constructor that takes a single
         /// string, because no parameterless creator is given.
         /// </summary>
-        private JsonTypeInfo<global::CyveZo.Core.Crypto.Passphrase> Create_Passphrase(JsonSerializerOptions c)
+        private JsonTypeInfo<global::CyveZo.Core.Crypto.Passphrase> Create_Passphrase(JsonSerializerOptions options)
         {
-            JsonSerializerOptions options = c;
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Passphrase>(options, out JsonTypeInfo<global::CyveZo.Core.Crypto.Passphrase> jsonTypeInfo)) {
                 JsonObjectInfoValues<global::CyveZo.Core.Crypto.Passphrase> objectInfo = new JsonObjectInfoValues<global::CyveZo.Core.Crypto.Passphrase>
                 {
@@ -248,7 +245,7 @@ namespace Gardavex.Net.Core
             return jsonTypeInfo;
         }
 
-        private static JsonPropertyInfo[] PassphrasePropInit(JsonSerializerOptions c)
+        private static JsonPropertyInfo[] PassphrasePropInit(JsonSerializerOptions options)
         {
             var properties = new JsonPropertyInfo[2];
 
@@ -272,7 +269,7 @@ namespace Gardavex.Net.Core
                 AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Passphrase).GetProperty("Text", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, binder: null, returnType: typeof(string), types: global::System.Array.Empty<global::System.Type>(), modifiers: null),
             };
 
-            properties[0] = JsonMetadataServices.CreatePropertyInfo<string>(c, info0);
+            properties[0] = JsonMetadataServices.CreatePropertyInfo<string>(options, info0);
             properties[0].IsGetNullable = false;
 
             // Thumbprint is the only Passphrase member that appears in the JSON.
@@ -294,7 +291,7 @@ namespace Gardavex.Net.Core
                 AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Passphrase).GetProperty("Thumbprint", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, binder: null, returnType: typeof(global::CyveZo.Core.Crypto.SymmetricKeyThumbprint), types: global::System.Array.Empty<global::System.Type>(), modifiers: null),
             };
 
-            properties[1] = JsonMetadataServices.CreatePropertyInfo<global::CyveZo.Core.Crypto.SymmetricKeyThumbprint>(c, info1);
+            properties[1] = JsonMetadataServices.CreatePropertyInfo<global::CyveZo.Core.Crypto.SymmetricKeyThumbprint>(options, info1);
 
             return properties;
         }
@@ -343,9 +340,8 @@ namespace Gardavex.Net.Core
         /// Builds metadata for Salt. Reading uses the parameterless constructor and then the
         /// SaltForJson setter.
         /// </summary>
-        private JsonTypeInfo<global::CyveZo.Core.Crypto.Salt> Create_Salt(JsonSerializerOptions c)
+        private JsonTypeInfo<global::CyveZo.Core.Crypto.Salt> Create_Salt(JsonSerializerOptions options)
         {
-            JsonSerializerOptions options = c;
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Salt>(options, out JsonTypeInfo<global::CyveZo.Core.Crypto.Salt> jsonTypeInfo)) {
                 JsonObjectInfoValues<global::CyveZo.Core.Crypto.Salt> objectInfo = new JsonObjectInfoValues<global::CyveZo.Core.Crypto.Salt>
                 {
@@ -365,7 +361,7 @@ namespace Gardavex.Net.Core
             return jsonTypeInfo;
         }
 
-        private static JsonPropertyInfo[] SaltPropInit(JsonSerializerOptions c)
+        private static JsonPropertyInfo[] SaltPropInit(JsonSerializerOptions options)
         {
             var properties = new JsonPropertyInfo[2];
 
@@ -389,7 +385,7 @@ namespace Gardavex.Net.Core
                 AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Salt).GetProperty("SaltForJson", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, binder: null, returnType: typeof(byte[]), types: global::System.Array.Empty<global::System.Type>(), modifiers: null),
             };
 
-            properties[0] = JsonMetadataServices.CreatePropertyInfo<byte[]>(c, info0);
+            properties[0] = JsonMetadataServices.CreatePropertyInfo<byte[]>(options, info0);
             properties[0].IsGetNullable = false;
             properties[0].IsSetNullable = false;
 
@@ -414,7 +410,7 @@ namespace Gardavex.Net.Core
             };
 
             // Length keeps its C# name in the JSON ("Length"), unlike the lowercase "salt".
-            properties[1] = JsonMetadataServices.CreatePropertyInfo<int>(c, info1);
+            properties[1] = JsonMetadataServices.CreatePropertyInfo<int>(options, info1);
 
             return properties;
         }

@@ -43,19 +43,19 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         writer.WriteEndObject();
     }
 
-    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Api.Model.UserAccounts> Create_UserAccounts(global::System.Text.Json.JsonSerializerOptions c)
+    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Api.Model.UserAccounts> Create_UserAccounts(global::System.Text.Json.JsonSerializerOptions options)
     {
-        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Api.Model.UserAccounts>(c, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Api.Model.UserAccounts> jsonTypeInfo))
+        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Api.Model.UserAccounts>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Api.Model.UserAccounts> jsonTypeInfo))
         {
             global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CyveZo.Api.Model.UserAccounts> objectInfo = new()
             {
                 ObjectCreator = static () => new global::CyveZo.Api.Model.UserAccounts(),
-                PropertyMetadataInitializer = _ => UserAccountsPropInit(c),
+                PropertyMetadataInitializer = _ => UserAccountsPropInit(options),
                 ConstructorAttributeProviderFactory = static () => typeof(global::CyveZo.Api.Model.UserAccounts).GetConstructor(global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, global::System.Array.Empty<global::System.Type>(), null),
                 SerializeHandler = UserAccountsSerializeHandler,
             };
 
-            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(c, objectInfo);
+            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(options, objectInfo);
             jsonTypeInfo.NumberHandling = null;
         }
 
@@ -63,7 +63,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         return jsonTypeInfo;
     }
 
-    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] UserAccountsPropInit(global::System.Text.Json.JsonSerializerOptions c)
+    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] UserAccountsPropInit(global::System.Text.Json.JsonSerializerOptions options)
     {
         global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] props = new global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[1];
 
@@ -84,7 +84,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
             JsonPropertyName = "accounts",
             AttributeProviderFactory = static () => typeof(global::CyveZo.Api.Model.UserAccounts).GetProperty("Accounts", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(global::System.Collections.Generic.IList<global::CyveZo.Api.Model.UserAccount>), global::System.Array.Empty<global::System.Type>(), null),
         };
-        props[0] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(c, info0);
+        props[0] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(options, info0);
         props[0].IsGetNullable = false;
         props[0].IsSetNullable = false;
 
@@ -107,18 +107,18 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         writer.WriteEndObject();
     }
 
-    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair> Create_IAsymmetricKeyPair(global::System.Text.Json.JsonSerializerOptions c)
+    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair> Create_IAsymmetricKeyPair(global::System.Text.Json.JsonSerializerOptions options)
     {
-        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair>(c, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair> jsonTypeInfo))
+        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair> jsonTypeInfo))
         {
             global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair> objectInfo = new()
             {
                 ObjectCreator = null,
-                PropertyMetadataInitializer = _ => IAsymmetricKeyPairPropInit(c),
+                PropertyMetadataInitializer = _ => IAsymmetricKeyPairPropInit(options),
                 SerializeHandler = IAsymmetricKeyPairSerializeHandler,
             };
 
-            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(c, objectInfo);
+            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(options, objectInfo);
             jsonTypeInfo.NumberHandling = null;
         }
 
@@ -126,7 +126,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         return jsonTypeInfo;
     }
 
-    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] IAsymmetricKeyPairPropInit(global::System.Text.Json.JsonSerializerOptions c)
+    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] IAsymmetricKeyPairPropInit(global::System.Text.Json.JsonSerializerOptions options)
     {
         global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] props = new global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[2];
 
@@ -147,7 +147,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
             JsonPropertyName = null,
             AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair).GetProperty("PublicKey", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey), global::System.Array.Empty<global::System.Type>(), null),
         };
-        props[0] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(c, info0);
+        props[0] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(options, info0);
         props[0].IsGetNullable = false;
 
         global::System.Text.Json.Serialization.Metadata.JsonPropertyInfoValues<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey> info1 = new()
@@ -167,7 +167,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
             JsonPropertyName = null,
             AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricKeyPair).GetProperty("PrivateKey", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey), global::System.Array.Empty<global::System.Type>(), null),
         };
-        props[1] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(c, info1);
+        props[1] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(options, info1);
 
         return props;
     }
@@ -190,18 +190,18 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         writer.WriteEndObject();
     }
 
-    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey> Create_IAsymmetricPrivateKey(global::System.Text.Json.JsonSerializerOptions c)
+    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey> Create_IAsymmetricPrivateKey(global::System.Text.Json.JsonSerializerOptions options)
     {
-        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey>(c, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey> jsonTypeInfo))
+        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey> jsonTypeInfo))
         {
             global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPrivateKey> objectInfo = new()
             {
                 ObjectCreator = null,
-                PropertyMetadataInitializer = _ => IAsymmetricPrivateKeyPropInit(c),
+                PropertyMetadataInitializer = _ => IAsymmetricPrivateKeyPropInit(options),
                 SerializeHandler = IAsymmetricPrivateKeySerializeHandler,
             };
 
-            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(c, objectInfo);
+            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(options, objectInfo);
             jsonTypeInfo.NumberHandling = null;
         }
 
@@ -209,7 +209,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         return jsonTypeInfo;
     }
 
-    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] IAsymmetricPrivateKeyPropInit(global::System.Text.Json.JsonSerializerOptions c)
+    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] IAsymmetricPrivateKeyPropInit(global::System.Text.Json.JsonSerializerOptions options)
     {
         global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] props = new global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[0];
 
@@ -229,18 +229,18 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         writer.WriteEndObject();
     }
 
-    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey> Create_IAsymmetricPublicKey(global::System.Text.Json.JsonSerializerOptions c)
+    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey> Create_IAsymmetricPublicKey(global::System.Text.Json.JsonSerializerOptions options)
     {
-        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey>(c, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey> jsonTypeInfo))
+        if (!TryGetTypeInfoForRuntimeCustomConverter<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey> jsonTypeInfo))
         {
             global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey> objectInfo = new()
             {
                 ObjectCreator = null,
-                PropertyMetadataInitializer = _ => IAsymmetricPublicKeyPropInit(c),
+                PropertyMetadataInitializer = _ => IAsymmetricPublicKeyPropInit(options),
                 SerializeHandler = IAsymmetricPublicKeySerializeHandler,
             };
 
-            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(c, objectInfo);
+            jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateObjectInfo(options, objectInfo);
             jsonTypeInfo.NumberHandling = null;
         }
 
@@ -248,7 +248,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
         return jsonTypeInfo;
     }
 
-    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] IAsymmetricPublicKeyPropInit(global::System.Text.Json.JsonSerializerOptions c)
+    private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] IAsymmetricPublicKeyPropInit(global::System.Text.Json.JsonSerializerOptions options)
     {
         global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] props = new global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[2];
 
@@ -269,7 +269,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
             JsonPropertyName = null,
             AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey).GetProperty("Tag", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
         };
-        props[0] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(c, info0);
+        props[0] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(options, info0);
         props[0].IsGetNullable = false;
 
         global::System.Text.Json.Serialization.Metadata.JsonPropertyInfoValues<global::CyveZo.Core.Crypto.Asymmetric.PublicKeyThumbprint> info1 = new()
@@ -289,7 +289,7 @@ public partial class JsonSourceGenerationContext : global::System.Text.Json.Seri
             JsonPropertyName = null,
             AttributeProviderFactory = static () => typeof(global::CyveZo.Core.Crypto.Asymmetric.IAsymmetricPublicKey).GetProperty("Thumbprint", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(global::CyveZo.Core.Crypto.Asymmetric.PublicKeyThumbprint), global::System.Array.Empty<global::System.Type>(), null),
         };
-        props[1] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(c, info1);
+        props[1] = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreatePropertyInfo(options, info1);
         props[1].IsGetNullable = false;
 
         return props;
