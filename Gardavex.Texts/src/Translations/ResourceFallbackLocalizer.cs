@@ -8,13 +8,13 @@ namespace Gardavex.Texts.Translations;
 /// Wraps an <see cref="IStringLocalizer"/> with a fallback to the default resource file
 /// when the localized string is not found.
 /// </summary>
-internal class ResourceFallbackLocalizer(IStringLocalizer resourceFallbackLocalizer) : IStringLocalizer
+internal class ResourceFallbackLocalizer(IStringLocalizer innerLocalizer) : IStringLocalizer
 {
     /// <summary>
     /// Every lookup goes to this inner localizer first; the default resource file is read only when
     /// it reports the name missing.
     /// </summary>
-    private readonly IStringLocalizer localizer = resourceFallbackLocalizer;
+    private readonly IStringLocalizer localizer = innerLocalizer;
 
     public LocalizedString this[string name]
     {
