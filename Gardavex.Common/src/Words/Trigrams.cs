@@ -2,7 +2,7 @@ namespace Gardavex.Words.Model;
 
 /// <summary>
 /// Letter statistics of English words: how many words start with each two letters, and how often each three-letter
-/// sequence occurs. 004's trigrams_en_json holds the table (counted by PelneBex.Models/data/count_trigrams.py).
+/// sequence occurs. The models' trigrams_en_json resource holds the table (counted by PelneBex.Models/data/count_trigrams.py).
 /// </summary>
 public class Trigrams
 {
