@@ -19,12 +19,12 @@ namespace Gardavex.Sdk;
 
 internal class XfApi(
     string commandPath,
-    bool skipPath,
-    string profile,
-    string logFile,
-    ISequencer devices,
-    ISequencer memory,
-    CancellationToken sequenceCancellationToken) : IXfApi
+    bool debug,
+    string workFolder,
+    string crashLogName,
+    ISequencer taskpool,
+    ISequencer mainThread,
+    CancellationToken cancellationToken) : IXfApi
 {
     #region Private Methods
 
@@ -32,28 +32,28 @@ internal class XfApi(
     {
         return new CliBuilder(
             commandPath,
-            skipPath,
-            profile,
-            logFile,
-            devices,
-            memory,
-            sequenceCancellationToken);
+            debug,
+            workFolder,
+            crashLogName,
+            taskpool,
+            mainThread,
+            cancellationToken);
     }
 
     /// <summary>
-    /// Version queries run with an empty profile and log file, so they do not depend on the
-    /// caller's profile setup.
+    /// Version queries run with an empty work folder and crash log name, so they do not depend on the
+    /// caller's work folder.
     /// </summary>
     private CliBuilder VersionBuilder()
     {
         return new CliBuilder(
             commandPath,
-            skipPath,
+            debug,
             string.Empty,
             string.Empty,
-            devices,
-            memory,
-            sequenceCancellationToken);
+            taskpool,
+            mainThread,
+            cancellationToken);
     }
 
     #endregion

@@ -7,25 +7,25 @@ namespace Gardavex.Sdk;
 public class XfApiFactory : IXfApiFactory
 {
 	/// <summary>
-	/// Stores the tool path, endpoint name, token file and the two sequencers so that every client
+	/// Stores the values for the tool's header line, the debug callback and the two sequencers so that every client
 	/// created by this factory shares them.
 	/// </summary>
-	public XfApiFactory(string xfPath, Func<bool> isLoggedInCallback, string xfSocketOrPipeName, string authTokenFilePath, ISequencer stdioActionsSequencer, ISequencer commandLineSequencer)
+	public XfApiFactory(string xfPath, Func<bool> debugEnabledCallback, string workFolder, string crashLogName, ISequencer taskpoolSequencer, ISequencer mainThreadSequencer)
 	{
 		_xfPath = xfPath;
-		_isLoggedInCallback = isLoggedInCallback;
-		_xfSocketOrPipeName = xfSocketOrPipeName;
-		_authTokenFilePath = authTokenFilePath;
-		_stdioActionsSequencer = stdioActionsSequencer;
-		_commandLineSequencer = commandLineSequencer;
+		_debugEnabledCallback = debugEnabledCallback;
+		_workFolder = workFolder;
+		_crashLogName = crashLogName;
+		_taskpoolSequencer = taskpoolSequencer;
+		_mainThreadSequencer = mainThreadSequencer;
 	}
 
 	/// <summary>
-	/// An explicit isLoggedIn takes precedence; the callback runs only when it is null, so the
-	/// login state is read at creation time, not later.
+	/// An explicit debug takes precedence; the callback runs only when it is null, so the
+	/// debug setting is read at creation time, not later.
 	/// </summary>
-	public IXfApi Create(bool? isLoggedIn = default, CancellationToken cancellationToken = default)
-		=> new XfApi(_xfPath, isLoggedIn ?? _isLoggedInCallback(), _xfSocketOrPipeName, _authTokenFilePath, _stdioActionsSequencer, _commandLineSequencer, cancellationToken);
+	public IXfApi Create(bool? debug = default, CancellationToken cancellationToken = default)
+		=> new XfApi(_xfPath, debug ?? _debugEnabledCallback(), _workFolder, _crashLogName, _taskpoolSequencer, _mainThreadSequencer, cancellationToken);
 
 	/// <summary>
 	/// Static entry point that needs none of the factory's state.
@@ -33,9 +33,9 @@ public class XfApiFactory : IXfApiFactory
 	public static IXfStart Start() => new Implementation.Start();
 
 	private readonly string _xfPath;
-	private readonly Func<bool> _isLoggedInCallback;
-	private readonly string _xfSocketOrPipeName;
-	private readonly string _authTokenFilePath;
-	private readonly ISequencer _stdioActionsSequencer;
-	private readonly ISequencer _commandLineSequencer;
+	private readonly Func<bool> _debugEnabledCallback;
+	private readonly string _workFolder;
+	private readonly string _crashLogName;
+	private readonly ISequencer _taskpoolSequencer;
+	private readonly ISequencer _mainThreadSequencer;
 }

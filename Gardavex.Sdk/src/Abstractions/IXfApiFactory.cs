@@ -2,5 +2,5 @@ namespace Gardavex.Sdk.Abstractions;
 
 public interface IXfApiFactory
 {
-	IXfApi Create(bool? isLoggedIn = default, CancellationToken cancellationToken = default);
+	IXfApi Create(bool? debug = default, CancellationToken cancellationToken = default);
 }
