@@ -402,10 +402,10 @@ internal partial class SourceGenerationContext : global::System.Text.Json.Serial
         }
 
         writer.WriteStartArray();
-        for (int valueCount = 0; valueCount < value.Length; valueCount++)
+        for (int i = 0; i < value.Length; i++)
         {
             // Elements are written in index order, so group order is kept in the output.
-            GroupSerializeHandler(writer, value[valueCount]);
+            GroupSerializeHandler(writer, value[i]);
         }
 
         writer.WriteEndArray();
