@@ -392,7 +392,7 @@ internal class XfApi(
             // Compression is set per pair before each EncryptFile, so each file can use a
             // different setting.
             builder.SetCompression(pair.CompressBeforeEncrypt)
-                .EncryptFile(XfApi.QualifyOriginalName(pair.SourceFullName, pair.OriginalFileName), pair.TargetFullName);
+                .EncryptFile(QualifyOriginalName(pair.SourceFullName, pair.OriginalFileName), pair.TargetFullName);
 
             if (wipe)
             {
@@ -495,7 +495,7 @@ internal class XfApi(
         // run.
         if (!shares.Any())
         {
-            throw new ArgumentException($"You must specify at least one share.");
+            throw new ArgumentException("You must specify at least one share.");
         }
 
         var builder = Builder()

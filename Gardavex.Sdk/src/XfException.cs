@@ -1,6 +1,5 @@
 using System.Text;
 using Gardavex.Sdk.Models;
-using XfStatusCode = Gardavex.Sdk.Models.XfStatusCode;
 
 namespace Gardavex.Sdk;
 
