@@ -221,13 +221,3 @@ internal partial class PlatformMacOS : IModelPlatform
     [GeneratedRegex(@"Removable Media:\s+(Yes|Removable)", RegexOptions.IgnoreCase, "en-US")]
     private static partial Regex RemovableMediaRegex();
 }
-
-internal class PrivateKeysFactory(IXfApiFactory xfApiFactory) : IPrivateKeysFactory
-{
-    public IPrivateKeys Create(IUser user, string invariantFolderPath)
-    {
-        return new Operations.PrivateKeys(_xfApiFactory, user, invariantFolderPath);
-    }
-
-    private readonly IXfApiFactory _xfApiFactory = xfApiFactory;
-}
