@@ -405,7 +405,7 @@ public static partial class Extensions
 			return false; // non-seekable input or files under 16 KB are not worth probing
 		}
 
-		var (sampleSize, position) = EnsureCompressToCheck(src);
+		var (sampleSize, position) = CompressionSample(src);
 
 		var buf = new byte[sampleSize];
 		src.Position = position;
@@ -438,7 +438,7 @@ public static partial class Extensions
 	//   < 10 MB          → 128 KB sample
 	//   < 100 MB         → 256 KB sample
 	//   otherwise        → 1 MB sample
-	internal static (int SampleSize, long Position) EnsureCompressToCheck(Stream stream)
+	internal static (int SampleSize, long Position) CompressionSample(Stream stream)
 	{
 		if (stream.Length < 0x10000)
 		{

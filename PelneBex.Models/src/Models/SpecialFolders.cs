@@ -42,7 +42,7 @@ internal static class SpecialFolders
     /// The trailing separator limits matches to paths inside a folder. A sibling such as
     /// C:\WindowsApps does not match C:\Windows, and the folder path itself does not match either.
     /// </summary>
-    private static readonly string[] __systemProtected = _rawSystemProtected.Where(f => f.Length > 0)
+    private static readonly string[] _systemProtected = _rawSystemProtected.Where(f => f.Length > 0)
                                                                             .Select(f => f + Path.DirectorySeparatorChar)
                                                                             .ToArray();
 
@@ -53,7 +53,7 @@ internal static class SpecialFolders
     public static bool IsInSystemProtectedFile(string path)
     {
         return IsProtectedFile(path) ||
-               __systemProtected.Any(f => path.StartsWith(f, StringComparison.CurrentCultureIgnoreCase)); //NOSONAR Path not case sensitive
+               _systemProtected.Any(f => path.StartsWith(f, StringComparison.CurrentCultureIgnoreCase)); //NOSONAR Path not case sensitive
     }
 
     internal static bool IsProtectedFile(string path)

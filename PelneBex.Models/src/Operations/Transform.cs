@@ -109,7 +109,7 @@ internal class Transform : ITransform
         string[] files,
         IWorkModel workModel )
     {
-        WorkLoad forProcessing = await ToWorkloadAsync( files, true );
+        WorkLoad forProcessing = await ToDecryptWorkLoadAsync( files, true );
         List<XfFileResult> resultAll = [];
 
         long alreadyCompletedBytes = 0;
@@ -170,7 +170,7 @@ internal class Transform : ITransform
         AssertNotZeroLength( files );
         AssertValidGuid( files );
 
-        WorkLoad forProcessing = await ToWorkloadAsync( files, true );
+        WorkLoad forProcessing = await ToDecryptWorkLoadAsync( files, true );
         List<XfFileResult> resultAll = [];
         long alreadyCompletedBytes = 0;
 
@@ -210,7 +210,7 @@ internal class Transform : ITransform
         ];
     }
 
-    private async Task<WorkLoad> ToWorkloadAsync( string[] files, bool sourceWrite )
+    private async Task<WorkLoad> ToDecryptWorkLoadAsync( string[] files, bool sourceWrite )
     {
         // A root path has no directory name, so it throws here instead of yielding a pair with no
         // destination.

@@ -94,7 +94,7 @@ internal class WorkLoad
     /// </summary>
     private async Task<XfFilePair[]> VerifyAsync(IEnumerable<XfFilePair> pairs, IModelPlatform platform, IOpenFilesCache openFilesCache, bool sourceWrite)
     {
-        Collection<string> sandboxedSourceFolders = [];
+        Collection<string> checkedDestinationFolders = [];
         List<XfFilePair> accessiblePairs = [];
         foreach (XfFilePair xfFilePair in pairs)
         {
@@ -171,7 +171,7 @@ internal class WorkLoad
             }
 
             //If we already know that the target folder is writable/sandboxed based on a previous file, there is no need to redo this work.
-            if (!sandboxedSourceFolders.Contains(destinationDirectory.FullName))
+            if (!checkedDestinationFolders.Contains(destinationDirectory.FullName))
             {
                 bool isTargetSandboxSingleDocument = await platform.IsSandboxSingleDocumentAsync(destinationDirectory.FullName).ConfigureAwait(ConfigureAwaitOptions.ContinueOnCapturedContext);
                 // When writing in place in the source folder, that folder was already checked
@@ -186,7 +186,7 @@ internal class WorkLoad
                     }
                 }
 
-                sandboxedSourceFolders.Add(destinationDirectory.FullName);
+                checkedDestinationFolders.Add(destinationDirectory.FullName);
             }
 
             accessiblePairs.Add(xfFilePair);
