@@ -14,10 +14,10 @@ public interface ITransform
     /// </summary>
     /// <param name="credentials">Encryption credentials.</param>
     /// <param name="paths">Files to encrypt.</param>
-    /// <param name="appendFileExtension">Text to append at the end of the path after encryption, or empty string.</param>
-    /// <param name="unmanagedTransform">True to restore anything the file system messed up.</param>
+    /// <param name="destinationFolderFullName">Folder to write the encrypted files to, or empty string for beside each file.</param>
+    /// <param name="wipe">True to wipe the plain files after encryption.</param>
     /// <param name="workModel">Optional work model to coordinate progress and cancellation.</param>
-    Task EncryptFilesAsync(XfCredentials credentials, string[] paths, string appendFileExtension, bool unmanagedTransform, IWorkModel? workModel);
+    Task EncryptFilesAsync(XfCredentials credentials, string[] paths, string destinationFolderFullName, bool wipe, IWorkModel? workModel);
 
     /// <summary>
     /// Encrypt a key pair.
