@@ -8,7 +8,7 @@ namespace PelneBex.Models.StringProtection;
 /// Protects short strings, such as sign-in secrets, with whatever protection mode can be connected,
 /// including hardware-key protection. Connect through one of the ConnectAsync overloads before
 /// calling ProtectAsync or UnprotectAsync, and wait on ReadyAsync until initialisation is done.
-/// Both ConnectAsync overloads return null when no mode connects. The same context must be passed
+/// Both ConnectAsync overloads return null when no mode connects. The same purpose must be passed
 /// to UnprotectAsync as was given to ProtectAsync. Property changes are raised so views can follow
 /// the connection state. Dispose releases the connection.
 /// </summary>
@@ -37,18 +37,18 @@ public interface IStringProtection : IDisposable, INotifyPropertyChanged
     /// <summary>
     /// Protects text from unauthorised decryption, using a supported protection method.
     /// </summary>
+    /// <param name="purpose">The <see cref="ProtectionParameters.Purpose"/> that connected, e.g. the key slot.</param>
     /// <param name="value">String to protect.</param>
-    /// <param name="context">Optional text binding protection to a local context unique to this application.</param>
     /// <returns>String of self-describing protected, URI safe strings.</returns>
-    Task<string> ProtectAsync(string value, string context);
+    Task<string> ProtectAsync(string purpose, string value);
 
     /// <summary>
     /// Unprotects previously protected text.
     /// </summary>
+    /// <param name="purpose">The purpose that was given to <see cref="ProtectAsync"/>.</param>
     /// <param name="protected">String of self-describing protected, URI safe strings.</param>
-    /// <param name="context">Optional text binding protection to a local context unique to this application.</param>
     /// <returns>Unprotected string.</returns>
-    Task<string> UnprotectAsync(string @protected, string context);
+    Task<string> UnprotectAsync(string purpose, string @protected);
 
     /// <summary>
     /// Gets human-readable notes about the possibilities and requirements on the current hardware and software.
