@@ -38,10 +38,10 @@ public interface IEzAppContext
     /// Log the exception.
     /// </summary>
     /// <param name="exception">The exception to log.</param>
-    /// <param name="fileNamePrefix">File name for the log file, without extension.</param>
-    /// <param name="logFilePath">Log file path, or null if logging failed.</param>
+    /// <param name="reason">What was being done when the exception occurred, for the log header.</param>
+    /// <param name="message">The text of the log entry.</param>
     /// <returns><see langword="true"/> if logging succeeded, <see langword="false"/> if logging failed.</returns>
-    bool TryLogException(Exception exception, string fileNamePrefix, [NotNullWhen(true)] out string? logFilePath);
+    bool TryLogException(Exception exception, string reason, [NotNullWhen(true)] out string? message);
 
     /// <summary>
     /// Generates an exception log header with date and time and some system facts.

@@ -103,7 +103,7 @@ internal class EzAppContext : IEzAppContext
     }
 
     // Best-effort: combine a recent cli crash log (if any) with the exception into one log file.
-    public bool TryLogException(Exception ex, string versionText, [NotNullWhenAttribute(true)] out string? errorText)
+    public bool TryLogException(Exception ex, string reason, [NotNullWhenAttribute(true)] out string? message)
     {
         StringBuilder errorBuilder = new();
 
@@ -121,17 +121,17 @@ internal class EzAppContext : IEzAppContext
             }
         }
 
-        errorBuilder.AppendLine(ExceptionHeader("Ez " + versionText, DateTime.UtcNow)).AppendLine();
+        errorBuilder.AppendLine(ExceptionHeader("Ez " + reason, DateTime.UtcNow)).AppendLine();
         errorBuilder.Append(ex.ToString().Trim());
 
         // The error text is set even when it cannot be written, so callers can still show it.
-        errorText = errorBuilder.ToString();
+        message = errorBuilder.ToString();
         if (!ConfigDirectory.Exists)
         {
             return false;
         }
 
-        File.WriteAllText(Path.Combine(ConfigDirectory.FullName, CurrentLogName("exception")), errorText);
+        File.WriteAllText(Path.Combine(ConfigDirectory.FullName, CurrentLogName("exception")), message);
         return true;
     }
 
