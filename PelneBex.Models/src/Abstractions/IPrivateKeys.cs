@@ -31,7 +31,7 @@ public interface IPrivateKeys
 }
 
 /// <summary>
-/// Builds the private keys for one user from the encrypted text kept in that user's settings.
+/// Builds the private keys for one user from the private keys file in that user's settings.
 /// </summary>
 internal interface IPrivateKeysFactory
 {
@@ -39,7 +39,7 @@ internal interface IPrivateKeysFactory
     /// Creates per-user encrypted private keys loaded from disk.
     /// </summary>
     /// <param name="user">User that the keys belong to.</param>
-    /// <param name="encryptedDataText">Encrypted data text from the user settings.</param>
+    /// <param name="privateKeysPath">Path of the private keys file in the user settings.</param>
     /// <returns>Per-user encrypted private keys loaded from disk.</returns>
-    IPrivateKeys Create(IUser user, string encryptedDataText);
+    IPrivateKeys Create(IUser user, string privateKeysPath);
 }
