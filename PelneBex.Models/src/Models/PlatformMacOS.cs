@@ -160,16 +160,14 @@ internal partial class PlatformMacOS : IModelPlatform
         // The folder containing the executable file must be named 'MacOS'
         // Its parent folder must be named 'Contents'
         // The parent of that must be named 'PelneBex Portable.app'
-        DirectoryInfo? folder            = new FileInfo(pathToExecutableFile).Directory;
-        // Despite the names, macOSFolder holds the parent of the executable's folder,
-        // contentsFolder the bundle and applicationsFolder the folder holding the bundle.
-        DirectoryInfo macOSFolder        = folder?.Parent!;
+        DirectoryInfo? macOSFolder       = new FileInfo(pathToExecutableFile).Directory;
         DirectoryInfo contentsFolder     = macOSFolder?.Parent!;
-        DirectoryInfo applicationsFolder = contentsFolder?.Parent!;
+        DirectoryInfo bundleFolder       = contentsFolder?.Parent!;
+        DirectoryInfo applicationsFolder = bundleFolder?.Parent!;
         // The executable must sit in MacOS, inside Contents, inside a bundle that has a parent
         // folder.
-        if (folder?.Name != "MacOS" ||
-            macOSFolder?.Name != "Contents" ||
+        if (macOSFolder?.Name != "MacOS" ||
+            contentsFolder?.Name != "Contents" ||
             applicationsFolder == null)
         {
             return string.Empty;
@@ -177,7 +175,7 @@ internal partial class PlatformMacOS : IModelPlatform
 
         // The application must be named 'PelneBex Portable.app'.
         // If the user renames it, it is not treated as portable
-        if (!contentsFolder.Name.Equals("PelneBex Portable.app", StringComparison.OrdinalIgnoreCase)) //NOSONAR Platform folder names are case insensitive
+        if (!bundleFolder.Name.Equals("PelneBex Portable.app", StringComparison.OrdinalIgnoreCase)) //NOSONAR Platform folder names are case insensitive
         {
             return string.Empty;
         }
