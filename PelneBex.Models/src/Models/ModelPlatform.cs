@@ -23,7 +23,6 @@ public static class ModelPlatform
         string[] candidates =
             DriveInfo.GetDrives()
                 .Select(static di => di.Name)
-                .Select(static n => n)
                 .Where(name =>
                     path.StartsWith(name, StringComparison.Ordinal))
                 .OrderByDescending(static name => name.Length)

@@ -75,8 +75,7 @@ internal partial class PlatformMacOS : IModelPlatform
 
             try
             {
-                string path   = folder;
-                string output = SystemUtility.Run("/usr/sbin/security", "translocate-original-path", path).Trim();
+                string output = SystemUtility.Run("/usr/sbin/security", "translocate-original-path", folder).Trim();
                 // An empty reply means the tool gave nothing usable, so the given path is kept.
                 if (output.Length == 0)
                 {
@@ -88,8 +87,7 @@ internal partial class PlatformMacOS : IModelPlatform
                 // inside the path are kept.
                 Match match          = OriginalTranslocatedPathRegex().Match(output);
                 // Output without the original path, such as an error message, keeps the given path.
-                string originalPath = match.Success ? match.Groups[1].Value : folder;
-                return originalPath;
+                return match.Success ? match.Groups[1].Value : folder;
             }
             catch
             {
@@ -151,8 +149,7 @@ internal partial class PlatformMacOS : IModelPlatform
         string path     = Path.GetFullPath(pathToExecutableFile);
         // The whole executable path is mapped, so the result is also an executable path, not a
         // folder.
-        string fullPath = Translocation.GetOriginalFolderPath(path);
-        return fullPath;
+        return Translocation.GetOriginalFolderPath(path);
     }
 
     public string PortableFolderPath(string pathToExecutableFile)

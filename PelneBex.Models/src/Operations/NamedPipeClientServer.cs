@@ -79,11 +79,10 @@ internal sealed class NamedPipeClientServer : IClientServer
 
     private async Task<string> PipeName(IUser user)
     {
-        ISystemGlobal systemGlobal = SystemGlobal;
         IPersistentData<Common.Models.UserSettings> settings = await user.Data.SettingsAsync();
         // Example: LocalUserId 42 gives "synovia-xfez-u-42", then extended with instance and user
         // scope.
-        var result = systemGlobal.AddUserScope($"synovia-xfez-u-{settings.Value.LocalUserId}".WithInstanceScope(AppContext, '-'));
+        var result = SystemGlobal.AddUserScope($"synovia-xfez-u-{settings.Value.LocalUserId}".WithInstanceScope(AppContext, '-'));
         // Off Windows a pipe is a socket file, kept under /tmp like the sign-in lock rather than the
         // per-process temp folder, so the other process finds it.
         return OperatingSystem.IsWindows() ? result : Path.Combine("/tmp", result);

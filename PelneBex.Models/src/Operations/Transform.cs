@@ -158,9 +158,7 @@ internal class Transform : ITransform
             alreadyCompletedBytes += encryptedWritten;
         }
 
-        XfFileResult[] resultAllArray = resultAll.ToArray();
-
-        return resultAllArray;
+        return resultAll.ToArray();
     }
 
     public async Task<XfFileResult[]> DecryptFilesAsync( XfCredentials credentials, string[] files, IWorkModel workModel )
@@ -185,9 +183,7 @@ internal class Transform : ITransform
             resultAll.AddRange( decrypted );
         }
 
-        XfFileResult[] resultAllArray = resultAll.ToArray();
-
-        return resultAllArray;
+        return resultAll.ToArray();
     }
 
     public async Task<XfFileResult[]> DecryptFileToMemoryAsync( XfCredentials credentials, string file )
