@@ -104,8 +104,8 @@ internal class User : IUser
         }
 
         IUserDataStore store = await ((UserData)Data).UserStoreAsync();
-        IPersistentData<RecentFiles> openFiles = await store.LoadRecentFilesAsync();
-        return _recentFiles = openFiles;
+        IPersistentData<RecentFiles> recentFiles = await store.LoadRecentFilesAsync();
+        return _recentFiles = recentFiles;
     }
 
     /// <summary>
