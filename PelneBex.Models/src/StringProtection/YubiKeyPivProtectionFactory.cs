@@ -20,16 +20,8 @@ public class YubiKeyPivProtectionFactory : IYubiKeyPivProtectionFactory
         {
             return new YubiKeyPivProtection(ModelPlatform, callback);
         }
-        catch(DllNotFoundException e)
+        catch(DllNotFoundException)
         {
-            if(e.Message.Contains("GLIBC_"))
-            {
-            }
-
-            if(e.Message.Contains("System.DllNotFoundException: Dll was not found."))
-            {
-            }
-
             // Whatever library is missing (an old GLIBC, no PC/SC), the protection is unsupported here.
             return new UnsupportedProtection(ModelPlatform, EzVersion);
         }
