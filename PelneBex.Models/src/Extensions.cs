@@ -98,7 +98,7 @@ public static partial class Extensions
 	{
 		foreach (var item in d)
 		{
-			((Collection<T>)c).Add(item);
+			c.Add(item);
 		}
 	}
 
@@ -125,13 +125,12 @@ public static partial class Extensions
 
 	public static string AppendPaths(this string c, IEnumerable<string> d, int e = 75)
 	{
-		var ellipsis = e;
 		var paths = d as string[] ?? d.ToArray();
 		return paths.Length == 0
 			? c
 			: c +
-				$"{"\n"}" +
-				$"{"\n"}{string.Join($"{"\n"}", paths.Take(10).Select(f => f.PathEllipsis(ellipsis)))}{(paths.Skip(10).Any() ? $"{"\n"}" + $"…" : string.Empty)}";
+				"\n" +
+				$"\n{string.Join("\n", paths.Take(10).Select(f => f.PathEllipsis(e)))}{(paths.Skip(10).Any() ? "\n…" : string.Empty)}";
 	}
 
 	public static string? ToNullIfEmpty(this string c) => c.Length > 0 ? c : null!;
@@ -660,8 +659,7 @@ public static partial class Extensions
 
 	public static ProtectionParameters ToProtectionParameters(this YubiKeyData c)
 	{
-		var mode = c.Mode;
-		return new ProtectionParameters(c.SerialNumber, c.Slot, mode);
+		return new ProtectionParameters(c.SerialNumber, c.Slot, c.Mode);
 	}
 
 	public static string[] Failed(this XfFileResult[] c) =>
