@@ -31,7 +31,7 @@ public interface IModelPlatform
     string CultureName { get; }
 
     /// <summary>
-    /// Test class name format string.
+    /// Format of the name of the probe file that tests whether a folder can be written.
     /// </summary>
     string TestNameFormat { get; }
 
@@ -70,9 +70,9 @@ public interface IModelPlatform
     string AppDataPath(string appName);
 
     /// <summary>
-    /// Path to the user-local portable application data directory for a named app, suitable for per-user portable persistent storage.
+    /// Folder of a portable install, found from the path of the running executable.
     /// </summary>
-    /// <param name="appName">App name.</param>
-    /// <returns>Path to the user-local portable application data directory.</returns>
-    string PortableFolderPath(string appName);
+    /// <param name="executablePath">Path of the running executable.</param>
+    /// <returns>Folder of the portable install, or an empty string if the install is not portable.</returns>
+    string PortableFolderPath(string executablePath);
 }
