@@ -17,5 +17,5 @@ public interface IClientServer : IDisposable
     /// <summary>
     /// Returns a task with a success flag, so a sender can tell whether the message was handled.
     /// </summary>
-    Task<bool> ClientOpenFile(string args);
+    Task<bool> ClientOpenFile(string filename);
 }

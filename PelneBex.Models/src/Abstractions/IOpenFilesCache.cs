@@ -54,8 +54,8 @@ public interface IOpenFilesCache
     /// </summary>
     /// <param name="encryptedFilePath">Encrypted file path.</param>
     /// <param name="decryptedFilePath">Decrypted file path.</param>
-    /// <param name="finalPath">Final, non-existing, and still-encrypted file path.</param>
-    Task AddOrUpdateAsync(string encryptedFilePath, string decryptedFilePath, string finalPath);
+    /// <param name="originalName">Original file name kept in the encrypted file.</param>
+    Task AddOrUpdateAsync(string encryptedFilePath, string decryptedFilePath, string originalName);
 
     /// <summary>
     /// Clears recently opened or encrypted files state and cache.
