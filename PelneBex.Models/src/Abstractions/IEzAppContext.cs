@@ -23,10 +23,10 @@ public interface IEzAppContext
     string InstanceScope { get; }
 
     /// <summary>
-    /// Path to the current log file.
+    /// Name of the current log file, ending with the given suffix.
     /// </summary>
-    /// <param name="fileName">Log file name.</param>
-    string CurrentLogName(string fileName);
+    /// <param name="suffix">End of the log file name, before the extension.</param>
+    string CurrentLogName(string suffix);
 
     /// <summary>
     /// Path to the most recent log file.
