@@ -133,7 +133,7 @@ public static partial class Extensions
 				$"\n{string.Join("\n", paths.Take(10).Select(f => f.PathEllipsis(e)))}{(paths.Skip(10).Any() ? "\n…" : string.Empty)}";
 	}
 
-	public static string? ToNullIfEmpty(this string c) => c.Length > 0 ? c : null!;
+	public static string? ToNullIfEmpty(this string c) => c.Length > 0 ? c : null;
 
 	public static string AllTrim(this string c)
 	{
@@ -546,11 +546,11 @@ public static partial class Extensions
 
 	public static string? Stringify(this DontShowAgain c) =>
 		c == DontShowAgain.None
-			? null!
+			? null
 			: string.Join(",", Enum.GetValues<DontShowAgain>().Where(f => f != DontShowAgain.None && c.HasFlag(f)).Select(f => f.ToString()));
 
 	public static DontShowAgain Parse(this string c) =>
-		c == null!
+		c == null
 			? DontShowAgain.None
 			: c.Split(',').Aggregate(DontShowAgain.None, (current, part) => Enum.TryParse<DontShowAgain>(part, out var flag) ? current | flag : current);
 
