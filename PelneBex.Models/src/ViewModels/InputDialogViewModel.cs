@@ -14,7 +14,7 @@ public partial class InputDialogViewModel : ViewModelBase
     public Func<string, bool> Validate { get; set; }
     protected override Task<RxVoid> WhenActivatedAsync(Action<IDisposable> d)
     {
-        d(ErrorMessageDisplaý());
+        d(ErrorMessageDisplay());
         return Task.FromResult(RxVoid.Default);
     }
     [ReactiveCommand]
@@ -28,7 +28,7 @@ public partial class InputDialogViewModel : ViewModelBase
     /// drops a pending timer when the error changes again, and DistinctUntilChanged stops the
     /// cleared value from looping back.
     /// </summary>
-    private IDisposable ErrorMessageDisplaý() => this.ObserveAny(v => v.Error)
+    private IDisposable ErrorMessageDisplay() => this.ObserveAny(v => v.Error)
         .Select(_ => Error)
         .SelectMany(e => new[] { Signal.Return(e), Signal.Timer(TimeSpan.FromSeconds(3)).Select(_ => string.Empty) })
         .SwitchTo()

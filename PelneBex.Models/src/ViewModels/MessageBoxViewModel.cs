@@ -33,7 +33,7 @@ public partial class MessageBoxViewModel : ViewModelBase
         c(
             this.ObserveAny(nameof(DontShowAgainCheckBox))
                 .Select(_ => DontShowAgainCheckBox == true)
-                .InvokeCommand(SaveDontSetAgainCommand)
+                .InvokeCommand(SaveDontShowAgainCommand)
         );
 
         c(
@@ -54,7 +54,7 @@ public partial class MessageBoxViewModel : ViewModelBase
 
 
     [ReactiveCommand]
-    private async Task SaveDontSetAgain(bool isChecked)
+    private async Task SaveDontShowAgain(bool isChecked)
     {
         // Never is not stored as a flag; saving it would change nothing a later ShouldShow checks.
         if (DontShowAgain == DontShowAgain.Never)

@@ -82,7 +82,7 @@ public partial class SignInDialogViewModel : ViewModelBase
         this.IncreaseScaleFactorCommand = new ScaleFactor(observableSettings, 0.25).ChangeScaleFactorCommand;
 
         // Errors will be temporarily displayed in an error label.
-        c(this.ErrorMessageDisplaý());
+        c(this.ErrorMessageDisplay());
 
         // Changing the scale factor or culture triggers a restart; RestartTask exposes its
         // completion.
@@ -139,7 +139,7 @@ public partial class SignInDialogViewModel : ViewModelBase
     /// drops the pending timer when another error arrives, and DistinctUntilChanged stops the
     /// cleared value from restarting the cycle.
     /// </summary>
-    private IDisposable ErrorMessageDisplaý() => this
+    private IDisposable ErrorMessageDisplay() => this
         .ObserveAny(nameof(this.Error))
         .Select(_ => this.Error)
         .SelectMany(e => new[] { Signal.Return(e), Signal.Timer(TimeSpan.FromSeconds(3)).Select(_ => string.Empty) })
@@ -285,10 +285,10 @@ public partial class SignInDialogViewModel : ViewModelBase
         // been awaited below.
         using var protection = this.protectionFactory.Create(this.SyncOverAsyncInteractionCallbackWrapper);
 
-        return await this.CheckYubiKeyInternalInternal(protection, yubiKeyKeys);
+        return await this.SignInWithYubiKeyAsync(protection, yubiKeyKeys);
     }
 
-    private async Task<bool> CheckYubiKeyInternalInternal(IStringProtection protection, YubiKeyData[] yubiKeyKeys)
+    private async Task<bool> SignInWithYubiKeyAsync(IStringProtection protection, YubiKeyData[] yubiKeyKeys)
     {
         var parameters = await protection.ConnectAsync(yubiKeyKeys.Select(k => k.ToProtectionParameters()));
 

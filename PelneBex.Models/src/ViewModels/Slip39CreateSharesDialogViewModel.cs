@@ -106,10 +106,10 @@ public partial class Slip39CreateSharesDialogViewModel : ViewModelBase
         // free text, which may be empty.
         var secret = this.ShareSignInPassword!.GetValueOrDefault() ? this.User.Credentials.Password : this.AnySecret;
         var shareSet = await x.Slip39SplitAsync(secret, this.TotalShares, this.RequiredShares);
-        var suggesedFileName = $"{(this.ShareSignInPassword!.GetValueOrDefault() ? this.User.Credentials.KeyPair.Email : "secret-shares")}.sss.json";
+        var suggestedFileName = $"{(this.ShareSignInPassword!.GetValueOrDefault() ? this.User.Credentials.KeyPair.Email : "secret-shares")}.sss.json";
         // The user picks the destination only after splitting, so a cancelled pick still costs a
         // split.
-        var fileName = await this.SaveAsInteraction.Handle(StorageSelectionOptions.SaveAs(Texts.ButtonSaveAs, suggesedFileName.ToEncryptedName(string.Empty), true));
+        var fileName = await this.SaveAsInteraction.Handle(StorageSelectionOptions.SaveAs(Texts.ButtonSaveAs, suggestedFileName.ToEncryptedName(string.Empty), true));
         if (string.IsNullOrEmpty(fileName))
         {
             // A cancelled or empty choice returns null and writes nothing.
@@ -126,7 +126,7 @@ public partial class Slip39CreateSharesDialogViewModel : ViewModelBase
         var xfCredentials = await this.User.EncryptionXfCredentialsAsync();
         // The unencrypted suggested name is passed along with the target path, while the JSON
         // bytes exist only in memory.
-        await x.EncryptFileAsync(xfCredentials, suggesedFileName, buffer, fileName);
+        await x.EncryptFileAsync(xfCredentials, suggestedFileName, buffer, fileName);
 
         return result;
     }
