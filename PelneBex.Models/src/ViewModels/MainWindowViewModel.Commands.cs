@@ -29,7 +29,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 	[ReactiveCommand]
 	private async Task ClearRecent()
 	{
-		await ClearRecentInteractionOpenFiles();
+		await ConfirmAndClearRecentAsync();
 	}
 
 	[ReactiveCommand]
@@ -53,7 +53,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 	[ReactiveCommand]
 	private async Task LoadShares()
 	{
-		await Open();
+		await LoadSharesAsync();
 	}
 
 	[ReactiveCommand]
@@ -260,13 +260,13 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 	[ReactiveCommand]
 	private async Task<bool> ReleaseNotesCheck()
 	{
-		return await HasReleaseNotesBeenSeenTask();
+		return await ShowUnseenReleaseNotesTask();
 	}
 
 	[ReactiveCommand]
 	private async Task<bool> CliVersionMismatchCheck()
 	{
-		return await EnsureOpenFileApiAnnouncedAsync();
+		return await CheckCliVersionMismatchAsync();
 	}
 
 	/// <summary>
@@ -363,7 +363,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 	[ReactiveCommand]
 	private async Task<bool> ImportPrivateKeys()
 	{
-		return await CommitPrivateKeys();
+		return await ImportPrivateKeysAsync();
 	}
 
 	public Interaction<RxVoid, RxVoid> AboutWindowInteraction { get; }

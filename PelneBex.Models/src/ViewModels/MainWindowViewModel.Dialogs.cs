@@ -8,7 +8,7 @@ namespace PelneBex.Models.ViewModels;
 
 public partial class MainWindowViewModel
 {
-    private async Task CheckForNecessaryIndoctrination()
+    private async Task ResetDontShowAgainAsync()
     {
         // Resets the per-user reminders and the app-wide markers together, so every warning,
         // release note and update check shows again as on a first start.
@@ -25,7 +25,7 @@ public partial class MainWindowViewModel
         }
     }
 
-    private async Task ClearRecentInteractionOpenFiles()
+    private async Task ConfirmAndClearRecentAsync()
     {
         // The recent list is cleared only when licensed and the user confirms.
         if (await Licensed() && await ClearRecentInteraction.Handle(default))
@@ -34,7 +34,7 @@ public partial class MainWindowViewModel
         }
     }
 
-    private async Task<bool> EnsureOpenFileApiAnnouncedAsync()
+    private async Task<bool> CheckCliVersionMismatchAsync()
     {
         Gardavex.Sdk.Cli.Models.CliToolInformation toolInfo = await apiFactory.Create().CliToolInformationAsync();
         Version? cliVersion = TryGetCliVersion(toolInfo.CliToolSplash);

@@ -28,7 +28,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     private async Task SelectFilesAndEncryptToFolderForAsync(
         Sdk.Models.XfCredentials credentials)
     {
-        await EncryptCopy(credentials);
+        await EncryptCopyForAsync(credentials);
     }
 
     /// <summary>
@@ -43,7 +43,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
     private async Task<string[]> SelectFilesFromFolderRecursively(Func<string[], string[]> filter)
     {
-        return await SelectFolderFilesForEncryptAsync(filter);
+        return await SelectFolderFilesAsync(filter);
     }
 
     /// <summary>

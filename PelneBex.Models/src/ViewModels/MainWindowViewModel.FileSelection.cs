@@ -10,7 +10,7 @@ using MsPath = System.IO.Path;
 namespace PelneBex.Models.ViewModels;
 public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
 {
-	public async Task EncryptCopy(XfCredentials credentials)
+	public async Task EncryptCopyForAsync(XfCredentials credentials)
 	{
 		var (files, toFolder) = await SelectFilesAndToFolderAsync().ConfigureAwait(true);
 		if (files.Length == 0)
@@ -46,7 +46,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 			? ([], string.Empty)
 			: (files, folder.First());
 	}
-	private async Task<string[]> SelectFolderFilesForEncryptAsync(Func<string[], string[]> filter)
+	private async Task<string[]> SelectFolderFilesAsync(Func<string[], string[]> filter)
 	{
 		var folders = await SelectFolderInteraction.Handle(StorageSelectionOptions.Folder with { Title = Texts.DialogTitleSelectFolder });
 		if (folders.Length == 0)

@@ -127,12 +127,12 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             return;
         }
 
-        var fileSystemName = string.Join(
+        var renamedList = string.Join(
             Environment.NewLine,
             files.Select((file, i) => Path.GetFileName(file) + " -> " + Path.GetFileName(newNames[i])));
 
         // The renamed files are listed for the user, one "old -> new" pair per line.
-        await RenamedFilesInteraction.Handle(fileSystemName);
+        await RenamedFilesInteraction.Handle(renamedList);
     }
 
     public async STask WipeFilesAsync(string[] files)

@@ -22,7 +22,7 @@ namespace PelneBex.Models.ViewModels;
 /// <seealso cref="ReactiveUI.ReactiveObject" />
 public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
 {
-    async Task<bool> CommitPrivateKeys()
+    async Task<bool> ImportPrivateKeysAsync()
     {
         // A failed import returns before the interaction, so the user is told nothing here.
         if (!await CurrentUser.Data.PrivateKeys.ImportAsync().ConfigureAwait(true))

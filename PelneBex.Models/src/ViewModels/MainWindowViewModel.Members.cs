@@ -46,7 +46,7 @@ public partial class MainWindowViewModel
     private Task FileMenuOpened() => CheckClipboard();
 
     [ReactiveCommand]
-    private Task UpdateDontShowAgain() => CheckForNecessaryIndoctrination();
+    private Task UpdateDontShowAgain() => ResetDontShowAgainAsync();
 
     [ReactiveCommand]
     private async Task License() => await LicenseInteraction.Handle(RxVoid.Default);

@@ -58,7 +58,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     /// Shows the release notes, unless they were already seen for the current version.
     /// </summary>
     /// <returns> True if the release notes were shown. </returns>
-    public async Task<bool> HasReleaseNotesBeenSeenTask()
+    public async Task<bool> ShowUnseenReleaseNotesTask()
     {
         // The edit stays open for the whole method, so the seen version set below is saved only
         // when the method exits.
@@ -176,7 +176,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
     /// <summary>
     /// Checks the license, selects files to be re-encrypted, then re-encrypts them.
     /// </summary>
-    private async Task DecryptFilesTask()
+    private async Task ReEncryptFilesTask()
     {
         // Without a license nothing is selected or changed.
         if (!await this.Licensed())

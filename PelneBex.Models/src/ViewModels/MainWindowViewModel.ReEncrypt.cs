@@ -16,9 +16,9 @@ namespace PelneBex.Models.ViewModels;
 public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
 {
     /// <summary>
-    /// Triggered by Open.
+    /// Triggered by LoadShares.
     /// </summary>
-    private async Task Open()
+    private async Task LoadSharesAsync()
     {
         var files = await SelectFilesInteraction.Handle(StorageSelectionOptions.OpenEncrypted);
         if (files.Length == 0)
@@ -166,9 +166,9 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 #endif
 
     /// <summary>
-    /// Triggered by SignIn.
+    /// Renames the selected files at random and lists the new names.
     /// </summary>
-    private async Task DoSignIn()
+    private async Task RandomRenameAndListAsync()
     {
         if (await Licensed())
         {
