@@ -114,7 +114,7 @@ public partial class CreateUserDialogViewModel :
         {
             encryptedKeyPair = await BeBusyAsync(async () => await _apiFactory.Create().CreateKeyPairAsync(Password, UserEmail));
         }
-        catch (XfException ex) when (ex.ExitCode == 63)
+        catch (XfException ex) when (ex.ExitCode == (int)XfStatusCode.InvalidEmail)
         {
             ValidationEnabled = true;
             ValidationContext.SetError(nameof(UserEmail), Texts.DialogValidationInvalidEmail);

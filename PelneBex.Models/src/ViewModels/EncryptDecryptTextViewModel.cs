@@ -227,12 +227,12 @@ public partial class EncryptDecryptTextViewModel : ViewModelBase
         // The typed password is tried with the user's own and saved passwords, whether or not it
         // is saved.
         Gardavex.Sdk.Models.XfCredentials typed = await this.users.Current.UseExtraSharingPasswordAsync(Password, SavePermanently == true);
-        Gardavex.Sdk.Models.XfCredentials xfEncryptionCredentials = await this.users.Current.DecryptionXfCredentialsAsync();
-        xfEncryptionCredentials.Add(typed);
+        Gardavex.Sdk.Models.XfCredentials xfDecryptionCredentials = await this.users.Current.DecryptionXfCredentialsAsync();
+        xfDecryptionCredentials.Add(typed);
         this.textEncryptionDecryption.Text = this.InputText;
         try
         {
-            string? result = await this.textEncryptionDecryption.DecryptAsync(xfEncryptionCredentials);
+            string? result = await this.textEncryptionDecryption.DecryptAsync(xfDecryptionCredentials);
             // A null result is reported as a wrong password, and the input text stays as it was.
             if (result != null)
             {
@@ -243,7 +243,7 @@ public partial class EncryptDecryptTextViewModel : ViewModelBase
                 Error = Gardavex.Texts.Texts.DialogValidationWrongPassword;
             }
         }
-        catch (Gardavex.Sdk.XfException exception) when (exception.ExitCode == 6)
+        catch (Gardavex.Sdk.XfException exception) when (exception.ExitCode == (int)Sdk.Models.XfStatusCode.FileFormatError)
         {
             Error = exception.SubStatusCode switch
             {

@@ -99,19 +99,18 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
     public async Task WipeFilesAsync()
     {
-        var filesResult = await SelectFilesInteraction!.Handle(StorageSelectionOptions.AllFiles with
+        var files = await SelectFilesInteraction.Handle(StorageSelectionOptions.AllFiles with
         {
             Title = Texts.DialogTitleSelectFilesToWipe,
         });
 
-        var files = filesResult;
         // An empty selection ends here, before the wipe confirmation is asked.
         if (files.Length == 0)
         {
             return;
         }
 
-        if (await ConfirmWipeInteraction!.Handle(RxVoid.Default))
+        if (await ConfirmWipeInteraction.Handle(RxVoid.Default))
         {
             // A single file is passed as true to the busy helper, so the cancel handling can
             // differ from a multi file wipe.
@@ -170,13 +169,13 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         {
             ErrorMessage = Extensions.AppendPaths(Texts.MessageNotEncrypted, exc.Files, 75);
         }
-        catch (XfException exc) when (exc.ExitCode == 12)
+        catch (XfException exc) when (exc.ExitCode == XfStatus.OperationCanceled)
         {
             Canceled = true;
             FilesDone = 0;
             throw;
         }
-        catch (XfException exc) when (exc.ExitCode == 6)
+        catch (XfException exc) when (exc.ExitCode == (int)XfStatusCode.FileFormatError)
         {
             // Exit code 6 is a file format failure; the sub status picks the message, and any
             // other sub status falls back to the generic format error.

@@ -272,7 +272,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 	/// <summary>
 	/// Matches the first four-part dotted number in the CLI output, for example 1.2.3.4.
 	/// </summary>
-	[System.Text.RegularExpressions.GeneratedRegex(@"\b\d+\.\d+\.\d+\.\d+\b")]
+	[GeneratedRegex(@"\b\d+\.\d+\.\d+\.\d+\b")]
 	private static partial Regex CliVersionRegex();
 
 	private static Version? TryGetCliVersion(string output)

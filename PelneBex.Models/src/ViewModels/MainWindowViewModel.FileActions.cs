@@ -134,7 +134,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         {
             await action();
         }
-        catch (Sdk.XfException canceled) when (canceled.ExitCode == 12)
+        catch (Sdk.XfException canceled) when (canceled.ExitCode == XfStatus.OperationCanceled)
         {
             // Cancel stopped the tool; the progress bar shows the run as canceled.
         }

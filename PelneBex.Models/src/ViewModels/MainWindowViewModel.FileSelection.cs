@@ -97,7 +97,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 				return true;
 			}).ConfigureAwait(true);
 		}
-		catch (XfException x) when (x.ExitCode == 12)
+		catch (XfException x) when (x.ExitCode == XfStatus.OperationCanceled)
 		{
 			// leave it as-is
 		}

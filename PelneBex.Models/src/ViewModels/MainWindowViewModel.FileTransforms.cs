@@ -1,5 +1,3 @@
-using STask = System.Threading.Tasks.Task;
-
 using System.Threading.Tasks;
 using System.IO;
 using System.IO.Compression;
@@ -26,12 +24,12 @@ namespace PelneBex.Models.ViewModels;
 
 public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenModel
 {
-    public async STask ReEncryptOpenFilesAsync(OpenFile[] openFiles)
+    public async Task ReEncryptOpenFilesAsync(OpenFile[] openFiles)
     {
         await WithFileAccessErrorCheck(async () =>
         {
             var transform = Transform();
-            var credentials = await Extensions.DecryptionXfCredentialsAsync(CurrentUser);
+            var credentials = await CurrentUser.DecryptionXfCredentialsAsync();
             var results = await transform.ReEncryptOpenFilesAsync(credentials, openFiles, this);
 
             // Counts only the files that did not fail, so FilesDone stays below the input length
@@ -61,7 +59,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
         // The writability probe touches the file system, so it runs on the thread pool to keep the
         // caller's thread free.
-        var unwritable = await STask.Run(() => UnwritableDestinations(toProbe));
+        var unwritable = await Task.Run(() => UnwritableDestinations(toProbe));
         if (unwritable.Length == 0)
         {
             return openFiles;
@@ -76,18 +74,18 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
             .Where(openFile => !excluded.Contains(openFile));
     }
 
-    public async STask EncryptToFolderAsync(string[] fullFileNames, string[] folders)
+    public async Task EncryptToFolderAsync(string[] fullFileNames, string[] folders)
     {
         await WithFileAccessErrorCheck(async () =>
         {
             var transform = Transform();
-            var credentials = await Extensions.EncryptionXfCredentialsAsync(CurrentUser);
+            var credentials = await CurrentUser.EncryptionXfCredentialsAsync();
             // Only the first folder is used. An empty folders array throws here.
             await transform.EncryptFilesAsync(credentials, fullFileNames, folders[0], true, this);
         });
     }
 
-    public async STask DoWipeAsync(string[] fullFileNames)
+    public async Task DoWipeAsync(string[] fullFileNames)
     {
         await WithFileAccessErrorCheck(() => Transform().WipeFilesAsync(fullFileNames, this));
     }
@@ -99,7 +97,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         await WithFileAccessErrorCheck(async () =>
         {
             var transform = Transform();
-            var credentials = await Extensions.DecryptionXfCredentialsAsync(CurrentUser);
+            var credentials = await CurrentUser.DecryptionXfCredentialsAsync();
             // Only the first file is decrypted. An empty files array throws inside the error
             // check.
             results = await transform.DecryptFileToMemoryAsync(credentials, files[0]);
@@ -107,12 +105,12 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         return results;
     }
 
-    public async STask ReEncryptAsync(string[] files)
+    public async Task ReEncryptAsync(string[] files)
     {
         await WithFileAccessErrorCheck(() => DoReEncryptAsync(files));
     }
 
-    public async STask DoRenameAsync(string[] files)
+    public async Task DoRenameAsync(string[] files)
     {
         // Starts empty, so newNames is only filled if DoRandomRename completes.
         string[] newNames = [];
@@ -135,28 +133,28 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         await RenamedFilesInteraction.Handle(renamedList);
     }
 
-    public async STask WipeFilesAsync(string[] files)
+    public async Task WipeFilesAsync(string[] files)
     {
         await WithFileAccessErrorCheck(() => DoWipeAsync(files));
     }
 
-    public async STask DoEncryptNotEncryptedFiles(string[] notEncryptedFiles)
+    public async Task DoEncryptNotEncryptedFiles(string[] notEncryptedFiles)
     {
         await WithFileAccessErrorCheck(async () =>
         {
-            var credentials = await Extensions.EncryptionXfCredentialsAsync(CurrentUser);
+            var credentials = await CurrentUser.EncryptionXfCredentialsAsync();
             // The final argument is String.Empty rather than a destination folder, and true is
             // passed for wipe.
             await DoEncryptAsync(credentials, notEncryptedFiles, true, String.Empty);
         });
     }
 
-    public async STask DecryptAsync(string[] files)
+    public async Task DecryptAsync(string[] files)
     {
         await WithFileAccessErrorCheck(() => DoDecryptAsync(files));
     }
 
-    public async STask DoEncryptAsync(
+    public async Task DoEncryptAsync(
         XfCredentials credentials,
         string[] notEncryptedFullNames,
         bool wipe,
@@ -171,15 +169,14 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
                 this));
     }
 
-    public async STask DoDecryptAsync(string[] fullFileNames)
+    public async Task DoDecryptAsync(string[] fullFileNames)
     {
-        XfFileResult[] results = [];
         await WithFileAccessErrorCheck(async () =>
         {
             var transform = Transform();
 
-            var credentials = await Extensions.DecryptionXfCredentialsAsync(CurrentUser);
-            results = await transform.DecryptFilesAsync(credentials, fullFileNames, this);
+            var credentials = await CurrentUser.DecryptionXfCredentialsAsync();
+            await transform.DecryptFilesAsync(credentials, fullFileNames, this);
         });
     }
 
@@ -192,7 +189,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
         return async () => await WithFileAccessErrorCheck(async () =>
         {
             var transform = Transform();
-            var credentials = await Extensions.DecryptionXfCredentialsAsync(CurrentUser);
+            var credentials = await CurrentUser.DecryptionXfCredentialsAsync();
             var results = await transform.ReEncryptOpenFilesAsync(credentials, openFiles, this);
 
             // Same count as in ReEncryptOpenFilesAsync: total results minus failed ones.

@@ -50,7 +50,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
 
                 // Looping only while some file failed and the user supplied another password; the
                 // results array is passed again so the next attempt sees what already opened.
-                retry = Extensions.Failed(results).Length > 0 &&
+                retry = results.Failed().Length > 0 &&
                         await AddPasswordInteraction.Handle(Texts.DialogTextWrongPasswordOpen);
             } while (retry);
 
@@ -227,7 +227,7 @@ public partial class MainWindowViewModel : ViewModelBase, IWorkModel, IFileOpenM
                         }
                     });
             }
-            catch (XfException wrongPassword) when (wrongPassword.ExitCode == 12)
+            catch (XfException wrongPassword) when (wrongPassword.ExitCode == XfStatus.OperationCanceled)
             {
                 // wrong user
             }
