@@ -59,19 +59,19 @@ public partial class MessageBox : DialogBase<MessageBoxViewModel, bool>
 
 	public MessageBoxResult Result { get; set; }
 	
-	public static MessageBox Create(MessageBoxStyle style, string vers, MessageBoxButtons buttons)
+	public static MessageBox Create(MessageBoxStyle style, string text, MessageBoxButtons buttons)
     {
         // The single string becomes the message text; the title suffix is empty, so the bound
         // title stays.
-        return Create(style, string.Empty, vers, buttons, DontShowAgain.None);
+        return Create(style, string.Empty, text, buttons, DontShowAgain.None);
     }
 
-	public static MessageBox Create(MessageBoxStyle style, string vers, string text, MessageBoxButtons buttons, DontShowAgain dontShowAgain = DontShowAgain.None)
+	public static MessageBox Create(MessageBoxStyle style, string title, string text, MessageBoxButtons buttons, DontShowAgain dontShowAgain = DontShowAgain.None)
 	{
 		var messageBox = new MessageBox();
-        if (vers.Length > 0)
+        if (title.Length > 0)
         {
-            messageBox.Title = $"{Texts.Texts.DisplayNameProgram} {messageBox.ViewModel.EzVersion.Version} {vers}";
+            messageBox.Title = $"{Texts.Texts.DisplayNameProgram} {messageBox.ViewModel.EzVersion.Version} {title}";
         }
 
 		messageBox.ViewModel.DontShowAgain = dontShowAgain;
