@@ -127,14 +127,14 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
     /// Only a copy-modifier drag checks the payload: the drop must be exactly one path and that
     /// path must be encrypted. A plain drag is accepted for any file set, so it becomes a move.
     /// </summary>
-    internal static bool IsSingleEncryptedFileDrop(DragEventArgs e, bool validateEncrytpedFile)
+    internal static bool IsSingleEncryptedFileDrop(DragEventArgs e, bool validateEncryptedFile)
     {
         if (!e.DataTransfer.Contains(DataFormat.File))
         {
             return false;
         }
 
-        if (!validateEncrytpedFile)
+        if (!validateEncryptedFile)
         {
             return true;
         }
