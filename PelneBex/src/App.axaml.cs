@@ -70,7 +70,7 @@ public class App: Application
         throw new InvalidOperationException("Can't find IServiceProvider.");
 
     private TService GetService<TService>() =>
-        (TService?)ServiceProvider.GetService<TService>() ??
+        ServiceProvider.GetService<TService>() ??
         throw new InvalidOperationException($"Can't get service for {typeof(TService).Name}.");
 
     public override void OnFrameworkInitializationCompleted()

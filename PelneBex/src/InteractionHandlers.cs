@@ -197,7 +197,7 @@ internal class InteractionHandlers : IAsyncDisposable
                     // opening one replaces the reference to the other.
                     _splashDialog = ModelServices.Scoped<ProgressSplashDialog>(_scope, "touch");
                     _splashDialog.ViewModel.Title = Gardavex.Texts.Texts.DialogYubiKeyTouchPrompt;
-                    _splashDialog.AlertIcon.Data = (global::Avalonia.Media.Geometry)parent.StaticIcon["fingerprint_regular"];
+                    _splashDialog.AlertIcon.Data = parent.StaticIcon["fingerprint_regular"];
                     // The dialog is not awaited, so the callback can return while the user touches
                     // the key. Complete closes it later.
                     _ = _splashDialog.ShowDialog(parent);
@@ -263,7 +263,7 @@ internal class InteractionHandlers : IAsyncDisposable
                 _splashDialog.ViewModel.Title = context.Input;
                 if (icon is not null)
                 {
-                    _splashDialog.AlertIcon.Data = (global::Avalonia.Media.Geometry)parent.StaticIcon[icon];
+                    _splashDialog.AlertIcon.Data = parent.StaticIcon[icon];
                 }
                 var splashTask = _splashDialog.ShowDialog(parent);
                 // The output is the task that finishes when the splash closes, so callers can

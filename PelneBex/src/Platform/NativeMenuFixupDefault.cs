@@ -77,8 +77,7 @@ public sealed class NativeMenuFixupDefault(IAvaloniaPlatform avaloniaPlatform) :
             return;
         }
 
-        // The view model must be a MainWindowViewModel; any other type throws here.
-        var viewModel = (MainWindowViewModel)mainWindowDialog.ViewModel!;
+        var viewModel = mainWindowDialog.ViewModel;
         var recentFilesMenu = recentFilesMenuItem.Menu!;
 
         // The submenu is rebuilt each time the platform asks for an update, so it always shows the
