@@ -40,8 +40,8 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
         catch (Exception ex) when (!ex.IsFatalException())
         {
             // In an async void handler an escaping exception cannot be caught by a caller, so
-            // non-fatal errors become a snackbar message and fatal ones still propagate.
-            EnqueueSnackbar($"{ex.Message}");
+            // non-fatal errors become an error message and fatal ones still propagate.
+            SetErrorMessage($"{ex.Message}");
         }
     }
 

@@ -117,7 +117,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
         }));
     }
 
-    private void EnqueueSnackbar(string message) => ViewModel.ErrorMessage = message;
+    private void SetErrorMessage(string message) => ViewModel.ErrorMessage = message;
 
     private void ThemeMenu_Click(object? sender, RoutedEventArgs e) =>
         ViewModel.SetThemeCommand.Execute((string)((MenuItem)sender!).Tag!).Subscribe();
@@ -138,7 +138,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
         }
         catch (Exception ex) when (!ex.IsFatalException())
         {
-            EnqueueSnackbar(ex.Message);
+            SetErrorMessage(ex.Message);
         }
     }
 
@@ -173,7 +173,7 @@ public partial class MainWindowDialog : DialogBase<MainWindowViewModel, bool>
         }
         catch (Exception ex) when (!ex.IsFatalException())
         {
-            EnqueueSnackbar(ex.Message);
+            SetErrorMessage(ex.Message);
         }
 
         _isClosing = false;
