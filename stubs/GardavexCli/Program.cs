@@ -1,5 +1,5 @@
 // STAND-IN for the external GardavexCli command-line encryption tool, which can't be had here.
-// Written from its callers (007 XfApi/CliBuilder and the program's use of their results; contract in
+// Written from its callers (Gardavex.Sdk's XfApi/CliBuilder and the program's use of their results; contract in
 // ../shared/gaps/sdk-and-tool.md §5-§6). It does the real work with .NET's own cryptography, no canned answers.
 // It receives the program's licence token and ignores it; it checks no licence and bypasses none.
 //
