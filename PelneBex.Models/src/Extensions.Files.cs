@@ -26,15 +26,15 @@ public static partial class Extensions
 		return Path.Combine(folder, encryptedName);
 	}
 
-	public static IObservable<RxVoid> ObserveAny<T>(this T c, params Expression<Func<T, object?>>[] d) where T : INotifyPropertyChanged =>
-		c.ObserveAny(d.Select(MemberName).ToArray());
+	public static IObservable<RxVoid> ObserveAny<T>(this T source, params Expression<Func<T, object?>>[] properties) where T : INotifyPropertyChanged =>
+		source.ObserveAny(properties.Select(MemberName).ToArray());
 
-	public static IObservable<RxVoid> ObserveAnySync<T>(this T c, params Expression<Func<T, object?>>[] d) where T : INotifyPropertyChanged =>
-		c.ObserveAnySync(d.Select(MemberName).ToArray());
+	public static IObservable<RxVoid> ObserveAnySync<T>(this T source, params Expression<Func<T, object?>>[] properties) where T : INotifyPropertyChanged =>
+		source.ObserveAnySync(properties.Select(MemberName).ToArray());
 
 	/// <summary>
 	/// The property a lambda such as <c>vm => vm.Error</c> reads; a value type is boxed by a Convert node.
 	/// </summary>
-	private static string MemberName<T>(Expression<Func<T, object?>> e) =>
-		((MemberExpression)(e.Body is UnaryExpression { NodeType: ExpressionType.Convert } u ? u.Operand : e.Body)).Member.Name;
+	private static string MemberName<T>(Expression<Func<T, object?>> property) =>
+		((MemberExpression)(property.Body is UnaryExpression { NodeType: ExpressionType.Convert } u ? u.Operand : property.Body)).Member.Name;
 }

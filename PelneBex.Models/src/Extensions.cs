@@ -54,24 +54,24 @@ public static partial class Extensions
 		Word = 8,
 	}
 
-	public static IObservable<RxVoid> ObserveAny(this INotifyPropertyChanged c, params string[] d) =>
-		PropertyChanges(c, d).ObserveOn(RxSchedulers.MainThreadScheduler);
+	public static IObservable<RxVoid> ObserveAny(this INotifyPropertyChanged source, params string[] propertyNames) =>
+		PropertyChanges(source, propertyNames).ObserveOn(RxSchedulers.MainThreadScheduler);
 
-	public static IObservable<RxVoid> ObserveAnySync(this INotifyPropertyChanged c, params string[] d) =>
-		PropertyChanges(c, d);
+	public static IObservable<RxVoid> ObserveAnySync(this INotifyPropertyChanged source, params string[] propertyNames) =>
+		PropertyChanges(source, propertyNames);
 
-	private static IObservable<RxVoid> PropertyChanges(this INotifyPropertyChanged c, string[] d) =>
+	private static IObservable<RxVoid> PropertyChanges(this INotifyPropertyChanged source, string[] propertyNames) =>
 		Signal.FromEventPattern<PropertyChangedEventHandler, PropertyChangedEventArgs>(
-			h => c.PropertyChanged += h,
-			h => c.PropertyChanged -= h)
-		.Where(e => d.Length == 0 || Array.IndexOf(d, e.EventArgs.PropertyName) >= 0)
+			h => source.PropertyChanged += h,
+			h => source.PropertyChanged -= h)
+		.Where(e => propertyNames.Length == 0 || Array.IndexOf(propertyNames, e.EventArgs.PropertyName) >= 0)
 		.Select(_ => RxVoid.Default)
 		.StartWith(RxVoid.Default);
 
-	public static IObservable<RxVoid> ObserveAnyItem<T>(this ObservableCollection<T> c, params string[] d)
+	public static IObservable<RxVoid> ObserveAnyItem<T>(this ObservableCollection<T> collection, params string[] propertyNames)
 		where T : INotifyPropertyChanged
 	{
-		var merged = CollectionChanges(c)
+		var merged = CollectionChanges(collection)
 			.Select(_ => RxVoid.Default)
 			.StartWith(RxVoid.Default);
 
@@ -79,26 +79,26 @@ public static partial class Extensions
 		// old ones; Skip(1) drops each item's initial StartWith tick so a rebuild does not fire
 		// once per item.
 		return merged.Merge(
-			merged.Select(_ => Signal.Merge(c.Select(item => item.ObserveAnySync(d).Skip(1)))).SwitchTo());
+			merged.Select(_ => Signal.Merge(collection.Select(item => item.ObserveAnySync(propertyNames).Skip(1)))).SwitchTo());
 	}
 
-	public static IObservable<RxVoid> ObserveAdded(this INotifyCollectionChanged c) =>
-		CollectionChanges(c)
+	public static IObservable<RxVoid> ObserveAdded(this INotifyCollectionChanged collection) =>
+		CollectionChanges(collection)
 			.Where(e => e.Action == NotifyCollectionChangedAction.Add)
 			.Select(_ => RxVoid.Default)
 			.StartWith(RxVoid.Default);
 
-	private static IObservable<NotifyCollectionChangedEventArgs> CollectionChanges(this INotifyCollectionChanged c) =>
+	private static IObservable<NotifyCollectionChangedEventArgs> CollectionChanges(this INotifyCollectionChanged collection) =>
 		Signal.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(
-			h => c.CollectionChanged += h,
-			h => c.CollectionChanged -= h)
+			h => collection.CollectionChanged += h,
+			h => collection.CollectionChanged -= h)
 		.Select(e => e.EventArgs);
 
-	public static void AddRange<T>(this ObservableCollection<T> c, IEnumerable<T> d)
+	public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
 	{
-		foreach (var item in d)
+		foreach (var item in items)
 		{
-			c.Add(item);
+			collection.Add(item);
 		}
 	}
 
