@@ -102,48 +102,48 @@ public static partial class Extensions
 		}
 	}
 
-	public static void StartNewInstance(this string[] c)
+	public static void StartNewInstance(this string[] commandLine)
 	{
-		var processStartInfo = new ProcessStartInfo(c[0], c.Skip(1));
+		var processStartInfo = new ProcessStartInfo(commandLine[0], commandLine.Skip(1));
 		Process.Start(processStartInfo)?.Dispose();
 	}
 
-	public static bool IsFatalException(this Exception c) => c.IsCliToolNotFoundException(out _);
+	public static bool IsFatalException(this Exception exception) => exception.IsCliToolNotFoundException(out _);
 
-	public static bool IsCliToolNotFoundException(this Exception c, [NotNullWhen(true)] out XfException? xfException)
+	public static bool IsCliToolNotFoundException(this Exception exception, [NotNullWhen(true)] out XfException? xfException)
 	{
 		xfException =
-			c switch
+			exception switch
 			{
 				XfException x when x.ExitCode == (int)ExitCode.CliToolNotFound => x,
 				AggregateException a => a.InnerExceptions.Select(inner => inner.IsCliToolNotFoundException(out var found) ? found : null).FirstOrDefault(found => found != null),
-				_ => c?.InnerException != null && c.InnerException.IsCliToolNotFoundException(out var found) ? found : null,
+				_ => exception?.InnerException != null && exception.InnerException.IsCliToolNotFoundException(out var found) ? found : null,
 			};
 
 		return xfException != null;
 	}
 
-	public static string AppendPaths(this string c, IEnumerable<string> d, int e = 75)
+	public static string AppendPaths(this string text, IEnumerable<string> files, int maxLength = 75)
 	{
-		var paths = d as string[] ?? d.ToArray();
+		var paths = files as string[] ?? files.ToArray();
 		return paths.Length == 0
-			? c
-			: c +
+			? text
+			: text +
 				"\n" +
-				$"\n{string.Join("\n", paths.Take(10).Select(f => f.PathEllipsis(e)))}{(paths.Skip(10).Any() ? "\n…" : string.Empty)}";
+				$"\n{string.Join("\n", paths.Take(10).Select(f => f.PathEllipsis(maxLength)))}{(paths.Skip(10).Any() ? "\n…" : string.Empty)}";
 	}
 
-	public static string? ToNullIfEmpty(this string c) => c.Length > 0 ? c : null;
+	public static string? ToNullIfEmpty(this string text) => text.Length > 0 ? text : null;
 
-	public static string AllTrim(this string c)
+	public static string AllTrim(this string text)
 	{
-		c ??= string.Empty;
-		return WhiteSpaceRegex().Replace(c, string.Empty);
+		text ??= string.Empty;
+		return WhiteSpaceRegex().Replace(text, string.Empty);
 	}
 
-	public static double GetScaleFactorOrDefault(this double c) =>
-		c > 0
-			? c
+	public static double GetScaleFactorOrDefault(this double scaleFactor) =>
+		scaleFactor > 0
+			? scaleFactor
 			: double.TryParse(
 				Environment.GetEnvironmentVariable("AVALONIA_GLOBAL_SCALE_FACTOR"), CultureInfo.InvariantCulture, out var scale)
 				? scale
@@ -206,8 +206,8 @@ public static partial class Extensions
 		return credentials;
 	}
 
-	private static string Invariant(this string c, params object[] d) =>
-		string.Format(CultureInfo.InvariantCulture, c, d);
+	private static string Invariant(this string format, params object[] args) =>
+		string.Format(CultureInfo.InvariantCulture, format, args);
 
 	public static bool CanWriteRelated(this string c, IModelPlatform d, bool e = false)
 	{
@@ -517,8 +517,8 @@ public static partial class Extensions
 			hBase64);
 	}
 
-	public static string WithInstanceScope(this string c, IEzAppContext d, char e = '-') =>
-		d.InstanceScope.Length > 0 ? $"{c}{e}{d.InstanceScope}" : c;
+	public static string WithInstanceScope(this string name, IEzAppContext appContext, char separator = '-') =>
+		appContext.InstanceScope.Length > 0 ? $"{name}{separator}{appContext.InstanceScope}" : name;
 
 	public static bool IsPortable(this IAppLocation c) => c.PortableFolderPath.Length > 0;
 
@@ -640,11 +640,11 @@ public static partial class Extensions
 		return paths.ToArray();
 	}
 
-	public static string SafePathName(this string c)
+	public static string SafePathName(this string name)
 	{
 		var invalidChars = Path.GetInvalidPathChars();
 		var builder = new StringBuilder();
-		foreach (var ch in c)
+		foreach (var ch in name)
 		{
 			builder.Append(invalidChars.Contains(ch) ? '-' : ch);
 		}
@@ -665,38 +665,38 @@ public static partial class Extensions
 	public static string[] Failed(this XfFileResult[] c) =>
 		c.Where(r => !r.Success).Select(r => r.FileName).ToArray();
 
-	public static string PathEllipsis(this string c, int d) =>
-		Ellipsis(Ellipsis(c, d, EllipsisFormat.Start | EllipsisFormat.Path), d, EllipsisFormat.Start);
+	public static string PathEllipsis(this string path, int maxLength) =>
+		Ellipsis(Ellipsis(path, maxLength, EllipsisFormat.Start | EllipsisFormat.Path), maxLength, EllipsisFormat.Start);
 
-	private static string Ellipsis(string c, int d, EllipsisFormat e)
+	private static string Ellipsis(string text, int maxLength, EllipsisFormat format)
 	{
 		// Middle is Start | End, so checking those two bits also covers Middle; a format with
 		// neither returns the input unchanged.
-		if (!e.HasFlag(EllipsisFormat.Start) && !e.HasFlag(EllipsisFormat.End))
+		if (!format.HasFlag(EllipsisFormat.Start) && !format.HasFlag(EllipsisFormat.End))
 		{
-			return c;
+			return text;
 		}
 
-		if (c.Length <= d)
+		if (text.Length <= maxLength)
 		{
-			return c;
+			return text;
 		}
 
 		var root = string.Empty;
-		var path = c;
+		var path = text;
 		var file = string.Empty;
-		if (e.HasFlag(EllipsisFormat.Path))
+		if (format.HasFlag(EllipsisFormat.Path))
 		{
-			root = Path.GetPathRoot(c) ?? string.Empty;
+			root = Path.GetPathRoot(text) ?? string.Empty;
 			// Slices the root off the directory name so that only the middle segment is shortened.
-			path = Path.GetDirectoryName(c)?[root.Length..] ?? string.Empty;
-			file = Path.GetFileName(c);
+			path = Path.GetDirectoryName(text)?[root.Length..] ?? string.Empty;
+			file = Path.GetFileName(text);
 		}
 
 		var ellipsisEdges = 0;
 		// Tracks how many characters are kept at the ellipsis edges; it grows only when a
 		// candidate fits within the limit, so the loop settles on the widest kept fragment.
-		var ellipsized = c;
+		var ellipsized = text;
 		var delta = path.Length;
 		// Bisection over the kept width: delta is halved (rounding up) each round, and a wider try
 		// is tried only after the last one fitted. Example: path length 40 gives deltas 20, 10, 5,
@@ -713,32 +713,32 @@ public static partial class Extensions
 
 			if (width <= path.Length)
 			{
-				if (e.HasFlag(EllipsisFormat.Middle))
+				if (format.HasFlag(EllipsisFormat.Middle))
 				{
 					start -= width / 2;
 					end = width - (width / 2);
 				}
 				else
 				{
-					if (e.HasFlag(EllipsisFormat.Start))
+					if (format.HasFlag(EllipsisFormat.Start))
 					{
 						start -= width;
 					}
 
-					if (e.HasFlag(EllipsisFormat.End))
+					if (format.HasFlag(EllipsisFormat.End))
 					{
 						end = width;
 					}
 				}
 
-				if (e.HasFlag(EllipsisFormat.Word))
+				if (format.HasFlag(EllipsisFormat.Word))
 				{
-					if (e.HasFlag(EllipsisFormat.End))
+					if (format.HasFlag(EllipsisFormat.End))
 					{
 						end -= PrevWord.Match(path, 0, end).Length;
 					}
 
-					if (e.HasFlag(EllipsisFormat.Start))
+					if (format.HasFlag(EllipsisFormat.Start))
 					{
 						start += NextWord.Match(path, start).Length;
 					}
@@ -749,14 +749,14 @@ public static partial class Extensions
 					"…".AsSpan(),
 					path.AsSpan()[start..]);
 
-				if (e.HasFlag(EllipsisFormat.Path))
+				if (format.HasFlag(EllipsisFormat.Path))
 				{
 					// In path mode the root and file name are put back around the shortened
 					// directory, so the length check below measures the full displayed string.
 					frag = Path.Combine(Path.Combine(root, frag), file);
 				}
 
-				if (frag.Length <= d)
+				if (frag.Length <= maxLength)
 				{
 					ellipsisEdges += delta;
 					ellipsized = frag;
@@ -768,7 +768,7 @@ public static partial class Extensions
 		// name is always kept, even if the result still exceeds the limit.
 		if (ellipsisEdges == 0)
 		{
-			if (!e.HasFlag(EllipsisFormat.Path))
+			if (!format.HasFlag(EllipsisFormat.Path))
 			{
 				return "…";
 			}
@@ -779,7 +779,7 @@ public static partial class Extensions
 			}
 
 			ellipsized = Path.Combine(Path.Combine(root, "…"), file);
-			if (ellipsized.Length > d)
+			if (ellipsized.Length > maxLength)
 			{
 				// The root is dropped as a last resort when root plus ellipsis plus file is still
 				// too long.
