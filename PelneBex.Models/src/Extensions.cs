@@ -149,46 +149,46 @@ public static partial class Extensions
 				? scale
 				: 1;
 
-	public static XfCredentials ToXfCredentials(this UserCredentials c)
+	public static XfCredentials ToXfCredentials(this UserCredentials userCredentials)
 	{
 		var credentials = new XfCredentials();
-		credentials.AddPassword(c.Password);
-		credentials.AddKeyPairFullName(c.KeyPair.FullName);
+		credentials.AddPassword(userCredentials.Password);
+		credentials.AddKeyPairFullName(userCredentials.KeyPair.FullName);
 		return credentials;
 	}
 
-	public static void Add(this XfCredentials c, XfCredentials d)
+	public static void Add(this XfCredentials credentials, XfCredentials other)
 	{
-		c.AddPasswords(d.Passwords);
-		c.AddKeyPairFullNames(d.KeyPairFullNames);
-		c.AddPublicKeyEmails(d.PublicKeyEmails);
+		credentials.AddPasswords(other.Passwords);
+		credentials.AddKeyPairFullNames(other.KeyPairFullNames);
+		credentials.AddPublicKeyEmails(other.PublicKeyEmails);
 	}
 
-	public static async Task<XfCredentials> DecryptionXfCredentialsAsync(this IUser c)
+	public static async Task<XfCredentials> DecryptionXfCredentialsAsync(this IUser user)
 	{
-		var credentials = await c.EncryptionXfCredentialsAsync();
+		var credentials = await user.EncryptionXfCredentialsAsync();
 
-		credentials.AddPasswords((await c.ExtraCredentialsAsync()).Value.Passwords.Select(p => p.Password));
-		credentials.AddPrivateKeysFullNames([c.Data.PrivateKeys.FullName]);
+		credentials.AddPasswords((await user.ExtraCredentialsAsync()).Value.Passwords.Select(p => p.Password));
+		credentials.AddPrivateKeysFullNames([user.Data.PrivateKeys.FullName]);
 
 		return credentials;
 	}
 
-	public static Task<XfCredentials> EncryptionXfCredentialsAsync(this IUser c)
+	public static Task<XfCredentials> EncryptionXfCredentialsAsync(this IUser user)
 	{
 		var credentials = new XfCredentials();
-		credentials.AddPassword(c.Credentials.Password);
-		credentials.AddKeyPairFullName(c.Credentials.KeyPair.FullName);
+		credentials.AddPassword(user.Credentials.Password);
+		credentials.AddKeyPairFullName(user.Credentials.KeyPair.FullName);
 		return Task.FromResult(credentials);
 	}
 
-	public static async Task<XfCredentials> UseExtraSharingPasswordAsync(this IUser c, string password, bool save)
+	public static async Task<XfCredentials> UseExtraSharingPasswordAsync(this IUser user, string password, bool save)
 	{
 		var credentials = new XfCredentials();
 		credentials.AddPasswords([password]);
 		if (save)
 		{
-			await using var edit = (await c.ExtraCredentialsAsync()).BeginEdit();
+			await using var edit = (await user.ExtraCredentialsAsync()).BeginEdit();
 			// Saves the password once only; an already stored one is not added again, but it still
 			// becomes the last share password.
 			if (edit.Value.Passwords.All(p => p.Password != password))
@@ -378,10 +378,10 @@ public static partial class Extensions
 	}
 
 	/// <inheritdoc cref="IXfApiFactory.Create(bool?,CancellationToken)" />
-	public static IXfApi Create(this IXfApiFactory c) => c.Create(null, CancellationToken.None);
+	public static IXfApi Create(this IXfApiFactory factory) => factory.Create(null, CancellationToken.None);
 
 	/// <inheritdoc cref="IXfApiFactory.Create(bool?,CancellationToken)" />
-	public static IXfApi Create(this IXfApiFactory c, CancellationToken d) => c.Create(null, d);
+	public static IXfApi Create(this IXfApiFactory factory, CancellationToken cancellationToken) => factory.Create(null, cancellationToken);
 
 	/// <summary>
 	/// Converts an Ez-level <see cref="OpenFile"/> into the SDK's <see cref="XfFilePair"/>.
@@ -389,8 +389,8 @@ public static partial class Extensions
 	/// <see cref="OpenFile.DecryptedLastWriteTimeUtc"/>) are not passed on; the SDK gets the paths,
 	/// the original name and the compression hint.
 	/// </summary>
-	public static XfFilePair ToXfFilePair(this OpenFile c) =>
-		new(c.DecryptedFullName, c.EncryptedFullName, c.OriginalName, c.DecryptedFullName.CompressBeforeEncrypt());
+	public static XfFilePair ToXfFilePair(this OpenFile openFile) =>
+		new(openFile.DecryptedFullName, openFile.EncryptedFullName, openFile.OriginalName, openFile.DecryptedFullName.CompressBeforeEncrypt());
 
 	// Streaming compressibility probe. Reads a contiguous sample (size-tiered) and
 	// runs it through raw DEFLATE; declares compressible iff compressed/original < 0.9.
@@ -520,15 +520,15 @@ public static partial class Extensions
 	public static string WithInstanceScope(this string name, IEzAppContext appContext, char separator = '-') =>
 		appContext.InstanceScope.Length > 0 ? $"{name}{separator}{appContext.InstanceScope}" : name;
 
-	public static bool IsPortable(this IAppLocation c) => c.PortableFolderPath.Length > 0;
+	public static bool IsPortable(this IAppLocation location) => location.PortableFolderPath.Length > 0;
 
-	public static async Task<bool> IsUserAlreadySignedInAsync(this ISystemGlobal c, IUser d)
+	public static async Task<bool> IsUserAlreadySignedInAsync(this ISystemGlobal systemGlobal, IUser user)
 	{
 		// A sign-in that can be acquired means none is active; it is released at once so this
 		// check leaves no sign-in held.
-		if (await c.AcquireSignInAsync(d))
+		if (await systemGlobal.AcquireSignInAsync(user))
 		{
-			await c.ReleaseSignInAsync();
+			await systemGlobal.ReleaseSignInAsync();
 			return false;
 		}
 
@@ -654,16 +654,16 @@ public static partial class Extensions
 
 	public static DirectoryInfo Combine(this DirectoryInfo c, string d) => new(Path.Combine(c.FullName, d));
 
-	public static bool IsFullyConfigured(this YubiKeyData c) =>
-		c.SerialNumber.Length > 0 && c.Slot.Length > 0 && c.Mode != ProtectionMode.Undefined && c.EncryptedPassword.Length > 0;
+	public static bool IsFullyConfigured(this YubiKeyData yubiKey) =>
+		yubiKey.SerialNumber.Length > 0 && yubiKey.Slot.Length > 0 && yubiKey.Mode != ProtectionMode.Undefined && yubiKey.EncryptedPassword.Length > 0;
 
-	public static ProtectionParameters ToProtectionParameters(this YubiKeyData c)
+	public static ProtectionParameters ToProtectionParameters(this YubiKeyData yubiKey)
 	{
-		return new ProtectionParameters(c.SerialNumber, c.Slot, c.Mode);
+		return new ProtectionParameters(yubiKey.SerialNumber, yubiKey.Slot, yubiKey.Mode);
 	}
 
-	public static string[] Failed(this XfFileResult[] c) =>
-		c.Where(r => !r.Success).Select(r => r.FileName).ToArray();
+	public static string[] Failed(this XfFileResult[] results) =>
+		results.Where(r => !r.Success).Select(r => r.FileName).ToArray();
 
 	public static string PathEllipsis(this string path, int maxLength) =>
 		Ellipsis(Ellipsis(path, maxLength, EllipsisFormat.Start | EllipsisFormat.Path), maxLength, EllipsisFormat.Start);
