@@ -7,22 +7,22 @@ public static partial class Extensions
 	/// <summary>
 	/// An existing file whose header carries the encrypted-file magic.
 	/// </summary>
-	public static bool IsEncrypted(this string c) => File.Exists(c) && Operations.Transform.IsEncrypted(c);
+	public static bool IsEncrypted(this string path) => File.Exists(path) && Operations.Transform.IsEncrypted(path);
 
-	public static string[] Encrypted(this IEnumerable<string> c) => [.. c.Where(IsEncrypted)];
+	public static string[] Encrypted(this IEnumerable<string> paths) => [.. paths.Where(IsEncrypted)];
 
-	public static string[] NotEncrypted(this IEnumerable<string> c) => [.. c.Where(f => !f.IsEncrypted())];
+	public static string[] NotEncrypted(this IEnumerable<string> paths) => [.. paths.Where(f => !f.IsEncrypted())];
 
 	/// <summary>
-	/// The encrypted name in folder d (beside the source when d is empty): the extension's dot becomes
+	/// The encrypted name in <paramref name="targetFolder"/> (beside the source when it is empty): the extension's dot becomes
 	/// a hyphen and .axx is appended, e.g. report.txt gives report-txt.axx.
 	/// </summary>
-	public static string ToEncryptedName(this string c, string d)
+	public static string ToEncryptedName(this string path, string targetFolder)
 	{
-		var name = Path.GetFileName(c);
+		var name = Path.GetFileName(path);
 		var extension = Path.GetExtension(name);
 		var encryptedName = (extension.Length > 0 ? $"{Path.GetFileNameWithoutExtension(name)}-{extension[1..]}" : name) + ".axx";
-		var folder = d.Length > 0 ? d : Path.GetDirectoryName(c) ?? string.Empty;
+		var folder = targetFolder.Length > 0 ? targetFolder : Path.GetDirectoryName(path) ?? string.Empty;
 		return Path.Combine(folder, encryptedName);
 	}
 

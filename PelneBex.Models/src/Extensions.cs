@@ -209,39 +209,39 @@ public static partial class Extensions
 	private static string Invariant(this string format, params object[] args) =>
 		string.Format(CultureInfo.InvariantCulture, format, args);
 
-	public static bool CanWriteRelated(this string c, IModelPlatform d, bool e = false)
+	public static bool CanWriteRelated(this string path, IModelPlatform platform, bool forceRefresh = false)
 	{
 		var now = DateTimeOffset.UtcNow;
 		// Expired entries are purged on every call, so the dictionary holds only folders probed
 		// within the last five seconds.
 		RemoveExpired(now);
 
-		var directory = c.ToDirectoryInfo().FullName;
+		var directory = path.ToDirectoryInfo().FullName;
 		// A forced refresh skips the cache lookup, but its result still replaces the cached entry.
-		if (!e && CanWriteRelatedCache.TryGetValue(directory, out var cached))
+		if (!forceRefresh && CanWriteRelatedCache.TryGetValue(directory, out var cached))
 		{
 			return cached.Value;
 		}
 
-		var value = ProbeWriteInDirectory(d, directory);
+		var value = ProbeWriteInDirectory(platform, directory);
 		// Caches per directory, not per file, so all files in one folder share the probe result
 		// for the TTL.
 		_ = CanWriteRelatedCache[directory] = new CacheEntry(value, now.Add(CanWriteRelatedCacheTtl));
 		return value;
 	}
 
-	private static DirectoryInfo ToDirectoryInfo(this string c) =>
-		Directory.Exists(c) ? new DirectoryInfo(c) : new DirectoryInfo(Path.GetDirectoryName(c) ?? string.Empty);
+	private static DirectoryInfo ToDirectoryInfo(this string path) =>
+		Directory.Exists(path) ? new DirectoryInfo(path) : new DirectoryInfo(Path.GetDirectoryName(path) ?? string.Empty);
 
-	private static bool ProbeWriteInDirectory(IModelPlatform c, string d)
+	private static bool ProbeWriteInDirectory(IModelPlatform platform, string directory)
 	{
 		string testPath;
 		// Picks a random name that does not exist yet; CreateNew below still fails if another
 		// process creates it in between, and that case reads as not writable.
 		do
 		{
-			var testName = c.TestNameFormat.Invariant(Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
-			testPath = Path.Combine(d, testName);
+			var testName = platform.TestNameFormat.Invariant(Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
+			testPath = Path.Combine(directory, testName);
 		}
 		while (File.Exists(testPath));
 
@@ -279,22 +279,22 @@ public static partial class Extensions
 		}
 	}
 
-	public static bool IsLockedUnwritable(this FileInfo c)
+	public static bool IsLockedUnwritable(this FileInfo file)
 	{
-		c.Refresh();
+		file.Refresh();
 		// The read-only flag is cleared briefly so the exclusive ReadWrite open tests only for
 		// locks; finally restores it even when the open throws.
-		var originalReadOnly = c.IsReadOnly;
+		var originalReadOnly = file.IsReadOnly;
 		try
 		{
 			if (originalReadOnly)
 			{
-				c.IsReadOnly = false;
+				file.IsReadOnly = false;
 			}
 
 			// FileShare.None fails with IOException when any other handle is open, which is what
 			// marks the file as locked.
-			using (c.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+			using (file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None))
 			{
 			}
 
@@ -312,10 +312,10 @@ public static partial class Extensions
 		{
 			if (originalReadOnly)
 			{
-				c.IsReadOnly = true;
+				file.IsReadOnly = true;
 			}
 
-			c.Refresh();
+			file.Refresh();
 		}
 	}
 
@@ -359,17 +359,17 @@ public static partial class Extensions
 		return file.IsReadOnly || file.IsDecryptedUnmodified(of) ? ReEncryptAction.WipeOnly : ReEncryptAction.ReEncrypt;
 	}
 
-	public static bool IsDecryptedUnmodified(this FileInfo c, OpenFile d)
+	public static bool IsDecryptedUnmodified(this FileInfo file, OpenFile openFile)
 	{
-		c.Refresh();
+		file.Refresh();
 		// Length and last write time must both match the values recorded at decryption for the
 		// copy to count as unmodified.
-		if (c.Length != d.DecryptedLength)
+		if (file.Length != openFile.DecryptedLength)
 		{
 			return false;
 		}
 
-		if (c.LastWriteTimeUtc != d.DecryptedLastWriteTimeUtc)
+		if (file.LastWriteTimeUtc != openFile.DecryptedLastWriteTimeUtc)
 		{
 			return false;
 		}
@@ -469,9 +469,9 @@ public static partial class Extensions
 	}
 
 	// Extension fast-path, then a content probe.
-	public static bool CompressBeforeEncrypt(this string c)
+	public static bool CompressBeforeEncrypt(this string path)
 	{
-		var ext = Path.GetExtension(c);
+		var ext = Path.GetExtension(path);
 		// Known media and archive formats skip the probe, so their files are never opened here.
 		// The list holds .bz2 twice, which is harmless for Contains.
 		if (KnownCompressedExtensions.Contains(ext, StringComparer.OrdinalIgnoreCase))
@@ -479,7 +479,7 @@ public static partial class Extensions
 			return false;
 		}
 
-		return IsCompressibleHeuristic(c);
+		return IsCompressibleHeuristic(path);
 	}
 
 	private static (string Base64, string HashBase64) HashAndObfuscateTrialEmail(string c)
@@ -535,14 +535,14 @@ public static partial class Extensions
 		return true;
 	}
 
-	public static IEnumerable<string> ZeroLength(this IEnumerable<string> c) =>
-		c.Where(f => File.Exists(f) && new FileInfo(f).Length == 0);
+	public static IEnumerable<string> ZeroLength(this IEnumerable<string> paths) =>
+		paths.Where(f => File.Exists(f) && new FileInfo(f).Length == 0);
 
-	public static bool HasSingleExistingEncryptedFile(this string[] c) =>
-		c.Length == 1 && c[0].IsExistingEncryptedFile();
+	public static bool HasSingleExistingEncryptedFile(this string[] paths) =>
+		paths.Length == 1 && paths[0].IsExistingEncryptedFile();
 
-	public static bool IsExistingEncryptedFile(this string c) =>
-		c.IsEncrypted() && File.Exists(c);
+	public static bool IsExistingEncryptedFile(this string path) =>
+		path.IsEncrypted() && File.Exists(path);
 
 	public static string? Stringify(this DontShowAgain c) =>
 		c == DontShowAgain.None
@@ -609,12 +609,12 @@ public static partial class Extensions
 		return distinct;
 	}
 
-	public static string[] RecurseFolder(this string c) => new[] { c }.RecurseFolders();
+	public static string[] RecurseFolder(this string folder) => new[] { folder }.RecurseFolders();
 
-	public static string[] RecurseFolders(this IEnumerable<string> c)
+	public static string[] RecurseFolders(this IEnumerable<string> folders)
 	{
 		var paths = new List<string>();
-		foreach (var folder in c)
+		foreach (var folder in folders)
 		{
 			if (!Directory.Exists(folder))
 			{
@@ -652,7 +652,7 @@ public static partial class Extensions
 		return builder.ToString();
 	}
 
-	public static DirectoryInfo Combine(this DirectoryInfo c, string d) => new(Path.Combine(c.FullName, d));
+	public static DirectoryInfo Combine(this DirectoryInfo directory, string name) => new(Path.Combine(directory.FullName, name));
 
 	public static bool IsFullyConfigured(this YubiKeyData yubiKey) =>
 		yubiKey.SerialNumber.Length > 0 && yubiKey.Slot.Length > 0 && yubiKey.Mode != ProtectionMode.Undefined && yubiKey.EncryptedPassword.Length > 0;
