@@ -544,25 +544,25 @@ public static partial class Extensions
 	public static bool IsExistingEncryptedFile(this string path) =>
 		path.IsEncrypted() && File.Exists(path);
 
-	public static string? Stringify(this DontShowAgain c) =>
-		c == DontShowAgain.None
+	public static string? Stringify(this DontShowAgain flags) =>
+		flags == DontShowAgain.None
 			? null
-			: string.Join(",", Enum.GetValues<DontShowAgain>().Where(f => f != DontShowAgain.None && c.HasFlag(f)).Select(f => f.ToString()));
+			: string.Join(",", Enum.GetValues<DontShowAgain>().Where(f => f != DontShowAgain.None && flags.HasFlag(f)).Select(f => f.ToString()));
 
-	public static DontShowAgain Parse(this string c) =>
-		c == null
+	public static DontShowAgain Parse(this string text) =>
+		text == null
 			? DontShowAgain.None
-			: c.Split(',').Aggregate(DontShowAgain.None, (current, part) => Enum.TryParse<DontShowAgain>(part, out var flag) ? current | flag : current);
+			: text.Split(',').Aggregate(DontShowAgain.None, (current, part) => Enum.TryParse<DontShowAgain>(part, out var flag) ? current | flag : current);
 
-	public static void SetShowAgain(this UserSettings c, DontShowAgain d)
+	public static void SetShowAgain(this UserSettings settings, DontShowAgain flag)
 	{
-		var flags = c.DontShowAgain.Parse();
+		var flags = settings.DontShowAgain.Parse();
 		// Clearing the flag makes the dialog show again; an empty flag set is stored as null.
-		flags &= ~d;
-		c.DontShowAgain = flags.Stringify();
+		flags &= ~flag;
+		settings.DontShowAgain = flags.Stringify();
 	}
 
-	public static bool ShouldShow(this UserSettings c, DontShowAgain d) => !c.DontShowAgain.Parse().HasFlag(d);
+	public static bool ShouldShow(this UserSettings settings, DontShowAgain flag) => !settings.DontShowAgain.Parse().HasFlag(flag);
 
 	public static async Task<IList<string>> DisambiguateDisplayNamesAsync(this IList<IUser> users)
 	{
