@@ -6,9 +6,9 @@ namespace Gardavex.Sdk;
 
 public static class XfExtensions
 {
-	public static void AddPassword(this XfCredentials o, string password) => o.AddPasswords([password]);
+	public static void AddPassword(this XfCredentials credentials, string password) => credentials.AddPasswords([password]);
 
-	public static void AddKeyPairFullName(this XfCredentials o, string keyPairFullName) => o.AddKeyPairFullNames([keyPairFullName]);
+	public static void AddKeyPairFullName(this XfCredentials credentials, string keyPairFullName) => credentials.AddKeyPairFullNames([keyPairFullName]);
 
 	public static async Task<byte[]> DecryptFileAsync(this IXfApi xfApi, XfCredentials xfCredentials, string fileFullName) 
 	{

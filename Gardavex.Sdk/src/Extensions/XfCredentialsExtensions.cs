@@ -7,5 +7,5 @@ public static class XfCredentialsExtensions
 	/// <summary>
 	/// Lets a single password be passed; the instance method still wins for collections.
 	/// </summary>
-	public static void AddPasswords(this XfCredentials c, params string[] p) => c.AddPasswords((IEnumerable<string>)p);
+	public static void AddPasswords(this XfCredentials credentials, params string[] passwords) => credentials.AddPasswords((IEnumerable<string>)passwords);
 }

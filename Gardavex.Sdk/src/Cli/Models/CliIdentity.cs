@@ -41,10 +41,10 @@ internal sealed class CliIdentity
 
 internal static class CliIdentityExtensions
 {
-	public static CliIdentity ToCliIdentity(this XfKeyPair k) => new()
+	public static CliIdentity ToCliIdentity(this XfKeyPair keyPair) => new()
 	{
-		Created = k.Created,
-		Email = new(k.Email),
-		Keys = new() { PublicKey = new() { Pem = k.PublicKey }, PrivateKey = new() { Pem = k.PrivateKey } },
+		Created = keyPair.Created,
+		Email = new(keyPair.Email),
+		Keys = new() { PublicKey = new() { Pem = keyPair.PublicKey }, PrivateKey = new() { Pem = keyPair.PrivateKey } },
 	};
 }
